@@ -1,0 +1,145 @@
+using AutoMapper;
+using BelriDex.Shared;
+using BelriDex.Shared.ApiClient;
+using BelriDex.Shared.Models.Event;
+using BelriDex.Shared.Models.Settings;
+using BelriDex.Shared.Models.User;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.Localization;
+using Sotsera.Blazor.Toaster;
+
+namespace BelriDex.Client.Services
+{
+    /// <summary>
+    /// Loads events and fills in their LessonPricing from a cached lookup, and handles copy, cut
+    /// and paste through the clipboard service.
+    /// </summary>
+    public class EventService : BaseService, IEventService
+    {
+        private IAppDataService _appDataService;
+        private IMapper _mapper;
+        /// <summary>
+        /// Filled once per service instance by EnsureLessonPricings and never refreshed, so
+        /// pricings added later are not seen until the service is created again.
+        /// </summary>
+        private Dictionary<int, LessonPricingModel>? _lessonPricingModels;
+        private IClipboardService _clipboardService;
+
+        public bool HasClipboardContent => _clipboardService.Copy != null;
+        public EventService(IAppDataService appDataService, NavigationManager navigationManager, IBelriDexApiClient belriDexApiClient, ILogger<EventService> logger, IToaster toaster, IStringLocalizer<Global> localizer, IMapper mapper, IClipboardService clipboardService) : base(navigationManager, belriDexApiClient, logger, toaster, localizer)
+        {
+            _appDataService = appDataService;
+            _mapper = mapper;
+            _clipboardService = clipboardService;
+        }
+
+        public async Task<ICollection<EventModel>?> GetEventsAsync(DateTime date, bool includeHidden = false)
+        {
+            await EnsureLessonPricings();
+            var res = await TryExecuteApiMethod(() => Api.GetEventsAsync(includeHidden: includeHidden, start: date, end: date.AddDays(1)), "Error while fetching Events", "Varausten haku ei onnistunut");
+            // A LessonPricingId that is missing from the cached dictionary throws
+            // KeyNotFoundException here.
+            foreach (var e in res)
+            {
+                if (e.LessonPricingId != null)
+                {
+                    e.LessonPricing = _lessonPricingModels[(int)e.LessonPricingId];
+                }
+            }
+            return res;
+        }
+        public async Task<ICollection<EventModel>?> GetInstructorEventsAsync(DateTime start, DateTime end, int instructorId)
+        {
+            await EnsureLessonPricings();
+            var res = await TryExecuteApiMethod(() => Api.GetEventsAsync(instructorId, true, start, end), "Error while fetching instructor events", "Opettajan tapahtumien haku ei onnistunut");
+            foreach (var e in res)
+            {
+                if(e.LessonPricingId != null)
+                {
+                    e.LessonPricing = _lessonPricingModels[(int)e.LessonPricingId];
+                }
+            }
+            return res;
+        }
+
+        private async Task EnsureLessonPricings()
+        {
+            // The first load fixes the cache; later calls skip the fetch.
+            if (_lessonPricingModels is not null) return;
+            var tmp = await _appDataService.GetLessonPricingsAsync(false);
+            _lessonPricingModels = tmp.ToDictionary(x => x.Id);
+        }
+
+        public async Task<EventModel?> UpsertEventAsync(EventModel e)
+        {
+            // An id of 0 marks an event that has not been saved yet, so it is mapped to a
+            // CreateEventModel and created instead of updated.
+            if (e.Id == 0)
+            {
+                var newEvent = _mapper.Map<CreateEventModel>(e);
+                return await TryExecuteApiMethod(() => Api.CreateEventAsync(newEvent), $"Error while adding new Event", "Varauksen tallennus ei onnistunut");
+            }
+            else
+            {
+                //Api can't handle local times, just let it take whatever user submits.
+                var foo = _mapper.Map<EventModel>(e);
+                // Rebuilding the DateTime from Ticks keeps the clock time while dropping the kind,
+                // so 10:00 Local goes out as 10:00 Unspecified.
+                foo.Start = new DateTime(e.Start.Ticks, DateTimeKind.Unspecified);
+                foo.End = new DateTime(e.End.Ticks, DateTimeKind.Unspecified);
+                // The selected pricing object takes precedence over any LessonPricingId that came
+                // through the mapping.
+                if (e.LessonPricing is not null)
+                {
+                    foo.LessonPricingId = e.LessonPricing.Id;
+                    foo.LessonPricing = e.LessonPricing;
+                }
+                return await TryExecuteApiMethod(() => Api.UpdateEventAsync(e.Id, foo), $"Error while updating Event", "Varauksen tallennus ei onnistunut");
+            }
+        }
+
+        public async ValueTask<bool> DeleteEvent(int id)
+        {
+            return await TryExecuteApiMethod(() => Api.DeleteEventAsync(id), $"Error while deleting Event", "Varauksen poisto ei onnistunut");
+        }
+
+        public async Task CopyEventAsync(EventModel eventModel)
+        {
+            await _clipboardService.CopyEvent(eventModel);
+        }
+
+        public async ValueTask<bool> PasteEventAsync(int instructorId, DateTime start)
+        {
+            var foo = _clipboardService.Copy;
+            // The duration is kept across the paste; a 09:00 to 10:30 copy pasted at 13:00 ends at
+            // 14:30.
+            var duration = foo.End.Subtract(foo.Start);
+
+            // The clipboard event is changed in place before saving, and the clipboard is cleared
+            // afterwards whether or not the save worked.
+            foo.InstructorId = instructorId;
+            foo.Start = start;
+            foo.End = start.Add(duration);
+            var result = await UpsertEventAsync(foo);
+            _clipboardService.Clear();
+            return result is not null;
+        }
+
+        public async Task CutEventAsync(EventModel eventModel)
+        {
+            await _clipboardService.CutEvent(eventModel);
+        }
+
+        public async Task<ICollection<EventModel>?> GetEventsAsync(DateTime start, DateTime end, bool includeHidden = false)
+        {
+            return await TryExecuteApiMethod(() => Api.GetEventsAsync(includeHidden: includeHidden, start: start, end: end), "Error while fetching  events", "Tapahtumien haku ei onnistunut");
+        }
+
+        public bool CanPasteEvent(InstructorModel instructor)
+        {
+            // Pasting is allowed only when the instructor has a skill in the copied event's
+            // discipline with a Level above 0.
+            return instructor.Skils.Any(s => s.Discipline == _clipboardService.Copy.Discipline && s.Level > 0);
+        }
+    }
+}
