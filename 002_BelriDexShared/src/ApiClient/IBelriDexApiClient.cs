@@ -183,7 +183,7 @@ namespace BelriDex.Shared.ApiClient
         System.Threading.Tasks.Task<System.Collections.Generic.ICollection<int>> UpsertCoursesExtrasAsync(int courseId, System.Collections.Generic.IEnumerable<int> extras, System.Threading.CancellationToken cancellationToken);
 
         /// <returns>OK</returns>
-        System.Threading.Tasks.Task<System.Collections.Generic.ICollection<BelriDex.Shared.Models.Event.EventModel>> GetEventsAsync(int? instructorId, bool? includeHidden, System.DateTime? start, System.DateTime? end);
+        System.Threading.Tasks.Task<System.Collections.Generic.ICollection<BelriDex.Shared.Models.Event.EventModel>> GetEventsAsync(int? instructorId = null, bool? includeHidden = null, System.DateTime? start = null, System.DateTime? end = null);
 
         /// <returns>OK</returns>
         System.Threading.Tasks.Task<System.Collections.Generic.ICollection<BelriDex.Shared.Models.Event.EventModel>> GetEventsAsync(int? instructorId, bool? includeHidden, System.DateTime? start, System.DateTime? end, System.Threading.CancellationToken cancellationToken);

@@ -1,0 +1,8 @@
+namespace BelriDex.Shared.Models.Event;
+
+/// <summary>
+/// Period for which free-time compensation is calculated.
+/// </summary>
+public class ZeroCompensationRequest : CalendarEvent
+{
+}
