@@ -18,7 +18,7 @@ namespace BelriDex.Shared
                 int sum = n.Reverse().Select((p, i) => int.Parse(p.ToString()) * weights[i % 3]).Sum();
                 int k = sum % 10;
                 // Distance to the next multiple of ten; e.g. prefix 1, number 23 gives "100023",
-                // sum 3*7+2*3+0+0+0+1*7 = 34, check digit 6, result "1000236".
+                // sum 3*7+2*3+0*1+0*7+0*3+1*1 = 28, check digit 2, result "1000232".
                 return k == 0 ? 0 : 10 - k;
             }
 
