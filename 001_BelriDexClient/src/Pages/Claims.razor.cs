@@ -3,6 +3,7 @@ namespace BelriDex.Client.Pages;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 
+[Microsoft.AspNetCore.Authorization.Authorize]
 [Route("/claims")]
 public class Claims : ComponentBase
 {

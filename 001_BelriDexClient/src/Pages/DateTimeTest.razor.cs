@@ -8,6 +8,7 @@ using NavigatorBarComponent = BelriDex.Client.Shared.Components.NavigatorBar.Nav
 
 namespace BelriDex.Client.Pages;
 
+[Microsoft.AspNetCore.Authorization.Authorize]
 [Route("/datetimetest")]
 public class DateTimeTest : ComponentBase
 {

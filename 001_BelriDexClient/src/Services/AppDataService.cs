@@ -1,6 +1,5 @@
 using BelriDex.Shared;
 using BelriDex.Shared.ApiClient;
-using BelriDex.Shared.Attributes;
 using BelriDex.Shared.Enums;
 using BelriDex.Shared.Models;
 using BelriDex.Shared.Models.Course;

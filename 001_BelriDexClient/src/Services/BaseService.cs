@@ -145,7 +145,7 @@ public class BaseService
             // is written for this case.
             if (ex.StatusCode == 401)
             {
-                _navigationManager.NavigateToLogout($"authentication/logout?returnUrl={_navigationManager.Uri}");
+                _navigationManager.NavigateToLogout("authentication/logout", _navigationManager.Uri);
                 return default;
             }
             else
@@ -238,7 +238,7 @@ public class BaseService
         {
             if (ex.StatusCode == 401)
             {
-                _navigationManager.NavigateToLogout($"authentication/logout?returnUrl={_navigationManager.Uri}");
+                _navigationManager.NavigateToLogout("authentication/logout", _navigationManager.Uri);
                 return false;
             }
             else
@@ -302,7 +302,7 @@ public class BaseService
         {
             if (ex.StatusCode == 401)
             {
-                _navigationManager.NavigateToLogout($"authentication/logout?returnUrl={_navigationManager.Uri}");
+                _navigationManager.NavigateToLogout("authentication/logout", _navigationManager.Uri);
                 return new List<T>();
             }
             else

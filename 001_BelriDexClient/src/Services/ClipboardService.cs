@@ -1,5 +1,4 @@
 using AutoMapper;
-using BelriDex.Client.Services.DTO;
 using BelriDex.Shared.ApiClient;
 using BelriDex.Shared.Models.Event;
 using System;

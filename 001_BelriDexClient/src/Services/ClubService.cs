@@ -1,4 +1,3 @@
-using BelriDex.Client.Services.DTO;
 using BelriDex.Shared;
 using BelriDex.Shared.ApiClient;
 using BelriDex.Shared.Models.Club;

@@ -20,7 +20,7 @@ public class InvoiceService : BaseService, IInvoiceService
 	IBelriDexApiClient api,
 	ILogger<InvoiceService> logger,
 	IToaster toaster,
-	IStringLocalizer<Shared.Global> localizer)
+	IStringLocalizer<global::BelriDex.Shared.Global> localizer)
 		: base(navigationManager, api, logger, toaster, localizer)
 	{
 	}
@@ -53,6 +53,28 @@ public class InvoiceService : BaseService, IInvoiceService
 			{
 				// A failed page ends the stream, so later pages are never sent and the caller sees
 				// no count for them.
+				yield break;
+			}
+		}
+	}
+
+	/// <summary>
+	/// The API has no reminder endpoint of its own, so a payment reminder is the invoice sent
+	/// again to its recipient: pages of PAGESIZE ids go through the resend call, each yielding its
+	/// count, and the first failed page ends the stream, as in ResendInvoicesAsync.
+	/// </summary>
+	public async IAsyncEnumerable<int> SendPaymentRemindersAsync(List<int> invoiceIds)
+	{
+		for (int i = 0; i * PAGESIZE < invoiceIds.Count; i++)
+		{
+			var page = invoiceIds.Skip(i * PAGESIZE).Take(PAGESIZE).ToList();
+
+			if (await TryExecuteApiMethod(() => Api.ResendInvoicesAsync(page), "Error while sending payment reminders", "Maksumuistutusten lähetys ei onnistunut"))
+			{
+				yield return page.Count;
+			}
+			else
+			{
 				yield break;
 			}
 		}

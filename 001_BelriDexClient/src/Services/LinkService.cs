@@ -17,7 +17,7 @@ public class LinkService : BaseService, ILinkService
 	IBelriDexApiClient api,
 	ILogger<LinkService> logger,
 	IToaster toaster,
-	IStringLocalizer<Shared.Global> localizer)
+	IStringLocalizer<global::BelriDex.Shared.Global> localizer)
 		: base(navigationManager, api, logger, toaster, localizer)
 	{
 	}

@@ -17,7 +17,7 @@ public class ReportService : BaseService, IReportService
 	IBelriDexApiClient api,
 	ILogger<ReportService> logger,
 	IToaster toaster,
-	IStringLocalizer<Shared.Global> localizer)
+	IStringLocalizer<global::BelriDex.Shared.Global> localizer)
 		: base(navigationManager, api, logger, toaster, localizer)
 	{
 	}

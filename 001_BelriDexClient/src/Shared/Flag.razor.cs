@@ -2,7 +2,7 @@ using BelriDex.Shared.Enums;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 
-namespace BelriDex.Client.Shared;
+namespace BelriDex.Client.Shared.Components;
 
 /// <summary>
 /// Wraps a flag span for a language in a div that carries CssClass.

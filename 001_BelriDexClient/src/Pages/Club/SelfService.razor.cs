@@ -2,7 +2,6 @@ using BelriDex.Client.Extensions;
 using BelriDex.Client.Services;
 using BelriDex.Shared.Models.Club;
 using BelriDex.Shared.Models.Course;
-using BelriDex.Shared.Models.Enums;
 using BelriDex.Shared.Models.Settings;
 using BelriDex.Shared.Models.User;
 using Microsoft.AspNetCore.Components;

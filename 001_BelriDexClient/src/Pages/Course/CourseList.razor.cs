@@ -6,7 +6,6 @@ using BelriDex.Client.Pages.Course.Components;
 using BelriDex.Client.Services;
 using BelriDex.Client.Shared.Components;
 using BelriDex.Client.Shared.Components.Modals;
-using BelriDex.Shared.Core;
 using BelriDex.Shared.Enums;
 using BelriDex.Shared.Extensions;
 using BelriDex.Shared.Models.Course;
@@ -22,6 +21,7 @@ namespace BelriDex.Client.Pages.Course;
 /// Course list page. It is built by hand in BuildRenderTree rather than from Razor markup, so every
 /// sequence number below must stay fixed for each call site. Renderer diffing relies on that.
 /// </summary>
+[Microsoft.AspNetCore.Authorization.Authorize]
 [Route("/course")]
 public class CourseList : ComponentBase
 {

@@ -1,6 +1,5 @@
 using BelriDex.Client.Pages.Setting.Components;
 using AutoMapper;
-using BelriDex.Shared.Models.Resources;
 using BelriDex.Shared.Models.Settings;
 
 namespace BelriDex.Client.Pages.Setting

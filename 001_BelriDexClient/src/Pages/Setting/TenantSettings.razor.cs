@@ -4,7 +4,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using Blazorise;
-using BelriDex.Client.Models;
 using BelriDex.Client.Pages.Setting.Components;
 using BelriDex.Client.Services;
 using BelriDex.Client.Shared.Components;
@@ -19,6 +18,7 @@ using BelriDex.Shared.Models;
 
 namespace BelriDex.Client.Pages.Setting
 {
+    [Microsoft.AspNetCore.Authorization.Authorize]
     [Route("/settings")]
     public class TenantSettings : ComponentBase
     {

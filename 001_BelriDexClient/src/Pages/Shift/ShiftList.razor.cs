@@ -1,5 +1,4 @@
 using BelriDex.Client.Extensions;
-using BelriDex.Client.Extensions.Attributes;
 using BelriDex.Client.Services;
 using BelriDex.Client.Shared.Components.Modals;
 using BelriDex.Shared.Models.Settings;

@@ -57,8 +57,8 @@ public class Planner : ComponentBase
         // The EditContext is bound once to the request object. Later code only replaces its
         // ShiftPlans list, never the object, so the context stays valid.
         _plannerEditContext = new EditContext(_updateShiftPlansRequest);
-        _seasons = await AppDataService.GetSeasonsAsync(includeHidden: false);
-        var t2 = await AppDataService.GetShiftConfigsAsync(includeHidden: false);
+        _seasons = await AppDataService.GetSeasonsAsync(force: false);
+        var t2 = await AppDataService.GetShiftConfigsAsync(force: false);
         _shiftConfigs = t2.ToList();
         _shiftConfigItems = await AppDataService.GetShiftConfigDictionaryAsync();
         _tenantSetting = await AppDataService.GetTenantSettingAsync(false);

@@ -80,7 +80,7 @@ public class EventGrid : ComponentBase
             }
 
             // Saved events are appended at the end, not sorted into place.
-            if (args.Change == EventChangeType.Save)
+            if (args.Change == EventChangeType.Add)
             {
                 Events.Add(args.EventModel);
                 return;

@@ -20,6 +20,7 @@ namespace BelriDex.Client.Pages.Club.Admin;
 /// Staff view of one supporting member, looked up by the route Id. It lists family members with
 /// their season courses and hosts the member, enrolment, confirmation and extras modals.
 /// </summary>
+[Microsoft.AspNetCore.Authorization.Authorize]
 [Route("/club/admin/member/{Id:int}")]
 public class SupportMember : ComponentBase
 {

@@ -82,7 +82,7 @@ public class CourseParticipantEditor : ComponentBase
         // The service takes a batch, so the single participant is wrapped in a one-element list.
         await _courseService.UpsertCourseParticipantsAsync(_courseId,
                 new List<CourseParticipantModel> { _courseParticipantModel },
-                asNoTracking: false);
+                notifyAdded: false);
 
         // The parent is notified before the modal hides, so it can reload while the dialog is
         // still open. If the upsert throws, neither this nor the hide runs.

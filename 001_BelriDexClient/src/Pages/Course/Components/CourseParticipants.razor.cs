@@ -1,11 +1,7 @@
 using AutoMapper;
-using BelriDex.Client.Pages.Course.Components.Modals;
-using BelriDex.Client.Pages.Course.Components.Participants;
 using BelriDex.Client.Services;
 using BelriDex.Client.Shared.Components;
 using BelriDex.Shared.Models.Course;
-using BelriDex.Shared.Models.SportCourse;
-using BelriDex.Shared.Wrappers;
 using Microsoft.AspNetCore.Components;
 
 namespace BelriDex.Client.Pages.Course.Components;

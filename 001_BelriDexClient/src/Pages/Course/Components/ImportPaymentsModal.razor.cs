@@ -11,8 +11,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using BelriDex.Client.Services;
-using BelriDex.Shared.Constants;
-using BelriDex.Client.Services.Exceptions;
 using BelriDex.Shared.Enums;
 using BelriDex.Shared.Services;
 using System.Collections.Generic;

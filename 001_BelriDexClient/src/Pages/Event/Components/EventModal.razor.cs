@@ -133,7 +133,7 @@ namespace BelriDex.Client.Pages.Event.Components
             _editEventForm.LessonPricingModels = _lessonPricings.ToList();
             // SingleOrDefault leaves LessonPricing null when no loaded pricing has the event's id,
             // and it throws if two pricings share that id.
-            _editEventForm.LessonPricing = _lessonPricings.SingleOrDefault(x => x.Id == eventModel.LessonPricingId);
+            _editEventForm.LessonPricing = _lessonPricings.SingleOrDefault(x => x.Id == _editEventForm.LessonPricingId);
             await _modalRef.Show();
             StateHasChanged();
         }

@@ -1,6 +1,5 @@
 using BelriDex.Client.Services;
 using BelriDex.Shared.Models.Event;
-using BelriDex.Shared.Models.Products;
 using BelriDex.Shared.Models.Settings;
 using Microsoft.AspNetCore.Components;
 using System.Text;

@@ -1,5 +1,4 @@
 using BelriDex.Client.Services;
-using BelriDex.Client.Themes;
 using BelriDex.Shared.Enums;
 using BelriDex.Shared.Extensions;
 using BelriDex.Shared.Models.User;
@@ -73,7 +72,7 @@ public partial class EventSlot
             Start = DateTime,
             Discipline = discipline,
             InstructorId = Instructor.Id,
-            Type = Shared.Enums.EventType.Lesson
+            Type = EventType.Lesson
         });
     }
 
@@ -84,7 +83,7 @@ public partial class EventSlot
             Start = DateTime,
             Discipline = DisciplineType.NotSpecified,
             InstructorId = Instructor.Id,
-            Type = Shared.Enums.EventType.Pause
+            Type = EventType.Pause
         });
     }
 
@@ -96,7 +95,7 @@ public partial class EventSlot
             End = DateTime.AddHours(1),
             Discipline = DisciplineType.NotSpecified,
             InstructorId = Instructor.Id,
-            Type = Shared.Enums.EventType.OtherWork
+            Type = EventType.OtherWork
         });
     }
 

@@ -31,7 +31,7 @@ public partial class OtherWorkModal : ComponentBase
         var model = _mapper.Map<OtherWorkForm, EventModel>(_otherWorkForm);
         // Id 0 marks an entry not yet saved; the same rule decides whether the delete button is
         // shown.
-        var changeType = model.Id == 0 ? EventChangeType.Create : EventChangeType.Modify;
+        var changeType = model.Id == 0 ? EventChangeType.Add : EventChangeType.Update;
 
         var saveResult = await _eventService.UpsertEventAsync(model);
         // A null result leaves the modal open with the form intact, so the user can retry.

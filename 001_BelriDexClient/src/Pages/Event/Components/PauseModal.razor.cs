@@ -64,7 +64,7 @@ namespace BelriDex.Client.Pages.Event.Components
 
         /// <summary>
         /// An Id of 0 means the event has not been stored yet, so the title gets the new-entry
-        /// prefix. An Id of 0 also selects Insert in HandleValidSubmit.
+        /// prefix. An Id of 0 also selects Add in HandleValidSubmit.
         /// </summary>
         private string _modalTitle =>
             _editPauseForm.EventModel.Id != 0
@@ -109,7 +109,7 @@ namespace BelriDex.Client.Pages.Event.Components
         }
 
         /// <summary>
-        /// Decides between Insert and Update before the call, so the change type reflects the state
+        /// Decides between Add and Update before the call, so the change type reflects the state
         /// the user submitted. A null result from the service keeps the dialog open with the edits
         /// intact. The loading flag is reset in both cases.
         /// </summary>
@@ -117,7 +117,7 @@ namespace BelriDex.Client.Pages.Event.Components
         {
             _loading = true;
             var changeType = _editPauseForm.EventModel.Id == 0
-                ? EventChangeType.Insert
+                ? EventChangeType.Add
                 : EventChangeType.Update;
 
             var eventModel =

@@ -12,6 +12,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 
 namespace BelriDex.Client.Pages.Report.Sales;
 
+[Microsoft.AspNetCore.Authorization.Authorize]
 [Route("/reports/daily")]
 public class DailyReport : ComponentBase
 {

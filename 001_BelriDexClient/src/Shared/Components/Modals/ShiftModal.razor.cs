@@ -1,5 +1,6 @@
 using System.Linq.Expressions;
 using Blazored.FluentValidation;
+using FluentValidation;
 using Blazorise;
 using Blazorise.Icons.FontAwesome;
 using BelriDex.Client.Services;
@@ -166,6 +167,9 @@ public class ShiftModal : ComponentBase
                     body.AddAttribute(18, "ChildContent", (RenderFragment<EditContext>)(context => form =>
                     {
                         form.OpenComponent<FluentValidationValidator>(19);
+                        form.CloseComponent();
+                        // The fields have no messages of their own, so the rule messages show here.
+                        form.OpenComponent<ValidationSummary>(20);
                         form.CloseComponent();
 
                         form.OpenComponent<Field>(21);
@@ -572,6 +576,28 @@ public class ShiftModal : ComponentBase
             // Minutes are not range-checked and roll into hours: "9:75" gives 9 * 60 + 75 = 615
             // minutes, which is 10:15.
             return TimeSpan.FromMinutes((hours * 60) + minutes);
+        }
+    }
+
+    /// <summary>
+    /// Rules of the shift form: an instructor, both times as "HH:mm", and an end after the start
+    /// on the same day.
+    /// </summary>
+    private class EditShiftFormValidator : AbstractValidator<EditShiftForm>
+    {
+        public EditShiftFormValidator()
+        {
+            RuleFor(x => x.InstructorId).GreaterThan(0).WithMessage("Valitse opettaja");
+            RuleFor(x => x.StartTime)
+                .Must(value => TimePicker2.TryNormalize(value, out _))
+                .WithMessage("Anna alkuaika muodossa hh:mm");
+            RuleFor(x => x.EndTime)
+                .Must(value => TimePicker2.TryNormalize(value, out _))
+                .WithMessage("Anna loppuaika muodossa hh:mm");
+            RuleFor(x => x.EndTime)
+                .Must((form, _) => form.End > form.Start)
+                .When(x => TimePicker2.TryNormalize(x.StartTime, out _) && TimePicker2.TryNormalize(x.EndTime, out _))
+                .WithMessage("Vuoron on päätyttävä alkamisensa jälkeen");
         }
     }
 
