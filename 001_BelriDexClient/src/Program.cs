@@ -14,8 +14,12 @@ builder.RootComponents.Add<HeadOutlet>("head::after");
 
 var baseAddress = builder.HostEnvironment.BaseAddress;
 builder.Services.AddScoped<BaseAddressAuthorizationMessageHandler>();
-builder.Services.AddScoped<IBelriDexApiClient>(sp => new BelriDexApiClient(new HttpClient(
-    sp.GetRequiredService<BaseAddressAuthorizationMessageHandler>()) { BaseAddress = new Uri(baseAddress) }));
+builder.Services.AddScoped<IBelriDexApiClient>(sp =>
+{
+    var handler = sp.GetRequiredService<BaseAddressAuthorizationMessageHandler>();
+    handler.InnerHandler = new HttpClientHandler();
+    return new BelriDexApiClient(new HttpClient(handler) { BaseAddress = new Uri(baseAddress) });
+});
 
 builder.Services.AddScoped<IAppDataService, AppDataService>();
 builder.Services.AddScoped<IInstructorService, InstructorService>();
