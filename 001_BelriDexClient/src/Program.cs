@@ -6,7 +6,6 @@ using BelriDex.Shared.ApiClient;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 using Microsoft.AspNetCore.Components.WebAssembly.Hosting;
-using Sotsera.Blazor.Toaster;
 
 var builder = WebAssemblyHostBuilder.CreateDefault(args);
 builder.RootComponents.Add<App>("#app");
@@ -21,26 +20,14 @@ builder.Services.AddScoped<IBelriDexApiClient>(sp =>
     return new BelriDexApiClient(new HttpClient(handler) { BaseAddress = new Uri(baseAddress) });
 });
 
-builder.Services.AddScoped<IAppDataService, AppDataService>();
-builder.Services.AddScoped<IInstructorService, InstructorService>();
-builder.Services.AddScoped<ICourseService, CourseService>();
-builder.Services.AddScoped<IEventService, EventService>();
-builder.Services.AddScoped<IShiftService, ShiftService>();
-builder.Services.AddScoped<IClubService, ClubService>();
-builder.Services.AddScoped<IInvoiceService, InvoiceService>();
-builder.Services.AddScoped<IReportService, ReportService>();
-builder.Services.AddScoped<ILinkService, LinkService>();
-builder.Services.AddScoped<IClipboardService, ClipboardService>();
-
-builder.Services.AddAutoMapper(cfg => { }, typeof(Program).Assembly);
-builder.Services.AddLocalization(options => options.ResourcesPath = "Resources");
-builder.Services.AddToaster();
+builder.Services.AddClientServices();
 
 builder.Services.AddOidcAuthentication(options =>
 {
     builder.Configuration.Bind("Oidc", options.ProviderOptions);
+    // The stand-in serves the sign-in on the app's own origin unless the settings name another.
+    options.ProviderOptions.Authority ??= baseAddress;
     options.ProviderOptions.ClientId = Constants.Identity.BelriDexClientId;
-    options.ProviderOptions.ResponseType = "code";
     options.ProviderOptions.DefaultScopes.Add(Constants.Identity.BelriDexScope);
     options.UserOptions.RoleClaim = "role";
 }).AddAccountClaimsPrincipalFactory<ArrayClaimsPrincipalFactory<RemoteUserAccount>>();

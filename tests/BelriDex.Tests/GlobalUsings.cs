@@ -1,0 +1,4 @@
+global using Bunit;
+global using Microsoft.AspNetCore.Components;
+global using Microsoft.Extensions.DependencyInjection;
+global using Xunit;
