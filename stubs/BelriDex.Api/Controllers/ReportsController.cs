@@ -9,7 +9,8 @@ using Microsoft.AspNetCore.Mvc;
 
 namespace BelriDex.Api.Controllers;
 
-/// <summary>The <c>/api/reports</c> routes. Ranges are [start, end) on the start time.</summary>
+/// <summary>The <c>/api/reports</c> routes. Ranges are on the start time, from start through the whole end day
+/// (the client passes dates, e.g. a season's last day).</summary>
 [Route("api/reports")]
 public class ReportsController : ApiControllerBase
 {
@@ -46,7 +47,7 @@ public class ReportsController : ApiControllerBase
             var lessons = Db.Events.Where(e => Db.IsLessonType(e.Type) && InRange(e.Start, start, end)).Select(Db.ToEventView).ToList();
             var courses = Db.Courses.Where(c => InRange(c.Start, start, end)).ToList();
             var first = start ?? lessons.Select(e => e.Start).Concat(courses.Select(c => c.Start)).DefaultIfEmpty(DateTime.Today).Min();
-            var last = end?.AddTicks(-1) ?? lessons.Select(e => e.Start).Concat(courses.Select(c => c.Start)).DefaultIfEmpty(DateTime.Today).Max();
+            var last = end ?? lessons.Select(e => e.Start).Concat(courses.Select(c => c.Start)).DefaultIfEmpty(DateTime.Today).Max();
             var reports = new List<MonthSumReport>();
             for (var month = new DateTime(first.Year, first.Month, 1); month <= last; month = month.AddMonths(1))
             {
@@ -100,7 +101,7 @@ public class ReportsController : ApiControllerBase
         lock (Db.Sync)
         {
             var ids = Db.Events.Where(e => InRange(e.Start, start, end)).Select(e => e.InstructorId)
-                .Concat(Db.SessionEvents(null, start, end).Where(e => InRange(e.Start, start, end)).Select(e => e.InstructorId))
+                .Concat(Db.SessionEvents(null, start, end?.Date.AddDays(1)).Where(e => InRange(e.Start, start, end)).Select(e => e.InstructorId))
                 .Concat(Db.Shifts.Where(s => InRange(s.Start, start, end)).Select(s => s.InstructorId))
                 .Distinct().Where(id => Db.FindUser(id) is not null).OrderBy(id => id);
             return Ok(ids.Select(id => SumOf(id, start, end)).ToList());
@@ -158,7 +159,7 @@ public class ReportsController : ApiControllerBase
     private InstructorSumReport SumOf(int instructorId, DateTime? start, DateTime? end)
     {
         var events = Db.Events.Where(e => e.InstructorId == instructorId && InRange(e.Start, start, end)).ToList();
-        var sessions = Db.SessionEvents(instructorId, start, end).Where(e => InRange(e.Start, start, end));
+        var sessions = Db.SessionEvents(instructorId, start, end?.Date.AddDays(1)).Where(e => InRange(e.Start, start, end));
         return new InstructorSumReport
         {
             InstructorId = instructorId,
@@ -180,5 +181,5 @@ public class ReportsController : ApiControllerBase
     };
 
     private static bool InRange(DateTime value, DateTime? start, DateTime? end) =>
-        (start is null || value >= start) && (end is null || value < end);
+        (start is null || value >= start) && (end is null || value < end.Value.Date.AddDays(1));
 }

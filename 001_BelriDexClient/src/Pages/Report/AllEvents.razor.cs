@@ -60,6 +60,7 @@ public partial class AllEvents : ComponentBase
     {
         _loading = true;
         await _confirmModalRef.Hide();
+        await EventService.DeleteEvent(_selectedModel!.Id);
         await RefreshDataAsync();
         _loading = false;
     }

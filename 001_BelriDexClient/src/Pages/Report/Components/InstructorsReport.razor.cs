@@ -15,7 +15,6 @@ public class InstructorsReport : ComponentBase
     private ChartJsConfig _barConfig = default!;
     private ChartJsConfig _pieConfigPayGrades = default!;
     private ChartJsConfig _pieConfigByPayGrade = default!;
-    private bool _rendered;
 
     [Parameter]
     public ICollection<InstructorSumReport> Reports { get; set; } = default!;
@@ -104,12 +103,15 @@ public class InstructorsReport : ComponentBase
 
     protected override void OnParametersSet()
     {
-        // Chart data is added only once, on the first parameter set where both Reports and
-        // Instructors are non-empty; later parameter changes never refresh the charts, and calling
-        // AddDatasets again would append duplicate datasets.
-        if (CanRender && !_rendered)
+        // Chart data is rebuilt on every parameter set, so the charts follow the chosen range; the
+        // old labels and datasets are dropped first so AddDatasets does not append duplicates.
+        foreach (var config in new[] { _barConfig, _pieConfigPayGrades, _pieConfigByPayGrade })
         {
-            _rendered = true;
+            config.Data.Labels = new List<string>();
+            config.Data.Datasets.Clear();
+        }
+        if (CanRender)
+        {
             // Every chart and table query orders by Total descending, so bar labels, each bar
             // dataset and the table rows line up by index; changing the order in one place but not
             // the others pairs values with the wrong instructor.

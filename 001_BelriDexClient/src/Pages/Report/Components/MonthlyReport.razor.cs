@@ -16,8 +16,6 @@ public class MonthlyReport : ComponentBase
   ChartJsConfig? _barConfigLessons;
   ChartJsConfig? _barConfigCourses;
 
-  bool _rendered = false;
-
   /// <summary>
   /// With no reports the table still renders (with a zero totals row) but the charts are skipped,
   /// as their configs would have no labels or datasets.
@@ -122,11 +120,11 @@ public class MonthlyReport : ComponentBase
 
   protected override void OnParametersSet()
   {
-    // The datasets are built once, from the first non-empty Reports; later parameter sets with new
-    // reports leave both charts unchanged, since datasets are only ever added.
-    if (CanRender && !_rendered)
+    // The datasets are rebuilt on every parameter set, so both charts follow the chosen range.
+    _barConfigLessons.Data.Datasets.Clear();
+    _barConfigCourses.Data.Datasets.Clear();
+    if (CanRender)
     {
-      _rendered = true;
 
       // "Y" is the year-month pattern of the current culture, so a label reads like the month name
       // plus year in whatever culture the client runs.
