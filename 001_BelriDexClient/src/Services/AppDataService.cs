@@ -167,13 +167,13 @@ namespace BelriDex.Client.Services
 
         public async Task<LessonPricingModel> CreateLessonPricingAsync(LessonPricingModel model)
         {
-            // Unlike the update DTO, this one sets no PayDuration.
             var create = new CreateLessonPricing
             {
                 Active = model.Active,
                 AdditionalCost = model.AdditionalCost,
                 BasePrice = model.BasePrice,
                 Duration = model.Duration,
+                PayDuration = model.PayDuration,
                 MaxPax = model.MaxPax,
                 MinPax = model.MinPax,
                 Name = model.Name,

@@ -45,6 +45,7 @@ public class Flag : ComponentBase
             LanguageType.Finnish => "fi fi-fi",
             LanguageType.English => "fi fi-gb",
             LanguageType.Swedish => "fi fi-se",
+            LanguageType.German => "fi fi-de",
             LanguageType.Estonian => "fi fi-ee",
             _ => null
         };

@@ -33,12 +33,16 @@ public class EventsController : ApiControllerBase
         }
     }
 
-    /// <summary>New event with its participants; price and pay are computed (see <see cref="Prepare"/>).</summary>
+    /// <summary>
+    /// New event with its participants; price and pay are computed (see <see cref="Prepare"/>). (guess) No
+    /// instructor (0, as the all-events grid's new row sends) means the caller.
+    /// </summary>
     [HttpPost]
     public IActionResult CreateEvent([FromBody] CreateEventModel request)
     {
         if (request is null) return Fail(400, "E_VALIDATION", "Varaus puuttuu");
         var model = Db.Copy<EventModel>(request);
+        if (model.InstructorId == 0) model.InstructorId = UserId;
         lock (Db.Sync)
         {
             var invalid = Prepare(model, 0);

@@ -17,13 +17,12 @@ public class ReportsController : ApiControllerBase
     /// <summary>
     /// Pay sums of one instructor: Lessons = lesson events, Courses = course sessions (and stored Course events),
     /// Other = other work incl. compensation, Shifts = number of shifts. (guess) No instructorId means the caller;
-    /// instructors may read only their own.
+    /// any signed-in user may read any instructor's, as the instructor page shows it (and the events with their pay) to all.
     /// </summary>
     [HttpGet("instructor-sum")]
     public IActionResult GetInstructorSumReport([FromQuery] int? instructorId, [FromQuery] DateTime? start, [FromQuery] DateTime? end)
     {
         var id = instructorId ?? UserId;
-        if (!IsAdmin && id != UserId) return Forbidden();
         lock (Db.Sync)
         {
             if (Db.FindUser(id) is null) return NotFoundError("InstructorModel", id);

@@ -127,7 +127,7 @@ public class SettingsController : ApiControllerBase
         if (!IsAdmin) return Forbidden();
         if (model is null) return Fail(400, "E_VALIDATION", "Hinnoittelu puuttuu");
         var pricing = Db.Copy<LessonPricingModel>(model);
-        // (guess) PayDuration is not sent on create: it defaults to the Duration.
+        // (guess) A PayDuration left at zero defaults to the Duration.
         if (pricing.PayDuration == 0) pricing.PayDuration = pricing.Duration;
         lock (Db.Sync)
         {

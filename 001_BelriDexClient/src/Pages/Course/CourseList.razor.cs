@@ -42,7 +42,7 @@ public class CourseList : ComponentBase
     [Inject] private NavigationManager NavigationManager { get; set; } = null!;
     [CascadingParameter] private Task<AuthenticationState>? AuthenticationStateTask { get; set; }
     
-    private TenantSettingModel? _tenantSetting { get; set; }
+    private TenantSettingModel? _tenantSetting { get; set; } = new();
 
     private bool _loading;
     private bool _isAdmin;

@@ -26,6 +26,9 @@ public class BlazoriseNavBar : ComponentBase
     [Inject]
     private NavigationManager Navigation { get; set; }
 
+    [CascadingParameter]
+    private Task<AuthenticationState> AuthenticationStateTask { get; set; }
+
     private bool _isMobile;
     /// <summary>
     /// Initialised so the first render, which can run before OnInitializedAsync finishes its await,
@@ -36,7 +39,16 @@ public class BlazoriseNavBar : ComponentBase
     protected override async Task OnInitializedAsync()
     {
         _isMobile = AppDataService.IsMobile();
-        _tenantSetting = await AppDataService.GetTenantSettingAsync(false);
+    }
+
+    /// <summary>
+    /// Runs again when the sign-in state changes, so the settings load once the user has signed in.
+    /// Anonymous pages have no access token: asking for the settings would send the visitor to sign in.
+    /// </summary>
+    protected override async Task OnParametersSetAsync()
+    {
+        if ((await AuthenticationStateTask).User.Identity?.IsAuthenticated == true)
+            _tenantSetting = await AppDataService.GetTenantSettingAsync(false);
     }
 
     /// <summary>

@@ -135,9 +135,9 @@ namespace BelriDex.Shared.Models.User
         public DateTime LastLogin { get; set; }
         public UserAccountType UserAccountType { get; set; }
         /// <summary>
-        /// Languages has no initializer here and may be null.
+        /// The instructor's languages; empty until loaded.
         /// </summary>
-        public List<LanguageType> Languages { get; set; }
+        public List<LanguageType> Languages { get; set; } = new();
         public string Group { get; set; }
     }
 

@@ -123,9 +123,9 @@ public class CourseWizardModal : ComponentBase
     private async Task ResetAsync()
     {
         _groupFilter = new() { "", "", "" };
-        // This needs _stepsRef, which is only captured once BuildWizard has rendered after
-        // initialization.
-        await _stepsRef.SelectStep("1");
+        // _stepsRef is only captured once BuildWizard has rendered after initialization; before
+        // that the wizard still starts at step "1".
+        if (_stepsRef != null) await _stepsRef.SelectStep("1");
     }
     /// <summary>
     /// Only the ids of checked extras are sent. The parent fields come from the support member

@@ -49,8 +49,7 @@ public class ApiKeyModal : ComponentBase
 
         // BaseUri ends with a slash, which is why the path is appended with none.
         _shiftsLink = $"{NavigationManager.BaseUri}api/Calendar/shifts?key={result.Key}";
-        // Built from the same key as the shifts link, but only the shifts link is shown in the
-        // dialog.
+        // Built from the same key as the shifts link; both links are shown in the dialog.
         _eventsLink = $"{NavigationManager.BaseUri}api/Calendar/events?key={result.Key}";
 
         _loading = false;
@@ -101,6 +100,9 @@ public class ApiKeyModal : ComponentBase
                     // Stays null until a key is generated, so the copy box has nothing to copy
                     // before the first click.
                     body.AddAttribute(13, "Text", _shiftsLink);
+                    body.CloseComponent();
+                    body.OpenComponent<BelriDex.Client.Shared.Components.CopyToClipboard.CopyToClipboard>(14);
+                    body.AddAttribute(15, "Text", _eventsLink);
                     body.CloseComponent();
                     body.CloseElement();
                     body.CloseElement();

@@ -30,15 +30,15 @@ public class DailyReport : ComponentBase
     private bool _loading = false;
 
     /// <summary>
-    /// Tenant settings and instructors load once. Events load only when the navigator reports a
-    /// date.
+    /// Tenant settings and instructors load once. Events load for today here (the navigator reports
+    /// only the dates the user picks) and then for each date the navigator reports.
     /// </summary>
     protected override async Task OnInitializedAsync()
     {
         _loading = true;
         _tenantSettings = await AppDataService.GetTenantSettingAsync(false);
         _instDict = await InstructorService.GetInstructorDict();
-        _loading = false;
+        await RefreshDataAsync(_date);
     }
 
     /// <summary>

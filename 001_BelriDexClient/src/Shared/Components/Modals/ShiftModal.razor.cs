@@ -38,6 +38,10 @@ public class ShiftModal : ComponentBase
     private Task<AuthenticationState> AuthenticationStateTask { get; set; } = default!;
     
     private EditShiftForm _form = new();
+    /// <summary>
+    /// The form's edit context, new with each form, so the footer's save button can validate it.
+    /// </summary>
+    private EditContext? _editContext;
     private bool _isAdmin = false;
     /// <summary>
     /// This is evaluated on every read, so each render picks the date input for the current device.
@@ -113,6 +117,7 @@ public class ShiftModal : ComponentBase
     public async Task OpenAsync(ShiftModel shiftModel)
     {
         _form = new EditShiftForm(shiftModel);
+        _editContext = new EditContext(_form);
         await _modal.Show();
     }
     
@@ -162,7 +167,7 @@ public class ShiftModal : ComponentBase
                 content.AddAttribute(14, "ChildContent", (RenderFragment)(body =>
                 {
                     body.OpenComponent<EditForm>(15);
-                    body.AddAttribute(16, "Model", _form);
+                    body.AddAttribute(16, "EditContext", _editContext ??= new EditContext(_form));
                     body.AddAttribute(17, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, SubmitAsync));
                     body.AddAttribute(18, "ChildContent", (RenderFragment<EditContext>)(context => form =>
                     {
@@ -365,7 +370,8 @@ public class ShiftModal : ComponentBase
 
                     footer.OpenComponent<Button>(159);
                     footer.AddAttribute(160, "Color", Color.Primary);
-                    footer.AddAttribute(161, "Clicked", EventCallback.Factory.Create<MouseEventArgs>(this, SubmitAsync));
+                    // The button is outside the EditForm, so it runs the form's rules itself before saving.
+                    footer.AddAttribute(161, "Clicked", EventCallback.Factory.Create<MouseEventArgs>(this, () => _editContext!.Validate() ? SubmitAsync() : Task.CompletedTask));
                     // The button is disabled while a request is running, so repeated clicks cannot
                     // send duplicate add or update calls.
                     footer.AddAttribute(162, "Loading", _loading);
@@ -463,10 +469,10 @@ public class ShiftModal : ComponentBase
             // At this point _start and _end are still null, so Start and End briefly sit at
             // midnight until the time setters run.
             Date = shift.Start.Date;
-            // Times are kept as 24-hour "HH:mm" strings, such as "14:05", which ParseTimeSpan
-            // reads back with ':' as the separator.
-            StartTime = shift.Start.ToString("HH:mm");
-            EndTime = shift.End.ToString("HH:mm");
+            // Times are kept as 24-hour "HH:mm" strings, such as "14:05" (invariant, as the time
+            // input needs), which ParseTimeSpan reads back with ':' as the separator.
+            StartTime = shift.Start.ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture);
+            EndTime = shift.End.ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture);
             IsPlanned = shift.IsPlanned;
         }
 

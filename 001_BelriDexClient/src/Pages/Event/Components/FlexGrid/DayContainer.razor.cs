@@ -5,6 +5,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using System;
 using System.Linq;
+using static System.FormattableString;
 
 namespace BelriDex.Client.Pages.Event.Components.FlexGrid
 {
@@ -67,7 +68,7 @@ namespace BelriDex.Client.Pages.Event.Components.FlexGrid
             {
                 var styleBuilder = new BlazorComponentUtilities.StyleBuilder();
 
-                styleBuilder.AddStyle("width", $"{DayContainerWidth}%");
+                styleBuilder.AddStyle("width", Invariant($"{DayContainerWidth}%"));
                 return styleBuilder.Build();
             }
         }
@@ -80,7 +81,7 @@ namespace BelriDex.Client.Pages.Event.Components.FlexGrid
 
                 styleBuilder.AddStyle("top", $"{ViewModel.HeaderOffSet}px");
                 styleBuilder.AddStyle("height", $"{ViewModel.EventLaneHeight * ViewModel.Instructors.Count}px");
-                styleBuilder.AddStyle("width", $"{DayContainerWidth}%");
+                styleBuilder.AddStyle("width", Invariant($"{DayContainerWidth}%"));
                 styleBuilder.AddStyle("background-color", $"rgba(0,0,0,0.2)");
                 return styleBuilder.Build();
             }
@@ -94,8 +95,8 @@ namespace BelriDex.Client.Pages.Event.Components.FlexGrid
             // A lane is the instructor's index in InstructorIds times the lane height; the extra
             // pixel leaves a gap between lanes.
             styleBuilder.AddStyle("top", $"{((ViewModel.InstructorIds.IndexOf(shift.InstructorId) * ViewModel.EventLaneHeight) + 1)}px");
-            styleBuilder.AddStyle("left", $"{TimeToPosition(shift.Start, false)}%");
-            styleBuilder.AddStyle("width", $"{MinutesToWidth(shift.End.Subtract(shift.Start).TotalMinutes, false)}%");
+            styleBuilder.AddStyle("left", Invariant($"{TimeToPosition(shift.Start, false)}%"));
+            styleBuilder.AddStyle("width", Invariant($"{MinutesToWidth(shift.End.Subtract(shift.Start).TotalMinutes, false)}%"));
             styleBuilder.AddStyle("height", $"{ViewModel.EventLaneHeight - 1}px");
             styleBuilder.AddStyle("background-color", $"rgba(255,255,255,0.8)");
             return styleBuilder.Build();
@@ -110,8 +111,8 @@ namespace BelriDex.Client.Pages.Event.Components.FlexGrid
             styleBuilder.AddStyle("top", $"{((ViewModel.InstructorIds.IndexOf(ev.InstructorId) * ViewModel.EventLaneHeight) + ViewModel.HeaderOffSet + 2)}px");
             // The 0.1% inset on each side, with 0.2% off the width, keeps adjacent bookings
             // visually apart.
-            styleBuilder.AddStyle("left", $"{TimeToPosition(ev.Start, true) + 0.1}%");
-            styleBuilder.AddStyle("width", $"{MinutesToWidth(ev.End.Subtract(ev.Start).TotalMinutes, true) - 0.2}%");
+            styleBuilder.AddStyle("left", Invariant($"{TimeToPosition(ev.Start, true) + 0.1}%"));
+            styleBuilder.AddStyle("width", Invariant($"{MinutesToWidth(ev.End.Subtract(ev.Start).TotalMinutes, true) - 0.2}%"));
             styleBuilder.AddStyle("height", $"{ViewModel.EventLaneHeight - 2}px");
             styleBuilder.AddStyle("overflow", "hidden");
             styleBuilder.AddStyle("position", $"absolute");

@@ -1,0 +1,264 @@
+using AngleSharp.Dom;
+using BelriDex.Client.Pages.Instructors;
+using BelriDex.Client.Pages.Instructors.Components;
+using BelriDex.Shared.Enums;
+using BelriDex.Shared.Models.Event;
+using BelriDex.Shared.Models.Settings;
+using BelriDex.Shared.Models.Shift;
+using BelriDex.Shared.Models.User;
+
+namespace BelriDex.Tests.Jobs;
+
+/// <summary>Instructor and user jobs C1-C11: the list, the instructor page and its parts, the events page.</summary>
+public class InstructorTests : JobTest
+{
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+
+    private int IdOf(string name) => Api.GetInstructorsAsync().Result.Single(i => i.Name == name).Id;
+
+    private static IElement Button<T>(IRenderedComponent<T> cut, string text, string scope = "") where T : IComponent =>
+        cut.FindAll(scope + " button").First(b => b.TextContent.Trim() == text);
+
+    /// <summary>Types into a text box: the library's boxes listen to input, the framework's to change.</summary>
+    private static void Type(IElement input, string text)
+    {
+        if (input.HasAttribute("blazor:oninput")) input.Input(text);
+        else input.Change(text);
+    }
+
+    private IRenderedComponent<InstructorPage> RenderPage(int id)
+    {
+        var cut = Render<InstructorPage>(p => p.Add(x => x.Id, id));
+        cut.WaitForAssertion(() => Assert.Contains("Yhteensä", cut.Markup), Wait);
+        cut.WaitForAssertion(() => Assert.DoesNotContain("Ladataan", cut.Markup), Wait);
+        return cut;
+    }
+
+    [Fact]
+    public void C1_list_shows_active_instructors_and_other_users_to_administrators()
+    {
+        SignIn(Admin);
+        var olli = Api.GetInstructorsAsync().Result.Single(i => i.Name == "Olli Opettaja");
+        Api.UpdateInstructorAsync(olli.Id, new UpdateInstructorRequest { Name = olli.Name, ShortName = olli.ShortName, Active = false }).Wait();
+        var cut = Render<InstructorList>();
+        cut.WaitForAssertion(() => Assert.Contains("Aino Hallinto", cut.Find("table").TextContent), Wait);
+        Assert.Contains("Muut käyttäjät", cut.Markup);
+        Assert.DoesNotContain("Olli Opettaja", cut.Markup);
+        cut.Find(".card input[type=checkbox]").Change(false);
+        Assert.Equal($"/instructors/{olli.Id}", cut.FindAll("a").First(a => a.TextContent == "Olli Opettaja").GetAttribute("href"));
+
+        SignIn(Instructor);
+        var own = Render<InstructorList>();
+        own.WaitForAssertion(() => Assert.Contains("Aino Hallinto", own.Markup), Wait);
+        Assert.DoesNotContain("Muut käyttäjät", own.Markup);
+    }
+
+    [Fact]
+    public void C2_administrator_adds_an_instructor_and_lands_on_the_new_page()
+    {
+        SignIn(Admin);
+        var cut = Render<InstructorList>();
+        cut.WaitForAssertion(() => Assert.Contains("Aino Hallinto", cut.Markup), Wait);
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "Lisää").Click();
+        var inputs = cut.FindAll(".modal.show input");
+        Type(inputs[0], "uusi.ope@koulu.example");
+        Type(inputs[1], "Uusi Opettaja");
+        Type(inputs[2], "Uusi");
+        Button(cut, "Tallenna", ".modal.show").Click();
+        var nav = Services.GetRequiredService<NavigationManager>();
+        cut.WaitForAssertion(() => Assert.EndsWith($"/instructors/{IdOf("Uusi Opettaja")}", nav.Uri), Wait);
+        Assert.Equal("uusi.ope@koulu.example", Api.GetInstructorAsync(IdOf("Uusi Opettaja")).Result.Email);
+    }
+
+    [Fact]
+    public void C3_administrator_adds_a_basic_user_and_changes_its_name_and_password()
+    {
+        SignIn(Admin);
+        var cut = Render<InstructorList>();
+        cut.WaitForAssertion(() => Assert.Contains("Aino Hallinto", cut.Markup), Wait);
+        cut.FindAll("button").Last(b => b.TextContent.Trim() == "Lisää").Click();
+        var inputs = cut.FindAll(".modal.show input");
+        Type(inputs[0], "kassa");
+        Type(inputs[1], "Kassa Henkilö");
+        Type(inputs[2], "lyhyt");
+        Type(inputs[3], "lyhyt");
+        Button(cut, "Tallenna", ".modal.show").Click();
+        Assert.NotEmpty(cut.FindAll(".modal.show .is-invalid"));
+        Assert.Empty(Api.GetBasicUsersAsync().Result);
+
+        Type(cut.FindAll(".modal.show input")[2], "KassaSalasana1");
+        Type(cut.FindAll(".modal.show input")[3], "KassaSalasana1");
+        Button(cut, "Tallenna", ".modal.show").Click();
+        cut.WaitForAssertion(() => Assert.Contains("Kassa Henkilö", cut.Find(".card:last-child table").TextContent), Wait);
+
+        cut.FindAll("a").First(a => a.TextContent == "Kassa Henkilö").Click();
+        Type(cut.FindAll(".modal.show input")[0], "Kassa Muutettu");
+        cut.FindAll(".modal.show input[type=checkbox]")[1].Change(true);
+        Type(cut.FindAll(".modal.show input")[3], "UusiSalasana2");
+        Type(cut.FindAll(".modal.show input")[4], "UusiSalasana2");
+        Button(cut, "Tallenna", ".modal.show").Click();
+        cut.WaitForAssertion(() => Assert.Contains("Kassa Muutettu", cut.Find(".card:last-child table").TextContent), Wait);
+        Assert.NotNull(GetTokens("kassa", "UusiSalasana2").Result["access_token"]);
+    }
+
+    [Fact]
+    public void C4_instructor_edits_own_profile_and_languages()
+    {
+        SignIn(Instructor);
+        var cut = RenderPage(UserId);
+        cut.Find(".card-header button .fa-edit").ParentElement!.Click();
+        cut.FindAll("input.form-control")[2].Change("040 123 4567");
+        cut.FindAll(".form-group input[type=checkbox]").First(c => c.ParentElement!.InnerHtml.Contains("fi-de")).Change(true);
+        cut.Find("form").Submit();
+        cut.WaitForAssertion(() => Assert.Contains("fi-de", cut.Find(".card").InnerHtml), Wait);
+        var saved = Api.GetInstructorAsync(UserId).Result;
+        Assert.Equal("040 123 4567", saved.Phone);
+        Assert.Contains(LanguageType.German, saved.Languages);
+    }
+
+    [Fact]
+    public void C5_administrator_changes_a_password_that_then_signs_in()
+    {
+        SignIn(Admin);
+        var cut = RenderPage(IdOf("Olli Opettaja"));
+        Button(cut, "Vaihda salasana").Click();
+        Type(cut.FindAll(".modal.show input")[1], "VaihdettuSala1");
+        Type(cut.FindAll(".modal.show input")[2], "VaihdettuSala1");
+        Button(cut, "Tallenna", ".modal.show").Click();
+        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".modal.show")), Wait);
+        Assert.NotNull(GetTokens("opettaja", "VaihdettuSala1").Result["access_token"]);
+    }
+
+    [Fact]
+    public void C6_instructor_creates_ical_links_that_open_as_calendars()
+    {
+        SignIn(Instructor);
+        Api.AddShiftAsync(new CreateShiftRequest { Start = DateTime.Today.AddDays(1).AddHours(9), End = DateTime.Today.AddDays(1).AddHours(15) }).Wait();
+        var cut = RenderPage(UserId);
+        Button(cut, "iCal").Click();
+        Button(cut, "Luo linkki", ".modal.show").Click();
+        cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll(".modal.show input").Count), Wait);
+        var links = cut.FindAll(".modal.show input").Select(i => i.GetAttribute("value")).ToList();
+        Assert.Contains("/api/Calendar/shifts?key=", links[0]);
+        Assert.Contains("/api/Calendar/events?key=", links[1]);
+        var http = Server.CreateClient();
+        var shifts = http.GetStringAsync(new Uri(links[0]).PathAndQuery).Result;
+        Assert.StartsWith("BEGIN:VCALENDAR", shifts);
+        Assert.Contains("BEGIN:VEVENT", shifts);
+        Assert.StartsWith("BEGIN:VCALENDAR", http.GetStringAsync(new Uri(links[1]).PathAndQuery).Result);
+    }
+
+    [Fact]
+    public void C7_administrator_sets_a_new_pay_grade_shown_as_current()
+    {
+        SignIn(Admin);
+        Api.CreatePayGradeAsync(new PayGradeModel { Name = "Kokenut", PayPerHour = 20, Active = true }).Wait();
+        var cut = RenderPage(IdOf("Olli Opettaja"));
+        Button(cut, "Vaihda").Click();
+        cut.Find(".modal.show input[type=date]").Change(DateTime.Today.ToString("yyyy-MM-dd"));
+        var select = cut.Find(".modal.show select");
+        select.Change(select.QuerySelectorAll("option").Single(o => o.TextContent == "Kokenut").GetAttribute("value"));
+        Button(cut, "Tallenna", ".modal.show").Click();
+        cut.WaitForAssertion(() => Assert.Contains($"{DateTime.Today:dd.MM.yyyy}Kokenut", cut.Find(".card").TextContent), Wait);
+    }
+
+    [Fact]
+    public void C8_administrator_sets_a_skill_level_and_comment()
+    {
+        SignIn(Admin);
+        var id = IdOf("Olli Opettaja");
+        var cut = RenderPage(id);
+        var card = () => cut.FindAll(".card").First(c => c.TextContent.Contains("Opetustasot"));
+        card().QuerySelector("button")!.Click();
+        cut.FindAll("select")[2].Change(SkillLevelType.Intermediate.ToString());
+        cut.FindAll("li input")[2].Change("Telemark-kurssi käyty");
+        cut.FindAll("form")[1].Submit();
+        cut.WaitForAssertion(() => Assert.Contains("Telemark-kurssi käyty", card().TextContent), Wait);
+        var telemark = Api.GetInstructorSkillsAsync(id).Result.Single(s => s.Discipline == DisciplineType.Telemark);
+        Assert.Equal((SkillLevelType.Intermediate, "Telemark-kurssi käyty"), (telemark.Level, telemark.Comment));
+    }
+
+    [Fact]
+    public void C9_page_lists_upcoming_shifts_and_past_ones_on_request()
+    {
+        SignIn(Instructor);
+        Api.AddShiftAsync(new CreateShiftRequest { Start = DateTime.Today.AddDays(-2).AddHours(9), End = DateTime.Today.AddDays(-2).AddHours(15) }).Wait();
+        Api.AddShiftAsync(new CreateShiftRequest { Start = DateTime.Today.AddDays(2).AddHours(10), End = DateTime.Today.AddDays(2).AddHours(16) }).Wait();
+        var cut = RenderPage(UserId);
+        var card = cut.FindAll(".card").First(c => c.TextContent.Contains("Vuorot:"));
+        Assert.Contains("Vuorot: 2", card.TextContent);
+        Assert.Contains($"{DateTime.Today.AddDays(2):dd.MM.yyyy}", card.TextContent);
+        Assert.DoesNotContain($"{DateTime.Today.AddDays(-2):dd.MM.yyyy}", card.TextContent);
+        cut.FindAll(".card").First(c => c.TextContent.Contains("Vuorot:")).QuerySelector("input[type=checkbox]")!.Change(true);
+        Assert.Contains($"{DateTime.Today.AddDays(-2):dd.MM.yyyy}", cut.FindAll(".card").First(c => c.TextContent.Contains("Vuorot:")).TextContent);
+    }
+
+    [Fact]
+    public void C10_administrator_adds_other_work_counted_in_the_earnings()
+    {
+        SignIn(Admin);
+        var id = IdOf("Olli Opettaja");
+        var cut = RenderPage(id);
+        Button(cut, "Korvaus").Click();
+        cut.Find(".modal.show input[type=number]").Change("40");
+        Type(cut.Find(".modal.show input[type=text]"), "Lumitöitä");
+        Button(cut, "Tallenna", ".modal.show").Click();
+        cut.WaitForAssertion(() => Assert.Contains("Muut:40,00 €", cut.FindAll(".card").First(c => c.TextContent.Contains("Yhteensä")).TextContent.Replace("\n", "").Replace(" ", "")), Wait);
+        var saved = Api.GetEventsAsync(id, true, DateTime.Today, DateTime.Today.AddDays(2)).Result.Single();
+        Assert.True(saved.HideFromCalendar);
+        Assert.Equal(40, saved.Pay);
+    }
+
+    [Fact]
+    public void C11_events_page_totals_follow_an_edited_pay()
+    {
+        SignIn(Admin);
+        var id = IdOf("Olli Opettaja");
+        var start = DateTime.Today.AddHours(-20);
+        Api.CreateEventAsync(new CreateEventModel { InstructorId = id, Type = EventType.Other, Start = start, End = start.AddHours(1),
+            Pay = 40, Description = "Lumitöitä", HideFromCalendar = true, Discipline = DisciplineType.MC }).Wait();
+        var cut = Render<InstructorEvents>(p => p.Add(x => x.Id, id));
+        cut.WaitForAssertion(() => Assert.Contains("Korvaukset: 40", cut.Markup), Wait);
+        cut.FindAll("a").First(a => a.TextContent == "Lumitöitä").Click();
+        cut.Find(".modal.show input[type=number]").Change("75");
+        Button(cut, "Tallenna", ".modal.show").Click();
+        cut.WaitForAssertion(() => Assert.Contains("Korvaukset: 75", cut.Markup), Wait);
+    }
+
+    [Fact]
+    public void Only_administrators_and_the_instructor_may_edit_a_profile()
+    {
+        SignIn(Instructor);
+        var other = RenderPage(IdOf("Aino Hallinto"));
+        Assert.Empty(other.FindAll(".card-header .fa-edit"));
+        Assert.DoesNotContain("iCal", other.Markup);
+        Assert.Single(RenderPage(UserId).FindAll(".card-header .fa-edit").Where(e => e.Closest(".card")!.TextContent.Contains("Email")));
+    }
+
+    [Theory]
+    [InlineData(0, false, "Lyhyt1", "Lyhyt1", false)]
+    [InlineData(0, false, "isojaeiole1", "isojaeiole1", false)]
+    [InlineData(0, false, "PIENIAEIOLE1", "PIENIAEIOLE1", false)]
+    [InlineData(0, false, "KelpoSalasana", "KelpoSalasanaa", false)]
+    [InlineData(0, false, "KelpoSalasana", "KelpoSalasana", true)]
+    [InlineData(5, false, "", "", true)]
+    [InlineData(5, true, "", "", false)]
+    public void Basic_user_password_needs_ten_characters_with_upper_and_lower_case_when_set(int id, bool change, string password, string again, bool valid)
+    {
+        var form = new OtherUserForm { Id = id, UserName = "kassa", Name = "Kassa", ChangePassword = change, Password = password, PasswordAgain = again };
+        Assert.Equal(valid, new OtherUserFormValidator().Validate(form).IsValid);
+    }
+
+    [Fact]
+    public void Pay_grade_in_effect_is_the_period_covering_now()
+    {
+        var model = new InstructorModel { PayGrades = new List<InstructorPayGradeModel>
+        {
+            new() { Start = DateTime.Now.AddYears(-1), End = DateTime.Now.AddDays(-1), PayGrade = new PayGradeModel { Name = "Vanha" } },
+            new() { Start = DateTime.Now.AddDays(-1), PayGrade = new PayGradeModel { Name = "Nykyinen" } },
+        } };
+        Assert.Equal("Nykyinen", model.CurrentPayGrade.PayGrade.Name);
+        model.PayGrades.RemoveAt(1);
+        Assert.Null(model.CurrentPayGrade);
+    }
+}

@@ -1,0 +1,174 @@
+using AngleSharp.Dom;
+using BelriDex.Client.Pages.Shift;
+using BelriDex.Client.Pages.ShiftPlan;
+using BelriDex.Shared.ApiClient;
+using BelriDex.Shared.Models.Shift;
+using BelriDex.Shared.Models.ShiftPlan;
+using Sotsera.Blazor.Toaster;
+
+namespace BelriDex.Tests.Jobs;
+
+/// <summary>Shift jobs B1-B3 and B5: the shift list, the shift modal, the season planner and the confirm page.</summary>
+public class ShiftTests : JobTest
+{
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+    private BelriDexApiClient _admin;
+
+    /// <summary>The administrator's API client, for setting up shifts, plans and wishes.</summary>
+    private BelriDexApiClient AdminApi => _admin ??= new BelriDexApiClient(Server.CreateClient())
+    { BearerToken = (string)GetTokens(Admin.User, Admin.Password).GetAwaiter().GetResult()["access_token"] };
+
+    private int IdOf(string name) => AdminApi.GetInstructorsAsync().Result.Single(i => i.Name == name).Id;
+
+    private ShiftModel AddShift(string name, DateTime start, bool planned = false) => AdminApi.AddShiftAsync(
+        new CreateShiftRequest { InstructorId = IdOf(name), Start = start, End = start.AddHours(6), IsPlanned = planned }).Result;
+
+    private ICollection<ShiftModel> ShiftsOn(DateTime day) => AdminApi.GetShiftsAsync(null, null, day, day.AddDays(1)).Result;
+
+    private static IElement Button<T>(IRenderedComponent<T> cut, string text, string scope = "") where T : IComponent =>
+        cut.FindAll(scope + " button").First(b => b.TextContent.Trim() == text);
+
+    /// <summary>The text of the day lists, without the modal's options.</summary>
+    private static string ListText(IRenderedComponent<ShiftList> cut) => string.Concat(cut.FindAll(".list-group").Select(g => g.TextContent));
+
+    /// <summary>Clicks the modal's save and waits until the modal has closed.</summary>
+    private static void Save(IRenderedComponent<ShiftList> cut)
+    {
+        Button(cut, "Tallenna", ".modal").Click();
+        cut.WaitForAssertion(() => Assert.DoesNotContain("show", cut.Find(".modal").ClassList), Wait);
+    }
+
+    /// <summary>Renders the list and waits for the text and for the page's last render after loading.</summary>
+    private IRenderedComponent<ShiftList> RenderList(string waitFor)
+    {
+        var cut = Render<ShiftList>();
+        cut.WaitForAssertion(() => Assert.Contains(waitFor, ListText(cut)), Wait);
+        cut.WaitForState(() => cut.RenderCount >= 3, Wait);
+        return cut;
+    }
+
+    [Fact]
+    public void B1_shift_list_shows_a_days_shifts_and_a_week_by_day()
+    {
+        AddShift("Olli Opettaja", DateTime.Today.AddHours(9), planned: true);
+        AddShift("Aino Hallinto", DateTime.Today.AddDays(3).AddHours(12));
+        SignIn(Instructor);
+        var cut = RenderList("Olli Opettaja");
+        Assert.Contains("09.00", ListText(cut));
+        Assert.Contains("15.00", ListText(cut));
+        Assert.Single(cut.FindAll(".list-group .fa-star"));
+        Assert.DoesNotContain("Aino Hallinto", ListText(cut));
+
+        cut.Find("input[value='7']").Change("7");
+        cut.WaitForAssertion(() => Assert.Equal(7, cut.FindAll(".list-group").Count), Wait);
+        Assert.Contains("Aino Hallinto", cut.FindAll(".list-group")[3].TextContent);
+        Assert.Equal(5, cut.FindAll(".list-group-item").Count(i => i.TextContent.Trim() == "Ei vuoroja"));
+    }
+
+    [Fact]
+    public void B2_administrator_adds_edits_and_deletes_a_shift_in_the_modal()
+    {
+        SignIn(Admin);
+        var cut = RenderList("Ei vuoroja");
+        Button(cut, "Lisää").Click();
+        cut.Find(".modal select").Change(IdOf("Olli Opettaja").ToString());
+        cut.FindAll(".modal input[type=time]")[1].Change("08:00");
+        Button(cut, "Tallenna", ".modal").Click();
+        Assert.Contains("Vuoron on päätyttävä alkamisensa jälkeen", cut.Find(".modal").TextContent);
+        Assert.Empty(ShiftsOn(DateTime.Today));
+
+        cut.FindAll(".modal input[type=time]")[1].Change("16:00");
+        Save(cut);
+        Assert.Equal(DateTime.Today.AddHours(16), ShiftsOn(DateTime.Today).Single().End);
+
+        Button(cut, "Olli Opettaja").Click();
+        cut.FindAll(".modal input[type=time]")[1].Change("18:30");
+        Save(cut);
+        Assert.Contains("18.30", ListText(cut));
+        Assert.Equal(DateTime.Today.AddHours(18.5), ShiftsOn(DateTime.Today).Single().End);
+
+        Button(cut, "Olli Opettaja").Click();
+        Button(cut, "Poista", ".modal").Click();
+        Button(cut, "Kyllä", ".modal").Click();
+        cut.WaitForAssertion(() => Assert.DoesNotContain("show", cut.Find(".modal").ClassList), Wait);
+        Assert.Contains("Ei vuoroja", ListText(cut));
+        Assert.Empty(ShiftsOn(DateTime.Today));
+    }
+
+    [Fact]
+    public void Instructor_may_edit_only_own_shifts_when_the_setting_allows()
+    {
+        var setting = AdminApi.GetTenantSettingAsync().Result;
+        setting.InstructorsCanEditShifts = true;
+        AdminApi.UpdateTenantSettingAsync(setting).Wait();
+        AddShift("Olli Opettaja", DateTime.Today.AddHours(8));
+        AddShift("Aino Hallinto", DateTime.Today.AddHours(9));
+        SignIn(Instructor);
+        var cut = RenderList("Aino Hallinto");
+        Assert.Contains(cut.FindAll(".list-group button"), b => b.TextContent.Trim() == "Olli Opettaja");
+        Assert.DoesNotContain(cut.FindAll(".list-group button"), b => b.TextContent.Trim() == "Aino Hallinto");
+        Assert.Contains(cut.FindAll(".list-group button"), b => b.TextContent.Contains("Lisää"));
+    }
+
+    [Fact]
+    public void Overlapping_shift_shows_the_localized_conflict_and_keeps_the_modal_open()
+    {
+        AddShift("Olli Opettaja", DateTime.Today.AddHours(9));
+        SignIn(Admin);
+        var cut = RenderList("Olli Opettaja");
+        Button(cut, "Lisää").Click();
+        cut.Find(".modal select").Change(IdOf("Olli Opettaja").ToString());
+        Button(cut, "Tallenna", ".modal").Click();
+        var toaster = Services.GetRequiredService<IToaster>();
+        cut.WaitForAssertion(() => Assert.Contains(toaster.Toasts, t => t.Type == ToastType.Error
+            && t.Message.Contains("Ohjaajalla on vuoro samaan aikaan.")), Wait);
+        Assert.Contains("show", cut.Find(".modal").ClassList);
+        Assert.Single(ShiftsOn(DateTime.Today));
+    }
+
+    [Fact]
+    public void B3_planner_saves_picked_days_with_capacity_and_comment()
+    {
+        SignIn(Admin);
+        var season = AdminApi.GetSeasonsAsync().Result.Single(s => s.IsCurrent);
+        var cut = Render<Planner>();
+        void Loaded() => cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".loading-overlay")), Wait);
+        Loaded();
+        cut.FindAll(".multi-calendar table")[0].QuerySelectorAll("button")[4].Click();
+        cut.FindAll(".multi-calendar table")[0].QuerySelectorAll("button")[5].Click();
+        cut.FindAll("input[type=number]")[0].Change("3");
+        cut.FindAll("input[placeholder=Kommentti]")[0].Change("Avajaiset");
+        cut.Find("form").Submit();
+        Loaded();
+        Assert.Equal(2, AdminApi.GetShiftPlansAsync(season.Id).Result.Count);
+        var first = AdminApi.GetShiftPlansAsync(season.Id).Result.First();
+        Assert.Equal((season.Start.Date.AddDays(4), 3, "Avajaiset"), (first.Date, first.Capacity, first.Comment));
+
+        cut.FindAll(".multi-calendar table")[0].QuerySelectorAll("button")[4].Click();
+        Assert.Contains("deleted-overlay", cut.Markup);
+        cut.Find("form").Submit();
+        Loaded();
+        Assert.Equal(season.Start.Date.AddDays(5), AdminApi.GetShiftPlansAsync(season.Id).Result.Single().Date);
+    }
+
+    [Fact]
+    public void B5_confirm_page_creates_shifts_for_the_picked_wishes_and_shows_the_count()
+    {
+        var season = AdminApi.GetSeasonsAsync().Result.Single(s => s.IsCurrent);
+        var day = DateTime.Today.AddDays(2);
+        var plan = AdminApi.UpdateSeasonPlansAsync(new UpdateShiftPlansRequest
+        {
+            SeasonId = season.Id,
+            ShiftPlans = new() { new ShiftPlanModel { Date = day, ShiftConfigId = AdminApi.GetShiftConfigsAsync().Result.First().Id, Capacity = 1 } },
+        }).Result.Single();
+        AdminApi.UpdateInstructorWishesAsync(new ShiftWishRequest { SeasonId = season.Id, InstructorId = IdOf("Olli Opettaja"), ShiftPlanIds = new() { plan.Id } }).Wait();
+        SignIn(Admin);
+        var cut = Render<Confirm>();
+        cut.WaitForAssertion(() => Assert.Contains("Olli Opettaja", cut.Markup), Wait);
+        cut.Find("table input[type=checkbox]").Change(true);
+        Button(cut, "Vahvista vuorot").Click();
+        cut.WaitForAssertion(() => Assert.Contains("Luotiin 1 vuoroa.", cut.Markup), Wait);
+        var shift = ShiftsOn(day).Single();
+        Assert.Equal((IdOf("Olli Opettaja"), day.AddHours(9), true), (shift.InstructorId, shift.Start, shift.IsPlanned));
+    }
+}
