@@ -156,7 +156,9 @@ public class ReportTests : JobTest
         var inputs = cut.FindAll(".modal input");
         inputs[0].Change(Today.AddDays(2).AddHours(10).ToString("yyyy-MM-ddTHH:mm"));
         cut.FindAll(".modal input")[1].Change(Today.AddDays(2).AddHours(11).ToString("yyyy-MM-ddTHH:mm"));
+        File.WriteAllText("/tmp/pw14/f5a.html", cut.Markup);
         Button(cut, "Tallenna").Click();
+        Thread.Sleep(3000); File.WriteAllText("/tmp/pw14/f5b.html", cut.Markup);
         cut.WaitForAssertion(() => Assert.Contains(Today.AddDays(2).AddHours(11).ToString("g"), cut.Markup), Wait);
         Assert.Single(Api.GetEventsAsync(null, true, Today.AddDays(2), Today.AddDays(3)).Result, e => e.InstructorId == UserId);
 

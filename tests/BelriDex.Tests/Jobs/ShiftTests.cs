@@ -82,6 +82,7 @@ public class ShiftTests : JobTest
         Assert.Equal(DateTime.Today.AddHours(16), ShiftsOn(DateTime.Today).Single().End);
 
         Button(cut, "Olli Opettaja").Click();
+        Assert.Equal("10:00", cut.FindAll(".modal input[type=time]")[0].GetAttribute("value"));
         cut.FindAll(".modal input[type=time]")[1].Change("18:30");
         Save(cut);
         Assert.Contains("18.30", ListText(cut));

@@ -230,6 +230,11 @@ public class CourseList : ComponentBase
             builder.AddAttribute(3, "To", "/course/invoices");
             builder.AddAttribute(4, "ChildContent", (RenderFragment)(link => link.AddContent(5, "Laskut")));
             builder.CloseComponent();
+            builder.AddContent(10, " | ");
+            builder.OpenComponent<Link>(11);
+            builder.AddAttribute(12, "To", "/course/payments");
+            builder.AddAttribute(13, "ChildContent", (RenderFragment)(link => link.AddContent(14, "Maksut")));
+            builder.CloseComponent();
             builder.CloseElement();
         }
         else
