@@ -38,14 +38,14 @@ public class InstructorTests : JobTest
     public void C1_list_shows_active_instructors_and_other_users_to_administrators()
     {
         SignIn(Admin);
-        var olli = Api.GetInstructorsAsync().Result.Single(i => i.Name == "Olli Opettaja");
-        Api.UpdateInstructorAsync(olli.Id, new UpdateInstructorRequest { Name = olli.Name, ShortName = olli.ShortName, Active = false }).Wait();
+        var olli = Api.CreateInstructorAsync(new CreateInstructorRequest { Email = "olli@koulu.example", Name = "Olli Opettaja", Roles = { "Instructor" } }).Result;
+        Api.UpdateInstructorAsync(olli.Id, new UpdateInstructorRequest { Name = olli.Name, Active = false }).Wait();
         var cut = Render<InstructorList>();
         cut.WaitForAssertion(() => Assert.Contains("Aino Hallinto", cut.Find("table").TextContent), Wait);
         Assert.Contains("Muut käyttäjät", cut.Markup);
-        Assert.DoesNotContain("Olli Opettaja", cut.Markup);
+        Assert.Single(cut.FindAll("a").Where(a => a.TextContent == "Olli Opettaja"));
         cut.Find(".card input[type=checkbox]").Change(false);
-        Assert.Equal($"/instructors/{olli.Id}", cut.FindAll("a").First(a => a.TextContent == "Olli Opettaja").GetAttribute("href"));
+        Assert.Equal($"/instructors/{olli.Id}", cut.FindAll("a").Last(a => a.TextContent == "Olli Opettaja").GetAttribute("href"));
 
         SignIn(Instructor);
         var own = Render<InstructorList>();

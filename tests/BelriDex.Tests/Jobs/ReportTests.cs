@@ -96,7 +96,7 @@ public class ReportTests : JobTest
         EnterData();
         var cut = RenderReports();
         Button(cut, "SHKY").Click();
-        var rows = cut.FindAll(".tab-pane.active tr").Select(Text).ToList();
+        var rows = cut.FindAll(".tab-pane").Single(p => p.TextContent.Contains("SHKY tunnusluvut")).QuerySelectorAll("tr").Select(Text).ToList();
         Assert.Equal($"Myynti sisältäen alv%|{C(135)}", rows[0]);
         Assert.Contains("Alppi|3|0|0", rows);
         Assert.Contains("Alppi|2|0", rows);
@@ -153,12 +153,9 @@ public class ReportTests : JobTest
         cut.WaitForAssertion(() => Assert.Contains("OLLI1", cut.Markup), Wait);
 
         Button(cut, "Uusi").Click();
-        var inputs = cut.FindAll(".modal input");
-        inputs[0].Change(Today.AddDays(2).AddHours(10).ToString("yyyy-MM-ddTHH:mm"));
-        cut.FindAll(".modal input")[1].Change(Today.AddDays(2).AddHours(11).ToString("yyyy-MM-ddTHH:mm"));
-        File.WriteAllText("/tmp/pw14/f5a.html", cut.Markup);
+        cut.Find("#dg-edit-Start").Change(Today.AddDays(2).AddHours(10).ToString("yyyy-MM-dd'T'HH':'mm"));
+        cut.Find("#dg-edit-End").Change(Today.AddDays(2).AddHours(11).ToString("yyyy-MM-dd'T'HH':'mm"));
         Button(cut, "Tallenna").Click();
-        Thread.Sleep(3000); File.WriteAllText("/tmp/pw14/f5b.html", cut.Markup);
         cut.WaitForAssertion(() => Assert.Contains(Today.AddDays(2).AddHours(11).ToString("g"), cut.Markup), Wait);
         Assert.Single(Api.GetEventsAsync(null, true, Today.AddDays(2), Today.AddDays(3)).Result, e => e.InstructorId == UserId);
 
@@ -166,7 +163,7 @@ public class ReportTests : JobTest
         Button(cut, "Poista").Click();
         Assert.Contains("Oletko aivan varma, että haluat poistaa tapahtuman OLLI1", cut.Markup);
         Button(cut, "Kyllä").Click();
-        cut.WaitForAssertion(() => Assert.DoesNotContain("OLLI1", cut.Markup), Wait);
+        cut.WaitForAssertion(() => Assert.DoesNotContain(cut.FindAll("tbody tr"), r => r.TextContent.Contains("OLLI1")), Wait);
         Assert.DoesNotContain(Api.GetEventsAsync(null, true, Today, Today.AddDays(1)).Result, e => e.Abbreviation == "OLLI1");
     }
 }

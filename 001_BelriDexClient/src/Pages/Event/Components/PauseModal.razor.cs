@@ -151,26 +151,26 @@ namespace BelriDex.Client.Pages.Event.Components
         }
 
         /// <summary>
-        /// Snaps the end time to the latest end among all of this instructor's shifts. With no
-        /// shifts the end is left unchanged. With two shifts ending at 12:00 and 16:00, the end
-        /// becomes 16:00.
+        /// Snaps the end time to the latest end among this instructor's shifts on the pause's day
+        /// (a week view holds other days' shifts too). With no such shift the end is left
+        /// unchanged. With two shifts ending at 12:00 and 16:00, the end becomes 16:00.
         /// </summary>
         private void SetToEndOfShift()
         {
-            List<ShiftModel> shifts = Shifts.Where(x => x.InstructorId == _editPauseForm.Instructor.Id).ToList();
+            List<ShiftModel> shifts = Shifts.Where(x => x.InstructorId == _editPauseForm.Instructor.Id && x.Start.Date == _editPauseForm.Date).ToList();
             if (!shifts.Any()) return;
 
             _editPauseForm.EventModel.End = shifts.Max(x => x.End);
         }
 
         /// <summary>
-        /// Mirror of SetToEndOfShift: it takes the earliest start among the instructor's shifts, or
-        /// does nothing if there are none.
+        /// Mirror of SetToEndOfShift: it takes the earliest start among the instructor's shifts on
+        /// the pause's day, or does nothing if there are none.
         /// </summary>
         private void SetToStartOfShift()
         {
             List<ShiftModel> shifts = Shifts
-                .Where(x => x.InstructorId == _editPauseForm.Instructor.Id)
+                .Where(x => x.InstructorId == _editPauseForm.Instructor.Id && x.Start.Date == _editPauseForm.Date)
                 .ToList();
             if (!shifts.Any()) return;
 
