@@ -18,13 +18,13 @@ public class ApiClientTests : JobTest
     [Fact]
     public void Conflict_answer_is_an_error_object_and_the_service_shows_its_localized_text()
     {
-        SignIn(Instructor);
+        SignIn(Admin);
         var shift = new CreateShiftRequest { Start = DateTime.Today.AddDays(1).AddHours(9), End = DateTime.Today.AddDays(1).AddHours(15) };
         Api.AddShiftAsync(shift).Wait();
         var ex = Assert.ThrowsAsync<ApiException<Error>>(() => Api.AddShiftAsync(shift)).Result;
         Assert.Equal((409, "E_SHIFT_INSTRUCTOR_CONFLICT"), (ex.StatusCode, ex.Result.Code));
 
-        var saved = Services.GetRequiredService<IShiftService>().AddShiftAsync(new ShiftModel { Start = shift.Start, End = shift.End }).Result;
+        var saved = Services.GetRequiredService<IShiftService>().AddShiftAsync(new ShiftModel { InstructorId = UserId, Start = shift.Start, End = shift.End }).Result;
         Assert.False(saved);
         var toast = Assert.Single(Services.GetRequiredService<IToaster>().Toasts);
         Assert.Equal("Vuoron lisäys ei onnistunut: Ohjaajalla on vuoro samaan aikaan. (E_SHIFT_INSTRUCTOR_CONFLICT)", toast.Message);

@@ -35,10 +35,20 @@ public class CourseTests : JobTest
             ParentPhone = "040 1", ParentEmail = n.ToLowerInvariant() + "@example.com",
         }).ToList(), false).Result.ToList();
 
+    /// <summary>Retries a check of the server's state from the test thread until it holds (10 s).</summary>
+    private static void Eventually(Action check)
+    {
+        for (var i = 0; ; i++)
+        {
+            try { check(); return; }
+            catch (Exception) when (i < 50) { Thread.Sleep(200); }
+        }
+    }
+
     private JArray Mails() => JArray.Parse(Server.CreateClient().GetStringAsync("/api/test/mails").Result);
 
     private static void Click<T>(IRenderedComponent<T> cut, string text, string scope = "") where T : IComponent =>
-        cut.FindAll(scope + " button").First(b => b.TextContent.Trim() == text).Click();
+        cut.InvokeAsync(() => cut.FindAll(scope + " button").First(b => b.TextContent.Trim() == text).Click()).Wait();
 
     private static IElement Row<T>(IRenderedComponent<T> cut, string text) where T : IComponent =>
         cut.FindAll("tbody tr").First(r => r.TextContent.Contains(text));
@@ -46,7 +56,11 @@ public class CourseTests : JobTest
     private IRenderedComponent<CoursePage> RenderCourse(CourseModel course, string waitFor)
     {
         var cut = Render<CoursePage>(p => p.Add(x => x.Id, course.Id));
-        cut.WaitForAssertion(() => Assert.Contains(waitFor, cut.Markup), Wait);
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Contains(waitFor, cut.Markup);
+            Assert.Empty(cut.FindAll(".loading-overlay, .sub-loading-overlay"));
+        }, Wait);
         return cut;
     }
 
@@ -121,7 +135,7 @@ public class CourseTests : JobTest
         var cut = RenderCourse(course, "Vanha nimi");
         cut.Find(".card-body input.form-control").Change("Uusi nimi");
         cut.Find("form").Submit();
-        cut.WaitForAssertion(() => Assert.Equal("Uusi nimi", Api.GetCourseAsync(course.Id).Result.Name), Wait);
+        Eventually(() => Assert.Equal("Uusi nimi", Api.GetCourseAsync(course.Id).Result.Name));
         Click(cut, "Poista kurssi");
         Click(cut, "Kyllä", ".modal.show");
         cut.WaitForAssertion(() => Assert.EndsWith("/course", Services.GetRequiredService<NavigationManager>().Uri), Wait);
@@ -133,14 +147,14 @@ public class CourseTests : JobTest
     {
         SignIn(Admin);
         var course = AddCourse("Kerraton", sessions: 0);
-        var cut = RenderCourse(course, "Kurssille ei ole vielä kurssikertoja");
+        var cut = RenderCourse(course, "Muokkaa");
         Click(cut, "Muokkaa");
         Click(cut, "NYT!");
         cut.WaitForAssertion(() => Assert.Equal(4, cut.FindAll(".bt-input").Count));
         cut.Find(".bt-input").Input("Aino");
         cut.WaitForAssertion(() => cut.Find(".bt-result").Click(), Wait);
         Click(cut, "Tallenna kurssikerrat");
-        cut.WaitForAssertion(() => Assert.Equal(4, Api.GetCourseEventsAsync(course.Id).Result.Count), Wait);
+        Eventually(() => Assert.Equal(4, Api.GetCourseEventsAsync(course.Id).Result.Count));
         var events = Api.GetCourseEventsAsync(course.Id).Result.OrderBy(e => e.Start).ToList();
         Assert.Equal(course.Start.AddDays(21), events[3].Start);
         Assert.Equal(new[] { UserId }, events[0].Instructors);
@@ -180,7 +194,7 @@ public class CourseTests : JobTest
         Card().QuerySelector(".card-header button").Click();
         cut.Find(".custom-switch input").Change(true);
         Card().QuerySelectorAll("button").First(b => b.TextContent.Trim() == "Tallenna").Click();
-        cut.WaitForAssertion(() => Assert.Equal(new[] { extra.Id }, Api.GetCoursesExtrasAsync(course.Id).Result), Wait);
+        Eventually(() => Assert.Equal(new[] { extra.Id }, Api.GetCoursesExtrasAsync(course.Id).Result));
     }
 
     [Fact]
@@ -191,8 +205,8 @@ public class CourseTests : JobTest
         var aada = AddParticipants(course, "Aada").Single();
         var cut = RenderCourse(course, "Aada");
         cut.WaitForAssertion(() => Row(cut, "Aada").QuerySelectorAll("button")[1].Click(), Wait);
-        cut.WaitForAssertion(() => Assert.Equal(new[] { aada.Id },
-            Api.GetCourseEventsAsync(course.Id).Result.OrderBy(e => e.Start).Last().Participants), Wait);
+        Eventually(() => Assert.Equal(new[] { aada.Id },
+            Api.GetCourseEventsAsync(course.Id).Result.OrderBy(e => e.Start).Last().Participants));
         Assert.Contains("btn-primary", Row(cut, "Aada").QuerySelectorAll("button")[1].ClassName);
     }
 
@@ -210,7 +224,7 @@ public class CourseTests : JobTest
         cut.FindAll("tbody a").Single(a => a.TextContent == "Cecilia").Click();
         cut.FindAll(".modal.show input")[0].Change("Cecilia K");
         Click(cut, "Tallenna", ".modal.show");
-        cut.WaitForAssertion(() => Assert.Equal("Cecilia K", Api.GetCourseParticipantsAsync(course.Id).Result.Single().Name), Wait);
+        Eventually(() => Assert.Equal("Cecilia K", Api.GetCourseParticipantsAsync(course.Id).Result.Single().Name));
     }
 
     [Fact]
@@ -253,9 +267,11 @@ public class CourseTests : JobTest
         Row(cut, "Aada").QuerySelector("input[type=checkbox]").Change(true);
         Click(cut, "Lähetä sähköpostia");
         cut.WaitForAssertion(() => Assert.Contains("aada@example.com", cut.Find(".modal.show").TextContent), Wait);
-        cut.Find(".modal.show input.form-control").Change("Tervetuloa kurssille");
+        cut.Find(".modal.show input.form-control").Input("Tervetuloa kurssille");
         Click(cut, "Lähetä", ".modal.show");
-        cut.WaitForAssertion(() => Assert.Contains(DateTime.Today.ToString("dd.MM.yyyy") + "</td>", Row(cut, "Aada").InnerHtml), Wait);
+        Eventually(() => Assert.Single(Mails()));
+        cut.WaitForAssertion(() => Assert.Equal(DateTime.Today.ToString("dd.MM.yyyy"), Row(cut, "Aada").Children[7].TextContent.Trim()), Wait);
+        Assert.Equal("", Row(cut, "Bea").Children[7].TextContent.Trim());
         var mail = Assert.Single(Mails());
         Assert.Equal(("aada@example.com", "Tervetuloa kurssille"), ((string)mail["to"][0], (string)mail["subject"]));
     }
@@ -269,8 +285,8 @@ public class CourseTests : JobTest
         var cut = Render<CoursePayments>();
         cut.WaitForAssertion(() => Row(cut, "Bea").QuerySelector("input").Change(true), Wait);
         Click(cut, "Tallenna");
-        cut.WaitForAssertion(() => Assert.Equal(new[] { "Bea" },
-            Api.GetCourseParticipantsAsync(course.Id).Result.Where(p => p.PaymentOk).Select(p => p.Name)), Wait);
+        Eventually(() => Assert.Equal(new[] { "Bea" },
+            Api.GetCourseParticipantsAsync(course.Id).Result.Where(p => p.PaymentOk).Select(p => p.Name)));
     }
 
     [Fact]

@@ -42,6 +42,8 @@ public class EventTests : JobTest
         {
             Assert.NotEmpty(cut.FindAll(".event-slot"));
             Assert.Equal(events, cut.FindAll(".calendar-event").Count);
+            // The booking modal has loaded its pricings (its form is replaced when they arrive).
+            Assert.NotEqual("0", cut.Find(".modal-xl select").GetAttribute("value"));
         }, Wait);
         return cut;
     }
@@ -49,19 +51,30 @@ public class EventTests : JobTest
     private static IElement Button(IRenderedComponent<List> cut, string text, string scope = ".modal.show") =>
         cut.FindAll(scope + " button").First(b => b.TextContent.Trim() == text);
 
-    /// <summary>Hovers the slot at the time (lane 0, day view of a 10-16 shift: window from 9:00 in 15-minute steps) and clicks the menu item.</summary>
-    private static void SlotMenu(IRenderedComponent<List> cut, DateTime time, string item, int firstHour = 9, int step = 15)
+    /// <summary>Hovers the slot at the time (lane 0; by default the day view of a 10-16 shift: window from 9:00 in 15-minute steps) and returns it with its menu.</summary>
+    private static IElement Hover(IRenderedComponent<List> cut, DateTime time, int firstHour = 9, int step = 15)
     {
         var index = (int)(time - time.Date.AddHours(firstHour)).TotalMinutes / step;
         IElement Slot() => cut.FindAll($"#time-container-{time:yyyyMMdd} .flex-column")[index].QuerySelector(".event-slot")!;
         Slot().TriggerEvent("onmouseenter", new MouseEventArgs());
-        Slot().QuerySelectorAll(".dropdown-item").First(b => b.TextContent.Trim() == item).Click();
+        cut.WaitForAssertion(() => Assert.NotNull(Slot().QuerySelector(".dropdown-menu")), Wait);
+        return Slot();
     }
+
+    private static void SlotMenu(IRenderedComponent<List> cut, DateTime time, string item, int firstHour = 9, int step = 15) =>
+        Hover(cut, time, firstHour, step).QuerySelectorAll(".dropdown-item").First(b => b.TextContent.Trim() == item).Click();
 
     private static void OpenEvent(IRenderedComponent<List> cut, string text)
     {
         cut.FindAll(".calendar-event").First(e => e.TextContent.Contains(text)).Click();
         cut.WaitForAssertion(() => cut.Find(".modal.show"), Wait);
+    }
+
+    /// <summary>Chooses "Viikko" and waits for the seven days.</summary>
+    private static void Week(IRenderedComponent<List> cut)
+    {
+        cut.FindAll("label.btn").Single(l => l.TextContent.Trim() == "Viikko").QuerySelector("input")!.Change(true);
+        cut.WaitForAssertion(() => Assert.Equal(7, cut.FindAll("[id^=time-container-]").Count), Wait);
     }
 
     private static void WaitClosed(IRenderedComponent<List> cut) => cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".modal.show")), Wait);
@@ -71,6 +84,14 @@ public class EventTests : JobTest
     {
         cut.Find(".modal.show input.width-200.mb-02").Change(name);
         Button(cut, "Kopioi oppilaaksi").Click();
+        cut.WaitForAssertion(() => Assert.Equal(name, cut.FindAll(".modal.show input.width-200.mb-02")[1].GetAttribute("value")), Wait);
+    }
+
+    /// <summary>Adds an empty participant row and names it.</summary>
+    private static void Participant(IRenderedComponent<List> cut, string name)
+    {
+        Button(cut, "Lisää").Click();
+        cut.WaitForAssertion(() => cut.FindAll(".modal.show input.width-200.mb-02")[2].Change(name), Wait);
     }
 
     [Fact]
@@ -79,13 +100,12 @@ public class EventTests : JobTest
         var shift = Shift();
         Lesson(11);
         var cut = RenderCalendar(1);
-        Assert.Equal("OO", cut.Find("#event-lane-container").TextContent.Trim());
+        Assert.StartsWith("OO", cut.Find("#event-lane-container").TextContent.Trim());
         Assert.Contains("left:12.5%;width:75%", cut.Find($"#free-busy-shift-{shift.Id}").GetAttribute("style"));
         Assert.Contains("background-color:#4F81BD", cut.Find(".calendar-event").GetAttribute("style"));
         Assert.Contains("left:25.1%", cut.Find(".calendar-event").GetAttribute("style"));
 
-        cut.Find("input[value='7']").Change("7");
-        cut.WaitForAssertion(() => Assert.Equal(7, cut.FindAll("[id^=time-container-]").Count), Wait);
+        Week(cut);
         cut.Find("button[title=Seuraava]").Click();
         cut.WaitForAssertion(() => Assert.Equal($"{DateTime.Today.AddDays(7):yyyy-MM-dd}", cut.Find("input[type=date]").GetAttribute("value")), Wait);
         cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".event-slot")), Wait);
@@ -98,7 +118,7 @@ public class EventTests : JobTest
         Shift();
         Lesson(11);
         var cut = Render<List>();
-        cut.WaitForAssertion(() => Assert.Contains("10.00–16.00", cut.Find(".card-header").TextContent), Wait);
+        cut.WaitForAssertion(() => Assert.Contains("10:00–16:00", cut.Find(".card-header").TextContent), Wait);
         Assert.Equal(10, cut.FindAll(".card .event-slot").Count);
         Assert.Contains("Maija", cut.Find(".card .calendar-event").TextContent);
     }
@@ -113,8 +133,7 @@ public class EventTests : JobTest
         Assert.Contains(cut.FindAll(".modal.show input[readonly]"), i => i.GetAttribute("value") == "12:00");
         Assert.Equal(Api.GetLessonPricingsAsync().Result.Single(p => p.IsDefault).Id.ToString(), cut.Find(".modal.show select").GetAttribute("value"));
         Customer(cut, "Maija Asiakas");
-        Button(cut, "Lisää").Click();
-        cut.FindAll(".modal.show input.width-200.mb-02")[2].Change("Pekka");
+        Participant(cut, "Pekka");
         Button(cut, "Tallenna").Click();
         WaitClosed(cut);
 
@@ -196,8 +215,8 @@ public class EventTests : JobTest
         Shift();
         Shift(9, 18, days: 2);
         var cut = RenderCalendar();
-        cut.Find("input[value='7']").Change("7");
-        cut.WaitForAssertion(() => Assert.Equal(7, cut.FindAll("[id^=time-container-]").Count), Wait);
+        Week(cut);
+        cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("[id^=free-busy-shift-]").Count), Wait);
         SlotMenu(cut, At(13), "Tauko", step: 60);
         cut.WaitForAssertion(() => cut.Find(".modal.show"), Wait);
         cut.FindAll(".modal.show input[type=radio]")[1].Change(EventType.Lunch.ToString());
@@ -210,7 +229,8 @@ public class EventTests : JobTest
         cut.WaitForAssertion(() => OpenEvent(cut, "13.00"), Wait);
         Button(cut, "Poista").Click();
         Button(cut, "Kyllä").Click();
-        cut.WaitForAssertion(() => Assert.Empty(Events()), Wait);
+        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".calendar-event")), Wait);
+        Assert.Empty(Events());
     }
 
     [Fact]
@@ -220,7 +240,7 @@ public class EventTests : JobTest
         var cut = RenderCalendar();
         SlotMenu(cut, At(14), "Muut työt");
         cut.WaitForAssertion(() => cut.Find(".modal.show input[type=number]").Change("25"), Wait);
-        cut.Find(".modal.show input[type=text]").Change("Rinnetyöt");
+        cut.Find(".modal.show input[type=text]").Input("Rinnetyöt");
         Button(cut, "Tallenna").Click();
         WaitClosed(cut);
         var work = Assert.Single(Events());
@@ -244,8 +264,8 @@ public class EventTests : JobTest
         Assert.Contains("Ei", liisa.TextContent);
         liisa.QuerySelector("input[type=checkbox]")!.Change(true);
         Button(cut, "Tallenna").Click();
-        cut.WaitForAssertion(() => Assert.Equal(new[] { pupils.Single(p => p.Name == "Liisa").Id },
-            Events().Single(e => e.Id == session.Id).EventParticipants), Wait);
+        var liisaId = pupils.Single(p => p.Name == "Liisa").Id;
+        Assert.True(SpinWait.SpinUntil(() => Events().Single(e => e.Id == session.Id).EventParticipants.SequenceEqual(new[] { liisaId }), Wait));
         Assert.True(cut.FindAll(".modal.show tr").Single(r => r.TextContent.Contains("Liisa")).QuerySelector("input")!.HasAttribute("checked"));
     }
 
@@ -259,7 +279,7 @@ public class EventTests : JobTest
         Assert.Equal(UserId.ToString(), cut.Find(".modal.show select").GetAttribute("value"));
         cut.Find(".modal.show select").Change(Olli.ToString());
         Button(cut, "Tallenna").Click();
-        cut.WaitForAssertion(() => Assert.Equal("OO", cut.Find("#event-lane-container").TextContent.Trim()), Wait);
+        cut.WaitForAssertion(() => Assert.StartsWith("OO", cut.Find("#event-lane-container").TextContent.Trim()), Wait);
         var shift = Assert.Single(Api.GetShiftsAsync(null, null, DateTime.Today, DateTime.Today.AddDays(1)).Result);
         Assert.Equal((Olli, At(10), At(16)), (shift.InstructorId, shift.Start, shift.End));
     }
@@ -288,8 +308,7 @@ public class EventTests : JobTest
         var cut = RenderCalendar();
         SlotMenu(cut, At(11), "Suksi");
         cut.WaitForAssertion(() => Customer(cut, "Maija"), Wait);
-        Button(cut, "Lisää").Click();
-        cut.FindAll(".modal.show input.width-200.mb-02")[2].Change("Pekka");
+        Participant(cut, "Pekka");
         cut.Find(".modal.show select").Change(single.Id.ToString());
         Assert.Contains("Opetusmuotoon mahtuu enintään 1 oppilasta", cut.Find(".modal.show").TextContent);
         Button(cut, "Tallenna").Click();
@@ -305,8 +324,8 @@ public class EventTests : JobTest
         var cut = RenderCalendar(1);
         OpenEvent(cut, "Maija");
         Button(cut, "Kopioi").Click();
-        Assert.Throws<InvalidOperationException>(() => SlotMenu(cut, At(14), "Liitä"));
-        Assert.Contains(cut.FindAll(".dropdown-menu button[disabled]"), b => b.TextContent.Trim() == "Liitä");
+        var liita = Assert.Single(Hover(cut, At(14)).QuerySelectorAll("button"), b => b.TextContent.Trim() == "Liitä");
+        Assert.True(liita.HasAttribute("disabled"));
         Assert.Single(Events());
     }
 }

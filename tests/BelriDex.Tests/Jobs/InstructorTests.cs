@@ -38,19 +38,23 @@ public class InstructorTests : JobTest
     public void C1_list_shows_active_instructors_and_other_users_to_administrators()
     {
         SignIn(Admin);
-        var olli = Api.CreateInstructorAsync(new CreateInstructorRequest { Email = "olli@koulu.example", Name = "Olli Opettaja", Roles = { "Instructor" } }).Result;
-        Api.UpdateInstructorAsync(olli.Id, new UpdateInstructorRequest { Name = olli.Name, Active = false }).Wait();
+        var gone = Api.CreateInstructorAsync(new CreateInstructorRequest { Email = "eino@koulu.example", Name = "Eino Entinen", Roles = { "Instructor" } }).Result;
+        Api.UpdateInstructorAsync(gone.Id, new UpdateInstructorRequest { Name = gone.Name, Active = false }).Wait();
         var cut = Render<InstructorList>();
         cut.WaitForAssertion(() => Assert.Contains("Aino Hallinto", cut.Find("table").TextContent), Wait);
         Assert.Contains("Muut käyttäjät", cut.Markup);
-        Assert.Single(cut.FindAll("a").Where(a => a.TextContent == "Olli Opettaja"));
+        Assert.DoesNotContain(cut.FindAll("a"), a => a.GetAttribute("href") == $"/instructors/{gone.Id}");
         cut.Find(".card input[type=checkbox]").Change(false);
-        Assert.Equal($"/instructors/{olli.Id}", cut.FindAll("a").Last(a => a.TextContent == "Olli Opettaja").GetAttribute("href"));
+        Assert.Contains(cut.FindAll("a"), a => a.GetAttribute("href") == $"/instructors/{gone.Id}");
+    }
 
+    [Fact]
+    public void C1_instructors_see_the_list_without_other_users()
+    {
         SignIn(Instructor);
-        var own = Render<InstructorList>();
-        own.WaitForAssertion(() => Assert.Contains("Aino Hallinto", own.Markup), Wait);
-        Assert.DoesNotContain("Muut käyttäjät", own.Markup);
+        var cut = Render<InstructorList>();
+        cut.WaitForAssertion(() => Assert.Contains("Aino Hallinto", cut.Markup), Wait);
+        Assert.DoesNotContain("Muut käyttäjät", cut.Markup);
     }
 
     [Fact]
@@ -66,7 +70,8 @@ public class InstructorTests : JobTest
         Type(inputs[2], "Uusi");
         Button(cut, "Tallenna", ".modal.show").Click();
         var nav = Services.GetRequiredService<NavigationManager>();
-        cut.WaitForAssertion(() => Assert.EndsWith($"/instructors/{IdOf("Uusi Opettaja")}", nav.Uri), Wait);
+        cut.WaitForAssertion(() => Assert.Contains("/instructors/", nav.Uri), Wait);
+        Assert.EndsWith($"/instructors/{IdOf("Uusi Opettaja")}", nav.Uri);
         Assert.Equal("uusi.ope@koulu.example", Api.GetInstructorAsync(IdOf("Uusi Opettaja")).Result.Email);
     }
 

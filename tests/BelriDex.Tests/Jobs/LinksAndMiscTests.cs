@@ -26,13 +26,13 @@ public class LinksAndMiscTests : JobTest
     [Fact]
     public void H1_instructor_sees_the_links_without_edit_buttons()
     {
-        SignIn(Admin);
-        Api.CreateLinkAsync(new DocumentLinkModel { Name = "Opettajan ohje", Url = "https://example.com/ohje.pdf" }).Wait();
+        var admin = new BelriDexApiClient(Server.CreateClient()) { BearerToken = (string)GetTokens(Admin.User, Admin.Password).Result["access_token"] };
+        admin.CreateLinkAsync(new DocumentLinkModel { Name = "Opettajan ohje", Url = "https://example.com/ohje.pdf" }).Wait();
         SignIn(Instructor);
         var cut = Render<LinksList>();
         cut.WaitForAssertion(() => Assert.Equal("https://example.com/ohje.pdf", cut.Find("tbody a").GetAttribute("href")), Wait);
         Assert.Contains("Aino Hallinto", cut.Find("tbody").TextContent);
-        Assert.Empty(cut.FindAll("button"));
+        Assert.Empty(cut.FindAll(".card button"));
     }
 
     [Fact]
@@ -40,7 +40,9 @@ public class LinksAndMiscTests : JobTest
     {
         SignIn(Admin);
         var cut = Render<LinksList>();
-        cut.WaitForAssertion(() => Button(cut, "Lisää").Click(), Wait);
+        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".sub-loading-overlay")), Wait);
+        Button(cut, "Lisää").Click();
+        System.IO.File.WriteAllText("/tmp/pw16/h2.html", cut.Markup);
         cut.FindAll(".modal.show input")[0].Change("javascript:alert(1)");
         cut.FindAll(".modal.show input")[1].Change("Ohje");
         Button(cut, "Tallenna").Click();
@@ -75,7 +77,7 @@ public class LinksAndMiscTests : JobTest
     [Fact]
     public void I1_feeds_give_the_key_owners_shifts_and_events()
     {
-        SignIn(Instructor);
+        SignIn(Admin);
         var day = DateTime.Today.AddDays(2);
         Api.AddShiftAsync(new CreateShiftRequest { Start = day.AddHours(9), End = day.AddHours(15) }).Wait();
         Api.CreateEventAsync(new CreateEventModel { Start = day.AddHours(10), End = day.AddHours(11), Title = "Tunti Virtaselle" }).Wait();

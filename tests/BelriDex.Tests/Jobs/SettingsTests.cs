@@ -26,6 +26,16 @@ public class SettingsTests : JobTest
     private static IElement Field<T>(IRenderedComponent<T> cut, string label, int index = 0, string kind = "input") where T : IComponent =>
         cut.FindAll("form .form-group.row").First(r => r.QuerySelector("label")!.TextContent.StartsWith(label)).QuerySelectorAll(kind)[index];
 
+    /// <summary>Retries a check of the server's data on the test thread (not the renderer's) until it passes.</summary>
+    private static void Eventually(Action check)
+    {
+        for (var end = DateTime.Now + Wait; ; Thread.Sleep(100))
+        {
+            try { check(); return; }
+            catch when (DateTime.Now < end) { }
+        }
+    }
+
     private IRenderedComponent<T> Open<T>(string waitFor) where T : IComponent
     {
         SignIn(Admin);
@@ -65,7 +75,7 @@ public class SettingsTests : JobTest
         Field(cut, "Maksutavat").Change(true);
         Field(cut, "Maksutavat", 0, "textarea").Input("Käteinen\nKortti");
         cut.Find("form").Submit();
-        cut.WaitForAssertion(() => Assert.Equal("Testikoulu Oy", Settings.CompanyName), Wait);
+        Eventually(() => Assert.Equal("Testikoulu Oy", Settings.CompanyName));
         var saved = Settings;
         Assert.True(saved.EnableShiftWishes);
         Assert.Equal(7, saved.SeasonLength);
@@ -91,7 +101,7 @@ public class SettingsTests : JobTest
         var cut = Open<Colors>("Suksi");
         cut.FindAll("input[type=color]")[0].Change("#ff0000");
         Button(cut, "Tallenna").Click();
-        cut.WaitForAssertion(() => Assert.Equal("#ff0000", Settings.SkiColor), Wait);
+        Eventually(() => Assert.Equal("#ff0000", Settings.SkiColor));
         Assert.Contains("background-color:#ff0000", cut.FindAll(".calendar-event")[0].GetAttribute("style"));
     }
 
@@ -119,13 +129,15 @@ public class SettingsTests : JobTest
 
         Button(cut, "Lisää").Click();
         Save(cut, null, "Koe", "Koe", "Hei");
+        var toaster = Services.GetRequiredService<IToaster>();
+        System.IO.File.WriteAllText("/tmp/pw15/g5.html", string.Join("|", toaster.Toasts.Select(t => t.Message)) + cut.Markup);
         cut.WaitForAssertion(() => Assert.Contains("Koe", cut.Find("tbody").TextContent), Wait);
         Assert.Equal(new[] { EmailTemplateType.CombinedReminder, EmailTemplateType.ExamSingleUserAllowed },
             Api.GetEmailTemplatesAsync().Result.Select(t => t.TemplateType).OrderBy(t => t));
 
         cut.FindAll("tbody a").First(a => a.TextContent == "Koe").Click();
         Save(cut, null, "Koekutsu");
-        cut.WaitForAssertion(() => Assert.Contains(Api.GetEmailTemplatesAsync().Result, t => t.Name == "Koekutsu"), Wait);
+        Eventually(() => Assert.Contains(Api.GetEmailTemplatesAsync().Result, t => t.Name == "Koekutsu"));
     }
 
     [Fact]
@@ -151,7 +163,9 @@ public class SettingsTests : JobTest
         foreach (var instructor in Api.GetInstructorsAsync().Result.Take(2))
             Api.AddShiftAsync(new CreateShiftRequest { InstructorId = instructor.Id, Start = DateTime.Today.AddHours(9), End = DateTime.Today.AddHours(17) }).Wait();
         var cut = Render<ZeroTemp>();
-        cut.WaitForAssertion(() => { Button(cut, "Laske").Click(); Assert.Equal("2", cut.Find("pre").TextContent); }, Wait);
+        cut.WaitForState(() => cut.RenderCount > 1, Wait);
+        Button(cut, "Laske").Click();
+        cut.WaitForAssertion(() => Assert.Equal("2", cut.Find("pre").TextContent), Wait);
     }
 
     [Fact]
@@ -175,8 +189,9 @@ public class SettingsTests : JobTest
         cut.WaitForAssertion(() => Assert.Contains("Kouluttaja", cut.Find("tbody").TextContent), Wait);
         cut.FindAll("tbody a").First(a => a.TextContent == "Kouluttaja").Click();
         Save(cut, null, "19");
-        cut.WaitForAssertion(() => Assert.Equal(19m, Api.GetPayGradesAsync().Result.Single(g => g.Name == "Kouluttaja").PayPerHour), Wait);
-        Assert.Equal("Kokeneet", Api.GetPayGradesAsync().Result.Single(g => g.Name == "Kouluttaja").Description);
+        cut.WaitForAssertion(() => Assert.Contains("19,00", cut.Find("tbody").TextContent), Wait);
+        var grade = Api.GetPayGradesAsync().Result.Single(g => g.Name == "Kouluttaja");
+        Assert.Equal((19m, 2m, "Kokeneet"), (grade.PayPerHour, grade.Bonus, grade.Description));
     }
 
     [Fact]
@@ -212,7 +227,7 @@ public class SettingsTests : JobTest
         cut.FindAll("textarea")[0].Change("# Tervetuloa");
         cut.FindAll("textarea")[1].Change("h1 { color: red; }");
         cut.Find("form").Submit();
-        cut.WaitForAssertion(() => Assert.Equal("# Tervetuloa", Settings.PublicInfoText), Wait);
+        Eventually(() => Assert.Equal("# Tervetuloa", Settings.PublicInfoText));
         Assert.Equal(("h1 { color: red; }", cut.Find("form img").GetAttribute("src")), (Settings.PublicCssDefinition, Settings.PublicHeaderImageUrl));
     }
 
@@ -225,7 +240,7 @@ public class SettingsTests : JobTest
         cut.WaitForAssertion(() => Assert.Contains("35,50", cut.Find("tbody").TextContent), Wait);
         cut.FindAll("tbody a").First(a => a.TextContent == "Vuokravälineet").Click();
         Save(cut, null, "40");
-        cut.WaitForAssertion(() => Assert.Equal(40m, Api.GetCourseExtrasAsync().Result.Single().Price), Wait);
+        Eventually(() => Assert.Equal(40m, Api.GetCourseExtrasAsync().Result.Single().Price));
     }
 
     [Fact]
@@ -236,9 +251,10 @@ public class SettingsTests : JobTest
         Save(cut, "Ryhmä", "Group", "60");
         cut.WaitForAssertion(() => Assert.Contains("Ryhmä", cut.Find("tbody").TextContent), Wait);
         cut.FindAll("tbody a").First(a => a.TextContent == "Ryhmä").Click();
+        System.IO.File.WriteAllText("/tmp/pw15/p.html", cut.Markup);
         cut.Find(".modal.show #pricing-default").Change(true);
         Button(cut, "Tallenna", ".modal.show").Click();
-        cut.WaitForAssertion(() => Assert.Equal("Ryhmä", Api.GetLessonPricingsAsync().Result.Single(p => p.IsDefault).Name), Wait);
+        Eventually(() => Assert.Equal("Ryhmä", Api.GetLessonPricingsAsync().Result.Single(p => p.IsDefault).Name));
     }
 
     [Fact]
