@@ -220,9 +220,13 @@ public class CourseTests : JobTest
         string[] values = { "Cecilia", "040 2", "Levi", "2016", "Huoltaja C", "050 3", "c@example.com" };
         for (var i = 0; i < values.Length; i++) cut.FindAll(".modal.show input")[i].Change(values[i]);
         Click(cut, "Tallenna", ".modal.show");
-        cut.WaitForAssertion(() => Assert.Contains("c@example.com", Row(cut, "Cecilia").TextContent), Wait);
-        cut.FindAll("tbody a").Single(a => a.TextContent == "Cecilia").Click();
-        cut.FindAll(".modal.show input")[0].Change("Cecilia K");
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Contains("c@example.com", Row(cut, "Cecilia").TextContent);
+            Assert.Empty(cut.FindAll(".modal.show"));
+        }, Wait);
+        cut.InvokeAsync(() => cut.FindAll("tbody a").Single(a => a.TextContent == "Cecilia").Click()).Wait();
+        cut.WaitForAssertion(() => cut.FindAll(".modal.show input")[0].Change("Cecilia K"), Wait);
         Click(cut, "Tallenna", ".modal.show");
         Eventually(() => Assert.Equal("Cecilia K", Api.GetCourseParticipantsAsync(course.Id).Result.Single().Name));
     }

@@ -56,42 +56,45 @@ public class EventTests : JobTest
     {
         var index = (int)(time - time.Date.AddHours(firstHour)).TotalMinutes / step;
         IElement Slot() => cut.FindAll($"#time-container-{time:yyyyMMdd} .flex-column")[index].QuerySelector(".event-slot")!;
-        Slot().TriggerEvent("onmouseenter", new MouseEventArgs());
+        Act(cut, () => Slot().TriggerEvent("onmouseenter", new MouseEventArgs()));
         cut.WaitForAssertion(() => Assert.NotNull(Slot().QuerySelector(".dropdown-menu")), Wait);
         return Slot();
     }
 
     private static void SlotMenu(IRenderedComponent<List> cut, DateTime time, string item, int firstHour = 9, int step = 15) =>
-        Hover(cut, time, firstHour, step).QuerySelectorAll(".dropdown-item").First(b => b.TextContent.Trim() == item).Click();
+        Act(cut, () => Hover(cut, time, firstHour, step).QuerySelectorAll(".dropdown-item").First(b => b.TextContent.Trim() == item).Click());
 
     private static void OpenEvent(IRenderedComponent<List> cut, string text)
     {
-        cut.FindAll(".calendar-event").First(e => e.TextContent.Contains(text)).Click();
+        Act(cut, () => cut.FindAll(".calendar-event").First(e => e.TextContent.Contains(text)).Click());
         cut.WaitForAssertion(() => cut.Find(".modal.show"), Wait);
     }
 
     /// <summary>Chooses "Viikko" and waits for the seven days.</summary>
     private static void Week(IRenderedComponent<List> cut)
     {
-        cut.FindAll("label.btn").Single(l => l.TextContent.Trim() == "Viikko").QuerySelector("input")!.Change(true);
+        Act(cut, () => cut.FindAll("label.btn").Single(l => l.TextContent.Trim() == "Viikko").QuerySelector("input")!.Change(true));
         cut.WaitForAssertion(() => Assert.Equal(7, cut.FindAll("[id^=time-container-]").Count), Wait);
     }
+
+    /// <summary>Finds and fires on the renderer's thread, so no render in between can retire the element's handler.</summary>
+    private static void Act(IRenderedComponent<List> cut, Action action) => cut.InvokeAsync(action).GetAwaiter().GetResult();
 
     private static void WaitClosed(IRenderedComponent<List> cut) => cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".modal.show")), Wait);
 
     /// <summary>Fills the customer of a new lesson and copies them as its participant.</summary>
     private static void Customer(IRenderedComponent<List> cut, string name)
     {
-        cut.Find(".modal.show input.width-200.mb-02").Change(name);
-        Button(cut, "Kopioi oppilaaksi").Click();
-        cut.WaitForAssertion(() => Assert.Equal(name, cut.FindAll(".modal.show input.width-200.mb-02")[1].GetAttribute("value")), Wait);
+        Act(cut, () => cut.Find(".modal.show input[name='_editEventForm.CustomerName']").Change(name));
+        Act(cut, () => Button(cut, "Kopioi oppilaaksi").Click());
+        cut.WaitForAssertion(() => Assert.Equal(name, cut.Find(".modal.show input[name='participant.Name']").GetAttribute("value")), Wait);
     }
 
     /// <summary>Adds an empty participant row and names it.</summary>
     private static void Participant(IRenderedComponent<List> cut, string name)
     {
-        Button(cut, "Lisää").Click();
-        cut.WaitForAssertion(() => cut.FindAll(".modal.show input.width-200.mb-02")[2].Change(name), Wait);
+        Act(cut, () => Button(cut, "Lisää").Click());
+        cut.WaitForAssertion(() => Act(cut, () => cut.FindAll(".modal.show input[name='participant.Name']")[1].Change(name)), Wait);
     }
 
     [Fact]
@@ -106,7 +109,7 @@ public class EventTests : JobTest
         Assert.Contains("left:25.1%", cut.Find(".calendar-event").GetAttribute("style"));
 
         Week(cut);
-        cut.Find("button[title=Seuraava]").Click();
+        Act(cut, () => cut.Find("button[title=Seuraava]").Click());
         cut.WaitForAssertion(() => Assert.Equal($"{DateTime.Today.AddDays(7):yyyy-MM-dd}", cut.Find("input[type=date]").GetAttribute("value")), Wait);
         cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".event-slot")), Wait);
     }
@@ -134,7 +137,7 @@ public class EventTests : JobTest
         Assert.Equal(Api.GetLessonPricingsAsync().Result.Single(p => p.IsDefault).Id.ToString(), cut.Find(".modal.show select").GetAttribute("value"));
         Customer(cut, "Maija Asiakas");
         Participant(cut, "Pekka");
-        Button(cut, "Tallenna").Click();
+        Act(cut, () => Button(cut, "Tallenna").Click());
         WaitClosed(cut);
 
         var saved = Assert.Single(Events());
@@ -150,8 +153,8 @@ public class EventTests : JobTest
         var lesson = Lesson(11);
         var cut = RenderCalendar(1);
         OpenEvent(cut, "Maija");
-        cut.Find(".modal.show input[type=time]").Change("13:30");
-        Button(cut, "Tallenna").Click();
+        Act(cut, () => cut.Find(".modal.show input[type=time]").Change("13:30"));
+        Act(cut, () => Button(cut, "Tallenna").Click());
         WaitClosed(cut);
         var saved = Assert.Single(Events());
         Assert.Equal((lesson.Id, At(13.5), At(14.5)), (saved.Id, saved.Start, saved.End));
@@ -165,9 +168,9 @@ public class EventTests : JobTest
         Lesson(11);
         var cut = RenderCalendar(1);
         OpenEvent(cut, "Maija");
-        Button(cut, "Poista").Click();
+        Act(cut, () => Button(cut, "Poista").Click());
         Assert.Single(Events());
-        Button(cut, "Kyllä").Click();
+        Act(cut, () => Button(cut, "Kyllä").Click());
         cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".calendar-event")), Wait);
         Assert.Empty(Events());
     }
@@ -179,14 +182,14 @@ public class EventTests : JobTest
         var lesson = Lesson(11);
         var cut = RenderCalendar(1);
         OpenEvent(cut, "Maija");
-        Button(cut, "Kopioi").Click();
+        Act(cut, () => Button(cut, "Kopioi").Click());
         SlotMenu(cut, At(14), "Liitä");
         cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll(".calendar-event").Count), Wait);
         var copy = Events().Single(e => e.Id != lesson.Id);
         Assert.Equal((At(14), At(15), "Maija"), (copy.Start, copy.End, copy.CustomerName));
 
         OpenEvent(cut, "11.00");
-        Button(cut, "Leikkaa").Click();
+        Act(cut, () => Button(cut, "Leikkaa").Click());
         SlotMenu(cut, At(10), "Liitä");
         cut.WaitForAssertion(() => Assert.Contains("10.00–11.00", cut.FindAll(".calendar-event")[0].TextContent), Wait);
         Assert.Equal(new[] { (lesson.Id, At(10)), (copy.Id, At(14)) }, Events().Select(e => (e.Id, e.Start)));
@@ -199,7 +202,7 @@ public class EventTests : JobTest
         var lesson = Lesson(11, paid: true, pax: 2);
         var cut = RenderCalendar(1);
         OpenEvent(cut, "Maija");
-        Button(cut, "Kuitti").Click();
+        Act(cut, () => Button(cut, "Kuitti").Click());
         var print = Assert.Single(JSInterop.Invocations, i => i.Identifier == "printComponent");
         Assert.Equal($"#event-receipt-{lesson.Id}", print.Arguments[0]);
         var receipt = cut.Find($"#event-receipt-{lesson.Id}").TextContent;
@@ -219,16 +222,16 @@ public class EventTests : JobTest
         cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll("[id^=free-busy-shift-]").Count), Wait);
         SlotMenu(cut, At(13), "Tauko", step: 60);
         cut.WaitForAssertion(() => cut.Find(".modal.show"), Wait);
-        cut.FindAll(".modal.show input[type=radio]")[1].Change(EventType.Lunch.ToString());
-        cut.Find(".modal.show .input-group-on-right").Click();
-        Button(cut, "Tallenna").Click();
+        Act(cut, () => cut.FindAll(".modal.show input[type=radio]")[1].Change(EventType.Lunch.ToString()));
+        Act(cut, () => cut.Find(".modal.show .input-group-on-right").Click());
+        Act(cut, () => Button(cut, "Tallenna").Click());
         WaitClosed(cut);
         var lunch = Assert.Single(Events());
         Assert.Equal((EventType.Lunch, At(13), At(16)), (lunch.Type, lunch.Start, lunch.End));
 
         cut.WaitForAssertion(() => OpenEvent(cut, "13.00"), Wait);
-        Button(cut, "Poista").Click();
-        Button(cut, "Kyllä").Click();
+        Act(cut, () => Button(cut, "Poista").Click());
+        Act(cut, () => Button(cut, "Kyllä").Click());
         cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".calendar-event")), Wait);
         Assert.Empty(Events());
     }
@@ -239,9 +242,9 @@ public class EventTests : JobTest
         Shift();
         var cut = RenderCalendar();
         SlotMenu(cut, At(14), "Muut työt");
-        cut.WaitForAssertion(() => cut.Find(".modal.show input[type=number]").Change("25"), Wait);
-        cut.Find(".modal.show input[type=text]").Input("Rinnetyöt");
-        Button(cut, "Tallenna").Click();
+        cut.WaitForAssertion(() => Act(cut, () => cut.Find(".modal.show input[type=number]").Change("25")), Wait);
+        Act(cut, () => cut.Find(".modal.show input[type=text]").Input("Rinnetyöt"));
+        Act(cut, () => Button(cut, "Tallenna").Click());
         WaitClosed(cut);
         var work = Assert.Single(Events());
         Assert.Equal((EventType.OtherWork, At(14), At(15), 25m, "Rinnetyöt"), (work.Type, work.Start, work.End, work.Pay, work.Description));
@@ -262,8 +265,8 @@ public class EventTests : JobTest
         OpenEvent(cut, "Lasten kurssi");
         var liisa = cut.FindAll(".modal.show tr").Single(r => r.TextContent.Contains("Liisa"));
         Assert.Contains("Ei", liisa.TextContent);
-        liisa.QuerySelector("input[type=checkbox]")!.Change(true);
-        Button(cut, "Tallenna").Click();
+        Act(cut, () => liisa.QuerySelector("input[type=checkbox]")!.Change(true));
+        Act(cut, () => Button(cut, "Tallenna").Click());
         var liisaId = pupils.Single(p => p.Name == "Liisa").Id;
         Assert.True(SpinWait.SpinUntil(() => Events().Single(e => e.Id == session.Id).EventParticipants.SequenceEqual(new[] { liisaId }), Wait));
         Assert.True(cut.FindAll(".modal.show tr").Single(r => r.TextContent.Contains("Liisa")).QuerySelector("input")!.HasAttribute("checked"));
@@ -273,12 +276,12 @@ public class EventTests : JobTest
     public void A10_administrator_adds_a_shift_and_the_instructor_gets_a_lane()
     {
         var cut = Render<List>();
-        cut.WaitForAssertion(() => Button(cut, "Lisää vuoro", "").Click(), Wait);
+        cut.WaitForAssertion(() => Act(cut, () => Button(cut, "Lisää vuoro", "").Click()), Wait);
         cut.WaitForAssertion(() => Assert.Equal(new[] { "10:00", "16:00" },
             cut.FindAll(".modal.show input[type=time]").Select(i => i.GetAttribute("value"))), Wait);
         Assert.Equal(UserId.ToString(), cut.Find(".modal.show select").GetAttribute("value"));
-        cut.Find(".modal.show select").Change(Olli.ToString());
-        Button(cut, "Tallenna").Click();
+        Act(cut, () => cut.Find(".modal.show select").Change(Olli.ToString()));
+        Act(cut, () => Button(cut, "Tallenna").Click());
         cut.WaitForAssertion(() => Assert.StartsWith("OO", cut.Find("#event-lane-container").TextContent.Trim()), Wait);
         var shift = Assert.Single(Api.GetShiftsAsync(null, null, DateTime.Today, DateTime.Today.AddDays(1)).Result);
         Assert.Equal((Olli, At(10), At(16)), (shift.InstructorId, shift.Start, shift.End));
@@ -292,7 +295,7 @@ public class EventTests : JobTest
         var cut = RenderCalendar(1);
         SlotMenu(cut, At(11.5), "Suksi");
         cut.WaitForAssertion(() => Customer(cut, "Toinen"), Wait);
-        Button(cut, "Tallenna").Click();
+        Act(cut, () => Button(cut, "Tallenna").Click());
         cut.WaitForAssertion(() => Assert.Equal("Varauksen tallennus ei onnistunut: Kurssi ajakohdalla on jo olemassa. (E_EVENT_INSTRUCTOR_CONFLICT)",
             Assert.Single(Services.GetRequiredService<IToaster>().Toasts).Message), Wait);
         Assert.NotNull(cut.Find(".modal.show"));
@@ -309,9 +312,9 @@ public class EventTests : JobTest
         SlotMenu(cut, At(11), "Suksi");
         cut.WaitForAssertion(() => Customer(cut, "Maija"), Wait);
         Participant(cut, "Pekka");
-        cut.Find(".modal.show select").Change(single.Id.ToString());
+        Act(cut, () => cut.Find(".modal.show select").Change(single.Id.ToString()));
         Assert.Contains("Opetusmuotoon mahtuu enintään 1 oppilasta", cut.Find(".modal.show").TextContent);
-        Button(cut, "Tallenna").Click();
+        Act(cut, () => Button(cut, "Tallenna").Click());
         Assert.NotNull(cut.Find(".modal.show"));
         Assert.Empty(Events());
     }
@@ -323,7 +326,7 @@ public class EventTests : JobTest
         Lesson(11, DisciplineType.Telemark);
         var cut = RenderCalendar(1);
         OpenEvent(cut, "Maija");
-        Button(cut, "Kopioi").Click();
+        Act(cut, () => Button(cut, "Kopioi").Click());
         var liita = Assert.Single(Hover(cut, At(14)).QuerySelectorAll("button"), b => b.TextContent.Trim() == "Liitä");
         Assert.True(liita.HasAttribute("disabled"));
         Assert.Single(Events());

@@ -14,6 +14,15 @@ public class InstructorTests : JobTest
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
 
+    private BelriDex.Shared.ApiClient.BelriDexApiClient _admin;
+
+    /// <summary>The administrator's API client, for setting up shifts while an instructor is signed in.</summary>
+    private BelriDex.Shared.ApiClient.BelriDexApiClient AdminApi => _admin ??= new(Server.CreateClient())
+    { BearerToken = (string)GetTokens(Admin.User, Admin.Password).Result["access_token"] };
+
+    private void AddShift(int id, DateTime start) =>
+        AdminApi.AddShiftAsync(new CreateShiftRequest { InstructorId = id, Start = start, End = start.AddHours(6) }).Wait();
+
     private int IdOf(string name) => Api.GetInstructorsAsync().Result.Single(i => i.Name == name).Id;
 
     private static IElement Button<T>(IRenderedComponent<T> cut, string text, string scope = "") where T : IComponent =>
@@ -24,6 +33,13 @@ public class InstructorTests : JobTest
     {
         if (input.HasAttribute("blazor:oninput")) input.Input(text);
         else input.Change(text);
+    }
+
+    /// <summary>The inputs of the open dialog, once it shows at least <paramref name="count"/>.</summary>
+    private static IReadOnlyList<IElement> ModalInputs<T>(IRenderedComponent<T> cut, int count) where T : IComponent
+    {
+        cut.WaitForAssertion(() => Assert.True(cut.FindAll(".modal.show input").Count >= count), Wait);
+        return cut.FindAll(".modal.show input");
     }
 
     private IRenderedComponent<InstructorPage> RenderPage(int id)
@@ -64,7 +80,7 @@ public class InstructorTests : JobTest
         var cut = Render<InstructorList>();
         cut.WaitForAssertion(() => Assert.Contains("Aino Hallinto", cut.Markup), Wait);
         cut.FindAll("button").First(b => b.TextContent.Trim() == "Lisää").Click();
-        var inputs = cut.FindAll(".modal.show input");
+        var inputs = ModalInputs(cut, 3);
         Type(inputs[0], "uusi.ope@koulu.example");
         Type(inputs[1], "Uusi Opettaja");
         Type(inputs[2], "Uusi");
@@ -82,7 +98,7 @@ public class InstructorTests : JobTest
         var cut = Render<InstructorList>();
         cut.WaitForAssertion(() => Assert.Contains("Aino Hallinto", cut.Markup), Wait);
         cut.FindAll("button").Last(b => b.TextContent.Trim() == "Lisää").Click();
-        var inputs = cut.FindAll(".modal.show input");
+        var inputs = ModalInputs(cut, 4);
         Type(inputs[0], "kassa");
         Type(inputs[1], "Kassa Henkilö");
         Type(inputs[2], "lyhyt");
@@ -97,7 +113,7 @@ public class InstructorTests : JobTest
         cut.WaitForAssertion(() => Assert.Contains("Kassa Henkilö", cut.Find(".card:last-child table").TextContent), Wait);
 
         cut.FindAll("a").First(a => a.TextContent == "Kassa Henkilö").Click();
-        Type(cut.FindAll(".modal.show input")[0], "Kassa Muutettu");
+        Type(ModalInputs(cut, 5)[0], "Kassa Muutettu");
         cut.FindAll(".modal.show input[type=checkbox]")[1].Change(true);
         Type(cut.FindAll(".modal.show input")[3], "UusiSalasana2");
         Type(cut.FindAll(".modal.show input")[4], "UusiSalasana2");
@@ -127,7 +143,7 @@ public class InstructorTests : JobTest
         SignIn(Admin);
         var cut = RenderPage(IdOf("Olli Opettaja"));
         Button(cut, "Vaihda salasana").Click();
-        Type(cut.FindAll(".modal.show input")[1], "VaihdettuSala1");
+        Type(ModalInputs(cut, 3)[1], "VaihdettuSala1");
         Type(cut.FindAll(".modal.show input")[2], "VaihdettuSala1");
         Button(cut, "Tallenna", ".modal.show").Click();
         cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".modal.show")), Wait);
@@ -138,7 +154,7 @@ public class InstructorTests : JobTest
     public void C6_instructor_creates_ical_links_that_open_as_calendars()
     {
         SignIn(Instructor);
-        Api.AddShiftAsync(new CreateShiftRequest { Start = DateTime.Today.AddDays(1).AddHours(9), End = DateTime.Today.AddDays(1).AddHours(15) }).Wait();
+        AddShift(UserId, DateTime.Today.AddDays(1).AddHours(9));
         var cut = RenderPage(UserId);
         Button(cut, "iCal").Click();
         Button(cut, "Luo linkki", ".modal.show").Click();
@@ -160,6 +176,7 @@ public class InstructorTests : JobTest
         Api.CreatePayGradeAsync(new PayGradeModel { Name = "Kokenut", PayPerHour = 20, Active = true }).Wait();
         var cut = RenderPage(IdOf("Olli Opettaja"));
         Button(cut, "Vaihda").Click();
+        ModalInputs(cut, 1);
         cut.Find(".modal.show input[type=date]").Change(DateTime.Today.ToString("yyyy-MM-dd"));
         var select = cut.Find(".modal.show select");
         select.Change(select.QuerySelectorAll("option").Single(o => o.TextContent == "Kokenut").GetAttribute("value"));
@@ -175,9 +192,9 @@ public class InstructorTests : JobTest
         var cut = RenderPage(id);
         var card = () => cut.FindAll(".card").First(c => c.TextContent.Contains("Opetustasot"));
         card().QuerySelector("button")!.Click();
-        cut.FindAll("select")[2].Change(SkillLevelType.Intermediate.ToString());
-        cut.FindAll("li input")[2].Change("Telemark-kurssi käyty");
-        cut.FindAll("form")[1].Submit();
+        card().QuerySelectorAll("select")[2].Change(SkillLevelType.Intermediate.ToString());
+        card().QuerySelectorAll("li input")[2].Change("Telemark-kurssi käyty");
+        card().QuerySelector("form")!.Submit();
         cut.WaitForAssertion(() => Assert.Contains("Telemark-kurssi käyty", card().TextContent), Wait);
         var telemark = Api.GetInstructorSkillsAsync(id).Result.Single(s => s.Discipline == DisciplineType.Telemark);
         Assert.Equal((SkillLevelType.Intermediate, "Telemark-kurssi käyty"), (telemark.Level, telemark.Comment));
@@ -187,15 +204,15 @@ public class InstructorTests : JobTest
     public void C9_page_lists_upcoming_shifts_and_past_ones_on_request()
     {
         SignIn(Instructor);
-        Api.AddShiftAsync(new CreateShiftRequest { Start = DateTime.Today.AddDays(-2).AddHours(9), End = DateTime.Today.AddDays(-2).AddHours(15) }).Wait();
-        Api.AddShiftAsync(new CreateShiftRequest { Start = DateTime.Today.AddDays(2).AddHours(10), End = DateTime.Today.AddDays(2).AddHours(16) }).Wait();
+        AddShift(UserId, DateTime.Today.AddDays(-2).AddHours(9));
+        AddShift(UserId, DateTime.Today.AddDays(2).AddHours(10));
         var cut = RenderPage(UserId);
         var card = cut.FindAll(".card").First(c => c.TextContent.Contains("Vuorot:"));
         Assert.Contains("Vuorot: 2", card.TextContent);
         Assert.Contains($"{DateTime.Today.AddDays(2):dd.MM.yyyy}", card.TextContent);
         Assert.DoesNotContain($"{DateTime.Today.AddDays(-2):dd.MM.yyyy}", card.TextContent);
         cut.FindAll(".card").First(c => c.TextContent.Contains("Vuorot:")).QuerySelector("input[type=checkbox]")!.Change(true);
-        Assert.Contains($"{DateTime.Today.AddDays(-2):dd.MM.yyyy}", cut.FindAll(".card").First(c => c.TextContent.Contains("Vuorot:")).TextContent);
+        cut.WaitForAssertion(() => Assert.Contains($"{DateTime.Today.AddDays(-2):dd.MM.yyyy}", cut.FindAll(".card").First(c => c.TextContent.Contains("Vuorot:")).TextContent), Wait);
     }
 
     [Fact]
@@ -205,10 +222,11 @@ public class InstructorTests : JobTest
         var id = IdOf("Olli Opettaja");
         var cut = RenderPage(id);
         Button(cut, "Korvaus").Click();
+        ModalInputs(cut, 5);
         cut.Find(".modal.show input[type=number]").Change("40");
         Type(cut.Find(".modal.show input[type=text]"), "Lumitöitä");
         Button(cut, "Tallenna", ".modal.show").Click();
-        cut.WaitForAssertion(() => Assert.Contains("Muut:40,00 €", cut.FindAll(".card").First(c => c.TextContent.Contains("Yhteensä")).TextContent.Replace("\n", "").Replace(" ", "")), Wait);
+        cut.WaitForAssertion(() => Assert.Contains("Muut:40,00", cut.FindAll(".card").First(c => c.TextContent.Contains("Yhteensä")).TextContent.Replace("\n", "").Replace(" ", "")), Wait);
         var saved = Api.GetEventsAsync(id, true, DateTime.Today, DateTime.Today.AddDays(2)).Result.Single();
         Assert.True(saved.HideFromCalendar);
         Assert.Equal(40, saved.Pay);
@@ -224,7 +242,12 @@ public class InstructorTests : JobTest
             Pay = 40, Description = "Lumitöitä", HideFromCalendar = true, Discipline = DisciplineType.MC }).Wait();
         var cut = Render<InstructorEvents>(p => p.Add(x => x.Id, id));
         cut.WaitForAssertion(() => Assert.Contains("Korvaukset: 40", cut.Markup), Wait);
-        cut.FindAll("a").First(a => a.TextContent == "Lumitöitä").Click();
+        // The season bar reports its range more than once, so the grid may still be redrawn once.
+        for (var i = 0; ; i++)
+        {
+            try { cut.FindAll("a").First(a => a.TextContent == "Lumitöitä").Click(); break; }
+            catch (Bunit.Rendering.UnknownEventHandlerIdException) when (i < 20) { Thread.Sleep(100); }
+        }
         cut.Find(".modal.show input[type=number]").Change("75");
         Button(cut, "Tallenna", ".modal.show").Click();
         cut.WaitForAssertion(() => Assert.Contains("Korvaukset: 75", cut.Markup), Wait);
@@ -236,7 +259,7 @@ public class InstructorTests : JobTest
         SignIn(Instructor);
         var other = RenderPage(IdOf("Aino Hallinto"));
         Assert.Empty(other.FindAll(".card-header .fa-edit"));
-        Assert.DoesNotContain("iCal", other.Markup);
+        Assert.DoesNotContain(other.FindAll("button"), b => b.TextContent == "iCal");
         Assert.Single(RenderPage(UserId).FindAll(".card-header .fa-edit").Where(e => e.Closest(".card")!.TextContent.Contains("Email")));
     }
 

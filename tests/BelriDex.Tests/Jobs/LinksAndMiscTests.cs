@@ -42,7 +42,6 @@ public class LinksAndMiscTests : JobTest
         var cut = Render<LinksList>();
         cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".sub-loading-overlay")), Wait);
         Button(cut, "Lisää").Click();
-        System.IO.File.WriteAllText("/tmp/pw16/h2.html", cut.Markup);
         cut.FindAll(".modal.show input")[0].Change("javascript:alert(1)");
         cut.FindAll(".modal.show input")[1].Change("Ohje");
         Button(cut, "Tallenna").Click();
@@ -57,7 +56,8 @@ public class LinksAndMiscTests : JobTest
         cut.FindAll("tbody button")[0].Click();
         cut.FindAll(".modal.show input")[1].Change("Ohje 2");
         Button(cut, "Tallenna").Click();
-        cut.WaitForAssertion(() => Assert.Equal("Ohje 2", Api.GetLinksAsync().Result.Single().Name), Wait);
+        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".modal.show")), Wait);
+        Assert.Equal("Ohje 2", Api.GetLinksAsync().Result.Single().Name);
 
         cut.FindAll("tbody button")[1].Click();
         Button(cut, "Kyllä").Click();

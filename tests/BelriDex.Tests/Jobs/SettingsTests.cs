@@ -39,7 +39,14 @@ public class SettingsTests : JobTest
     private IRenderedComponent<T> Open<T>(string waitFor) where T : IComponent
     {
         SignIn(Admin);
+        return Show<T>(waitFor);
+    }
+
+    /// <summary>Renders a page and waits until it has loaded its data.</summary>
+    private IRenderedComponent<T> Show<T>(string waitFor) where T : IComponent
+    {
         var cut = Render<T>();
+        cut.WaitForState(() => cut.RenderCount > 1, Wait);
         cut.WaitForAssertion(() => Assert.Contains(waitFor, cut.Markup), Wait);
         return cut;
     }
@@ -48,7 +55,7 @@ public class SettingsTests : JobTest
     private static void Fill<T>(IRenderedComponent<T> cut, params string[] values) where T : IComponent
     {
         for (var i = 0; i < values.Length; i++)
-            if (values[i] != null) cut.FindAll(".modal.show .form-group :is(input, select, textarea)")[i].Change(values[i]);
+            if (values[i] != null) cut.FindAll(".modal.show .form-group input, .modal.show .form-group select, .modal.show .form-group textarea")[i].Change(values[i]);
     }
 
     private static void Save<T>(IRenderedComponent<T> cut, params string[] values) where T : IComponent
@@ -110,8 +117,7 @@ public class SettingsTests : JobTest
     {
         SignIn(Admin);
         Api.CreateEmailTemplatesAsync(new EmailTemplateModel { Name = "Muistutus", Subject = "S", Body = "B" }).Wait();
-        var cut = Render<EmailTemplates>();
-        cut.WaitForAssertion(() => Assert.Contains("Muistutus", cut.Find("tbody").TextContent), Wait);
+        var cut = Show<EmailTemplates>("Muistutus");
         Delete(cut, "Muistutus");
         Assert.Empty(Api.GetEmailTemplatesAsync().Result);
     }
@@ -125,13 +131,12 @@ public class SettingsTests : JobTest
         Button(cut, "Päivitä", ".modal.show").Click();
         cut.WaitForAssertion(() => Assert.Matches(@"Viite \d+", cut.Find(".modal textarea[readonly]").OuterHtml), Wait);
         Button(cut, "Tallenna", ".modal.show").Click();
-        cut.WaitForAssertion(() => Assert.Contains("Muistutus", cut.Find("tbody").TextContent), Wait);
+        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".modal.show")), Wait);
 
         Button(cut, "Lisää").Click();
         Save(cut, null, "Koe", "Koe", "Hei");
-        var toaster = Services.GetRequiredService<IToaster>();
-        System.IO.File.WriteAllText("/tmp/pw15/g5.html", string.Join("|", toaster.Toasts.Select(t => t.Message)) + cut.Markup);
-        cut.WaitForAssertion(() => Assert.Contains("Koe", cut.Find("tbody").TextContent), Wait);
+        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".modal.show")), Wait);
+        Assert.Contains("Koe", cut.Find("tbody").TextContent);
         Assert.Equal(new[] { EmailTemplateType.CombinedReminder, EmailTemplateType.ExamSingleUserAllowed },
             Api.GetEmailTemplatesAsync().Result.Select(t => t.TemplateType).OrderBy(t => t));
 
@@ -251,7 +256,6 @@ public class SettingsTests : JobTest
         Save(cut, "Ryhmä", "Group", "60");
         cut.WaitForAssertion(() => Assert.Contains("Ryhmä", cut.Find("tbody").TextContent), Wait);
         cut.FindAll("tbody a").First(a => a.TextContent == "Ryhmä").Click();
-        System.IO.File.WriteAllText("/tmp/pw15/p.html", cut.Markup);
         cut.Find(".modal.show #pricing-default").Change(true);
         Button(cut, "Tallenna", ".modal.show").Click();
         Eventually(() => Assert.Equal("Ryhmä", Api.GetLessonPricingsAsync().Result.Single(p => p.IsDefault).Name));
