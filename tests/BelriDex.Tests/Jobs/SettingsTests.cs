@@ -54,6 +54,7 @@ public class SettingsTests : JobTest
     /// <summary>Fills the open modal's fields in order; null leaves one as it is.</summary>
     private static void Fill<T>(IRenderedComponent<T> cut, params string[] values) where T : IComponent
     {
+        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll(".modal.show .form-group input")), Wait);
         for (var i = 0; i < values.Length; i++)
             if (values[i] != null) cut.FindAll(".modal.show .form-group input, .modal.show .form-group select, .modal.show .form-group textarea")[i].Change(values[i]);
     }
@@ -256,6 +257,7 @@ public class SettingsTests : JobTest
         Save(cut, "Ryhmä", "Group", "60");
         cut.WaitForAssertion(() => Assert.Contains("Ryhmä", cut.Find("tbody").TextContent), Wait);
         cut.FindAll("tbody a").First(a => a.TextContent == "Ryhmä").Click();
+        Fill(cut);
         cut.Find(".modal.show #pricing-default").Change(true);
         Button(cut, "Tallenna", ".modal.show").Click();
         Eventually(() => Assert.Equal("Ryhmä", Api.GetLessonPricingsAsync().Result.Single(p => p.IsDefault).Name));
