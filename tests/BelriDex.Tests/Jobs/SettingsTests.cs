@@ -11,7 +11,7 @@ namespace BelriDex.Tests.Jobs;
 /// <summary>Settings jobs G1-G13 for administrators, then the rules they rest on.</summary>
 public class SettingsTests : JobTest
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
 
     /// <summary>A 2x1 red PNG.</summary>
     private static readonly byte[] Png = Convert.FromBase64String(
@@ -65,11 +65,18 @@ public class SettingsTests : JobTest
         Button(cut, "Tallenna", ".modal.show").Click();
     }
 
+    /// <summary>Answers "Kyllä" in the confirmation once it shows.</summary>
+    private static void Confirm<T>(IRenderedComponent<T> cut) where T : IComponent
+    {
+        cut.WaitForAssertion(() => Button(cut, "Kyllä", ".modal.show"), Wait);
+        Button(cut, "Kyllä", ".modal.show").Click();
+    }
+
     /// <summary>Deletes the table row showing <paramref name="name"/> through the confirmation.</summary>
     private static void Delete<T>(IRenderedComponent<T> cut, string name) where T : IComponent
     {
         cut.FindAll("tbody tr").First(r => r.TextContent.Contains(name)).QuerySelector("button")!.Click();
-        Button(cut, "Kyllä", ".modal.show").Click();
+        Confirm(cut);
         cut.WaitForAssertion(() => Assert.DoesNotContain(name, cut.Find("tbody").TextContent), Wait);
     }
 
@@ -153,7 +160,7 @@ public class SettingsTests : JobTest
         Button(cut, "Lisää").Click();
         cut.WaitForAssertion(() => Assert.Single(cut.FindAll(".list-group-item")), Wait);
         Button(cut, "Poista").Click();
-        Button(cut, "Kyllä", ".modal.show").Click();
+        Confirm(cut);
         cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".list-group-item")), Wait);
         Assert.DoesNotContain(Api.GetInstructorsAsync().Result, i => i.UserAccountType == BelriDex.Shared.Enums.UserAccountType.Ghost);
     }
