@@ -106,8 +106,8 @@ public class CourseTests : JobTest
         Assert.Contains("1 kurssille ja 2 osallistujalle", cut.Find(".modal.show").TextContent);
         Click(cut, "Kyllä", ".modal.show");
         cut.WaitForAssertion(() => Assert.Contains("Laskut lähetetty", cut.Find(".modal.show").TextContent), Wait);
-        Assert.Equal(2, Api.GetInvoicesAsync(null, null).Result.Count);
-        Assert.Equal(2, Mails().Count(m => ((string)m["subject"]).StartsWith("Lasku")));
+        Eventually(() => Assert.Equal(2, Api.GetInvoicesAsync(null, null).Result.Count));
+        Eventually(() => Assert.Equal(2, Mails().Count(m => ((string)m["subject"]).StartsWith("Lasku"))));
     }
 
     [Fact]

@@ -51,18 +51,21 @@ public class EventTests : JobTest
     private static IElement Button(IRenderedComponent<List> cut, string text, string scope = ".modal.show") =>
         cut.FindAll(scope + " button").First(b => b.TextContent.Trim() == text);
 
-    /// <summary>Hovers the slot at the time (lane 0; by default the day view of a 10-16 shift: window from 9:00 in 15-minute steps) and returns it with its menu.</summary>
-    private static IElement Hover(IRenderedComponent<List> cut, DateTime time, int firstHour = 9, int step = 15)
+    /// <summary>Hovers the slot at the time (lane 0; by default the day view of a 10-16 shift: window from 9:00 in 15-minute steps); returns its finder once the menu shows.</summary>
+    private static Func<IElement> Hover(IRenderedComponent<List> cut, DateTime time, int firstHour = 9, int step = 15)
     {
         var index = (int)(time - time.Date.AddHours(firstHour)).TotalMinutes / step;
         IElement Slot() => cut.FindAll($"#time-container-{time:yyyyMMdd} .flex-column")[index].QuerySelector(".event-slot")!;
         Act(cut, () => Slot().TriggerEvent("onmouseenter", new MouseEventArgs()));
         cut.WaitForAssertion(() => Assert.NotNull(Slot().QuerySelector(".dropdown-menu")), Wait);
-        return Slot();
+        return Slot;
     }
 
-    private static void SlotMenu(IRenderedComponent<List> cut, DateTime time, string item, int firstHour = 9, int step = 15) =>
-        Act(cut, () => Hover(cut, time, firstHour, step).QuerySelectorAll(".dropdown-item").First(b => b.TextContent.Trim() == item).Click());
+    private static void SlotMenu(IRenderedComponent<List> cut, DateTime time, string item, int firstHour = 9, int step = 15)
+    {
+        var slot = Hover(cut, time, firstHour, step);
+        Act(cut, () => slot().QuerySelectorAll(".dropdown-item").First(b => b.TextContent.Trim() == item).Click());
+    }
 
     private static void OpenEvent(IRenderedComponent<List> cut, string text)
     {
@@ -78,13 +81,14 @@ public class EventTests : JobTest
     }
 
     /// <summary>Finds and fires on the renderer's thread, so no render in between can retire the element's handler.</summary>
-    private static void Act(IRenderedComponent<List> cut, Action action) => cut.InvokeAsync(action).GetAwaiter().GetResult();
+    private static void Act(IRenderedComponent<List> cut, Action action) => Assert.True(cut.InvokeAsync(action).Wait(Wait), "act timed out");
 
     private static void WaitClosed(IRenderedComponent<List> cut) => cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".modal.show")), Wait);
 
     /// <summary>Fills the customer of a new lesson and copies them as its participant.</summary>
     private static void Customer(IRenderedComponent<List> cut, string name)
     {
+        cut.WaitForAssertion(() => cut.Find(".modal.show input[name='_editEventForm.CustomerName']"), Wait);
         Act(cut, () => cut.Find(".modal.show input[name='_editEventForm.CustomerName']").Change(name));
         Act(cut, () => Button(cut, "Kopioi oppilaaksi").Click());
         cut.WaitForAssertion(() => Assert.Equal(name, cut.Find(".modal.show input[name='participant.Name']").GetAttribute("value")), Wait);
@@ -94,7 +98,8 @@ public class EventTests : JobTest
     private static void Participant(IRenderedComponent<List> cut, string name)
     {
         Act(cut, () => Button(cut, "Lisää").Click());
-        cut.WaitForAssertion(() => Act(cut, () => cut.FindAll(".modal.show input[name='participant.Name']")[1].Change(name)), Wait);
+        cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll(".modal.show input[name='participant.Name']").Count), Wait);
+        Act(cut, () => cut.FindAll(".modal.show input[name='participant.Name']")[1].Change(name));
     }
 
     [Fact]
@@ -169,6 +174,7 @@ public class EventTests : JobTest
         var cut = RenderCalendar(1);
         OpenEvent(cut, "Maija");
         Act(cut, () => Button(cut, "Poista").Click());
+        cut.WaitForAssertion(() => Button(cut, "Kyllä"), Wait);
         Assert.Single(Events());
         Act(cut, () => Button(cut, "Kyllä").Click());
         cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".calendar-event")), Wait);
@@ -203,7 +209,8 @@ public class EventTests : JobTest
         var cut = RenderCalendar(1);
         OpenEvent(cut, "Maija");
         Act(cut, () => Button(cut, "Kuitti").Click());
-        var print = Assert.Single(JSInterop.Invocations, i => i.Identifier == "printComponent");
+        cut.WaitForAssertion(() => Assert.Single(JSInterop.Invocations, i => i.Identifier == "printComponent"), Wait);
+        var print = JSInterop.Invocations.Single(i => i.Identifier == "printComponent");
         Assert.Equal($"#event-receipt-{lesson.Id}", print.Arguments[0]);
         var receipt = cut.Find($"#event-receipt-{lesson.Id}").TextContent;
         Assert.Contains("Yksityistunti 60 min, 2 oppilasta", receipt);
@@ -229,8 +236,10 @@ public class EventTests : JobTest
         var lunch = Assert.Single(Events());
         Assert.Equal((EventType.Lunch, At(13), At(16)), (lunch.Type, lunch.Start, lunch.End));
 
-        cut.WaitForAssertion(() => OpenEvent(cut, "13.00"), Wait);
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindAll(".calendar-event"), e => e.TextContent.Contains("13.00")), Wait);
+        OpenEvent(cut, "13.00");
         Act(cut, () => Button(cut, "Poista").Click());
+        cut.WaitForAssertion(() => Button(cut, "Kyllä"), Wait);
         Act(cut, () => Button(cut, "Kyllä").Click());
         cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".calendar-event")), Wait);
         Assert.Empty(Events());
@@ -242,7 +251,8 @@ public class EventTests : JobTest
         Shift();
         var cut = RenderCalendar();
         SlotMenu(cut, At(14), "Muut työt");
-        cut.WaitForAssertion(() => Act(cut, () => cut.Find(".modal.show input[type=number]").Change("25")), Wait);
+        cut.WaitForAssertion(() => cut.Find(".modal.show input[type=number]"), Wait);
+        Act(cut, () => cut.Find(".modal.show input[type=number]").Change("25"));
         Act(cut, () => cut.Find(".modal.show input[type=text]").Input("Rinnetyöt"));
         Act(cut, () => Button(cut, "Tallenna").Click());
         WaitClosed(cut);
@@ -276,11 +286,13 @@ public class EventTests : JobTest
     public void A10_administrator_adds_a_shift_and_the_instructor_gets_a_lane()
     {
         var cut = Render<List>();
-        cut.WaitForAssertion(() => Act(cut, () => Button(cut, "Lisää vuoro", "").Click()), Wait);
+        cut.WaitForAssertion(() => Button(cut, "Lisää vuoro", ""), Wait);
+        Act(cut, () => Button(cut, "Lisää vuoro", "").Click());
         cut.WaitForAssertion(() => Assert.Equal(new[] { "10:00", "16:00" },
             cut.FindAll(".modal.show input[type=time]").Select(i => i.GetAttribute("value"))), Wait);
         Assert.Equal(UserId.ToString(), cut.Find(".modal.show select").GetAttribute("value"));
-        Act(cut, () => cut.Find(".modal.show select").Change(Olli.ToString()));
+        var olli = Olli.ToString();
+        Act(cut, () => cut.Find(".modal.show select").Change(olli));
         Act(cut, () => Button(cut, "Tallenna").Click());
         cut.WaitForAssertion(() => Assert.StartsWith("OO", cut.Find("#event-lane-container").TextContent.Trim()), Wait);
         var shift = Assert.Single(Api.GetShiftsAsync(null, null, DateTime.Today, DateTime.Today.AddDays(1)).Result);
@@ -294,7 +306,7 @@ public class EventTests : JobTest
         Lesson(11);
         var cut = RenderCalendar(1);
         SlotMenu(cut, At(11.5), "Suksi");
-        cut.WaitForAssertion(() => Customer(cut, "Toinen"), Wait);
+        Customer(cut, "Toinen");
         Act(cut, () => Button(cut, "Tallenna").Click());
         cut.WaitForAssertion(() => Assert.Equal("Varauksen tallennus ei onnistunut: Kurssi ajakohdalla on jo olemassa. (E_EVENT_INSTRUCTOR_CONFLICT)",
             Assert.Single(Services.GetRequiredService<IToaster>().Toasts).Message), Wait);
@@ -310,13 +322,13 @@ public class EventTests : JobTest
         { Name = "Yhden hengen tunti", BasePrice = 50, Duration = 60, MinPax = 1, MaxPax = 1, Active = true }).Result;
         var cut = RenderCalendar();
         SlotMenu(cut, At(11), "Suksi");
-        cut.WaitForAssertion(() => Customer(cut, "Maija"), Wait);
+        Customer(cut, "Maija");
         Participant(cut, "Pekka");
         Act(cut, () => cut.Find(".modal.show select").Change(single.Id.ToString()));
-        Assert.Contains("Opetusmuotoon mahtuu enintään 1 oppilasta", cut.Find(".modal.show").TextContent);
+        cut.WaitForAssertion(() => Assert.Contains("Opetusmuotoon mahtuu enintään 1 oppilasta", cut.Find(".modal.show").TextContent), Wait);
         Act(cut, () => Button(cut, "Tallenna").Click());
+        Assert.False(SpinWait.SpinUntil(() => Events().Any(), TimeSpan.FromSeconds(1)));
         Assert.NotNull(cut.Find(".modal.show"));
-        Assert.Empty(Events());
     }
 
     [Fact]
@@ -327,7 +339,7 @@ public class EventTests : JobTest
         var cut = RenderCalendar(1);
         OpenEvent(cut, "Maija");
         Act(cut, () => Button(cut, "Kopioi").Click());
-        var liita = Assert.Single(Hover(cut, At(14)).QuerySelectorAll("button"), b => b.TextContent.Trim() == "Liitä");
+        var liita = Assert.Single(Hover(cut, At(14))().QuerySelectorAll("button"), b => b.TextContent.Trim() == "Liitä");
         Assert.True(liita.HasAttribute("disabled"));
         Assert.Single(Events());
     }

@@ -84,7 +84,8 @@ public class ReportTests : JobTest
         EnterData();
         var cut = RenderReports();
         Button(cut, "Kuukaudet / lajit").Click();
-        var month = cut.FindComponent<MonthlyReport>().FindAll("tbody tr").Select(Text).Single(r => r.StartsWith(Today.ToString("Y")));
+        string month = null;
+        cut.WaitForAssertion(() => month = cut.FindComponent<MonthlyReport>().FindAll("tbody tr").Select(Text).Single(r => r.StartsWith(Today.ToString("Y"))), Wait);
         Assert.Equal($"{Today:Y}|2|3|{C(135)}|3|{C(0)}", month);
         cut.WaitForAssertion(() => Assert.Matches("\"label\":\"Lauta\",\"data\":\\[[^\\]]*60", DrawnCharts()[3]), Wait);
     }
