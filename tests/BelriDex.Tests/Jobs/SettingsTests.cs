@@ -176,9 +176,12 @@ public class SettingsTests : JobTest
         foreach (var instructor in Api.GetInstructorsAsync().Result.Take(2))
             Api.AddShiftAsync(new CreateShiftRequest { InstructorId = instructor.Id, Start = DateTime.Today.AddHours(9), End = DateTime.Today.AddHours(17) }).Wait();
         var cut = Render<ZeroTemp>();
-        cut.WaitForState(() => cut.RenderCount > 1, Wait);
-        Button(cut, "Laske").Click();
-        cut.WaitForAssertion(() => Assert.Equal("2", cut.Find("pre").TextContent), Wait);
+        // Clicked again until the current season has loaded; a re-run replaces the earlier compensation events.
+        cut.WaitForAssertion(() =>
+        {
+            Button(cut, "Laske").Click();
+            Assert.Equal("2", cut.Find("pre").TextContent);
+        }, Wait);
     }
 
     [Fact]
