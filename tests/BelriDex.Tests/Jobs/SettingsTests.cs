@@ -1,3 +1,4 @@
+using BelriDex.Client.Services;
 using AngleSharp.Dom;
 using BelriDex.Client.Pages.Setting;
 using BelriDex.Shared.Enums;
@@ -175,13 +176,11 @@ public class SettingsTests : JobTest
         Api.UpdateTenantSettingAsync(settings).Wait();
         foreach (var instructor in Api.GetInstructorsAsync().Result.Take(2))
             Api.AddShiftAsync(new CreateShiftRequest { InstructorId = instructor.Id, Start = DateTime.Today.AddHours(9), End = DateTime.Today.AddHours(17) }).Wait();
+        // The service caches the current season, so the page has it at its first render.
+        Services.GetRequiredService<IAppDataService>().GetCurrentSeasonAsync().Wait();
         var cut = Render<ZeroTemp>();
-        // Clicked again until the current season has loaded; a re-run replaces the earlier compensation events.
-        cut.WaitForAssertion(() =>
-        {
-            Button(cut, "Laske").Click();
-            Assert.Equal("2", cut.Find("pre").TextContent);
-        }, Wait);
+        Button(cut, "Laske").Click();
+        cut.WaitForAssertion(() => Assert.Equal("2", cut.Find("pre").TextContent), Wait);
     }
 
     [Fact]
