@@ -1,5 +1,5 @@
 // Stand-in for the missing BelriDex backend and sign-in service: one process with the in-memory API,
-// the minimal OpenID Connect provider and the mail sink (start: dotnet run --project stubs/BelriDex.Api).
+// the minimal OpenID Connect provider and the mail sink (start: the README's command).
 using BelriDex.Api.Auth;
 using BelriDex.Api.Data;
 using BelriDex.Api.Mail;
