@@ -81,6 +81,10 @@ public abstract class JobTest : BunitContext
         return JObject.Parse(await tokens.Content.ReadAsStringAsync());
     }
 
+    /// <summary>Whether the open modal shows its delete confirmation (the overlay hides itself with display:none).</summary>
+    protected static bool Confirming<T>(IRenderedComponent<T> cut) where T : IComponent =>
+        cut.FindAll(".modal.show .confirmation-container").Any(c => !(c.GetAttribute("style") ?? "").Contains("none"));
+
     private static byte[] Base64Url(string s) =>
         Convert.FromBase64String(s.Replace('-', '+').Replace('_', '/').PadRight(s.Length + (4 - s.Length % 4) % 4, '='));
 

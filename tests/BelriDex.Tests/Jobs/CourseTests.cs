@@ -6,6 +6,7 @@ using BelriDex.Shared.Models.Course;
 using BelriDex.Shared.Models.Settings;
 using Microsoft.AspNetCore.Components.Forms;
 using Newtonsoft.Json.Linq;
+using Sotsera.Blazor.Toaster;
 
 namespace BelriDex.Tests.Jobs;
 
@@ -50,6 +51,12 @@ public class CourseTests : JobTest
     private static void Click<T>(IRenderedComponent<T> cut, string text, string scope = "") where T : IComponent =>
         cut.InvokeAsync(() => cut.FindAll(scope + " button").First(b => b.TextContent.Trim() == text).Click()).Wait();
 
+    /// <summary>Fills the open participant modal's inputs in order: name, phone, city, year, guardian's name, phone and e-mail.</summary>
+    private static void FillParticipant<T>(IRenderedComponent<T> cut, params string[] values) where T : IComponent
+    {
+        for (var i = 0; i < values.Length; i++) cut.FindAll(".modal.show input")[i].Change(values[i]);
+    }
+
     private static IElement Row<T>(IRenderedComponent<T> cut, string text) where T : IComponent =>
         cut.FindAll("tbody tr").First(r => r.TextContent.Contains(text));
 
@@ -86,6 +93,9 @@ public class CourseTests : JobTest
         SignIn(Admin);
         var cut = Render<CourseList>();
         cut.WaitForAssertion(() => Assert.Contains("Lisää uusi kurssi", cut.Markup), Wait);
+        cut.Find("#newCourseModalId input").Change("");
+        cut.Find("#newCourseModalId form").Submit();
+        Assert.Contains("invalid", cut.Find("#newCourseModalId input").ClassList);
         cut.Find("#newCourseModalId input").Change("Aikuisten kurssi");
         cut.Find("#newCourseModalId form").Submit();
         var nav = Services.GetRequiredService<NavigationManager>();
@@ -153,6 +163,13 @@ public class CourseTests : JobTest
         cut.WaitForAssertion(() => Assert.Equal(4, cut.FindAll(".bt-input").Count));
         cut.Find(".bt-input").Input("Aino");
         cut.WaitForAssertion(() => cut.Find(".bt-result").Click(), Wait);
+        cut.FindAll(".input-group.mb-1 input[type=time]")[1].Change("17:00");
+        Click(cut, "Tallenna kurssikerrat");
+        cut.WaitForAssertion(() => Assert.False(cut.FindAll("button").Single(b => b.TextContent.Trim() == "Tallenna kurssikerrat").HasAttribute("disabled")), Wait);
+        Assert.Contains(Services.GetRequiredService<IToaster>().Toasts, t => t.Type == ToastType.Error);
+        Assert.Equal(8, cut.FindAll(".input-group.mb-1 input[type=time]").Count);
+        Assert.Empty(Api.GetCourseEventsAsync(course.Id).Result);
+        cut.FindAll(".input-group.mb-1 input[type=time]")[1].Change("19:00");
         Click(cut, "Tallenna kurssikerrat");
         Eventually(() => Assert.Equal(4, Api.GetCourseEventsAsync(course.Id).Result.Count));
         var events = Api.GetCourseEventsAsync(course.Id).Result.OrderBy(e => e.Start).ToList();
@@ -217,8 +234,10 @@ public class CourseTests : JobTest
         var course = AddCourse("Osallistujat");
         var cut = RenderCourse(course, "Osallistujat");
         Click(cut, "Lisää osallistuja");
-        string[] values = { "Cecilia", "040 2", "Levi", "2016", "Huoltaja C", "050 3", "c@example.com" };
-        for (var i = 0; i < values.Length; i++) cut.FindAll(".modal.show input")[i].Change(values[i]);
+        Click(cut, "Tallenna", ".modal.show");
+        Assert.Contains("Nimi on pakollinen tieto", cut.Find(".modal.show").TextContent);
+        Assert.Contains("Huoltajan sähköposti on pakollinen tieto", cut.Find(".modal.show").TextContent);
+        FillParticipant(cut, "Cecilia", "040 2", "Levi", "2016", "Huoltaja C", "050 3", "c@example.com");
         Click(cut, "Tallenna", ".modal.show");
         cut.WaitForAssertion(() =>
         {
@@ -239,7 +258,7 @@ public class CourseTests : JobTest
         AddParticipants(course, "Aada");
         var cut = RenderCourse(course, "Aada");
         Click(cut, "Lisää osallistuja");
-        cut.FindAll(".modal.show input")[0].Change("Bea");
+        FillParticipant(cut, "Bea", "040 2", "Levi", "2016", "Huoltaja B", "050 3", "b@example.com");
         Click(cut, "Tallenna", ".modal.show");
         cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".modal.show")), Wait);
         Assert.Equal(new[] { "Aada" }, Api.GetCourseParticipantsAsync(course.Id).Result.Select(p => p.Name));

@@ -171,14 +171,26 @@ public class EventTests : JobTest
     {
         Shift();
         Lesson(11);
-        var cut = RenderCalendar(1);
-        OpenEvent(cut, "Maija");
-        Act(cut, () => Button(cut, "Poista").Click());
-        cut.WaitForAssertion(() => Button(cut, "Kyllä"), Wait);
-        Assert.Single(Events());
+        Lesson(14);
+        var cut = RenderCalendar(2);
+        OpenEvent(cut, "11.00");
+        Act(cut, () => Button(cut, "Poista", ".modal.show .modal-footer").Click());
+        cut.WaitForAssertion(() => Assert.True(Confirming(cut)), Wait);
+        Act(cut, () => Button(cut, "Ei").Click());
+        Participant(cut, "Ville");
+        Assert.False(Confirming(cut));
+        Act(cut, () => Button(cut, "Poista", ".modal.show .modal-footer").Click());
+        Act(cut, () => Button(cut, "Peruuta").Click());
+        WaitClosed(cut);
+
+        OpenEvent(cut, "14.00");
+        Assert.False(Confirming(cut));
+        Act(cut, () => Button(cut, "Poista", ".modal.show .modal-footer").Click());
+        cut.WaitForAssertion(() => Assert.True(Confirming(cut)), Wait);
+        Assert.Equal(2, Events().Count);
         Act(cut, () => Button(cut, "Kyllä").Click());
-        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".calendar-event")), Wait);
-        Assert.Empty(Events());
+        cut.WaitForAssertion(() => Assert.Single(cut.FindAll(".calendar-event")), Wait);
+        Assert.Equal(At(11), Events().Single().Start);
     }
 
     [Fact]
@@ -238,6 +250,11 @@ public class EventTests : JobTest
 
         cut.WaitForAssertion(() => Assert.Contains(cut.FindAll(".calendar-event"), e => e.TextContent.Contains("13.00")), Wait);
         OpenEvent(cut, "13.00");
+        Act(cut, () => Button(cut, "Poista").Click());
+        cut.WaitForAssertion(() => Assert.True(Confirming(cut)), Wait);
+        Act(cut, () => Button(cut, "Ei").Click());
+        Act(cut, () => cut.FindAll(".modal.show input[type=radio]")[0].Change(EventType.Pause.ToString()));
+        Assert.False(Confirming(cut));
         Act(cut, () => Button(cut, "Poista").Click());
         cut.WaitForAssertion(() => Button(cut, "Kyllä"), Wait);
         Act(cut, () => Button(cut, "Kyllä").Click());

@@ -58,6 +58,7 @@ public class ShiftTests : JobTest
         Assert.Contains("15.00", ListText(cut));
         Assert.Single(cut.FindAll(".list-group .fa-star"));
         Assert.DoesNotContain("Aino Hallinto", ListText(cut));
+        Assert.Equal("1", Assert.Single(cut.FindAll("input[name=DayCount][checked]")).GetAttribute("value"));
 
         cut.Find("input[value='7']").Change("7");
         cut.WaitForAssertion(() => Assert.Equal(7, cut.FindAll(".list-group").Count), Wait);
@@ -89,6 +90,10 @@ public class ShiftTests : JobTest
         Assert.Equal(DateTime.Today.AddHours(18.5), ShiftsOn(DateTime.Today).Single().End);
 
         Button(cut, "Olli Opettaja").Click();
+        Button(cut, "Poista", ".modal").Click();
+        Button(cut, "Ei", ".modal").Click();
+        cut.FindAll(".modal input[type=time]")[1].Change("18:00");
+        Assert.False(Confirming(cut));
         Button(cut, "Poista", ".modal").Click();
         Button(cut, "Kyllä", ".modal").Click();
         cut.WaitForAssertion(() => Assert.DoesNotContain("show", cut.Find(".modal").ClassList), Wait);

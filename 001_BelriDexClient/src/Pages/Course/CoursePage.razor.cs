@@ -134,7 +134,9 @@ public partial class CoursePage
     {
         _loading = true;
         var saved = await CourseService.UpsertCourseEventsAsync(Id, _events);
-        if (saved != null)
+        // A failed call answers with an empty list (the toast is shown there), so an empty answer
+        // is taken as saved only when no session is left; otherwise the edits and the editor stay.
+        if (saved != null && (saved.Any() || !VisibleEvents.Any()))
         {
             _events = saved.ToList();
             _eventsVersion++;

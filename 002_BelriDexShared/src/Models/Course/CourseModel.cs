@@ -1,3 +1,4 @@
+using System.ComponentModel.DataAnnotations;
 using BelriDex.Shared.Enums;
 
 namespace BelriDex.Shared.Models.Course;
@@ -8,6 +9,7 @@ namespace BelriDex.Shared.Models.Course;
 public class CourseModel
 {
     public int Id { get; set; }
+    [Required(ErrorMessage = "Pakollinen tieto")]
     public string? Name { get; set; }
     public string? Description { get; set; }
     public DisciplineType Discipline { get; set; }

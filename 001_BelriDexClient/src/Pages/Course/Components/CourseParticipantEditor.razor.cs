@@ -1,5 +1,6 @@
 using System.Linq.Expressions;
 using AutoMapper;
+using Blazored.FluentValidation;
 using Blazorise;
 using BelriDex.Client.Services;
 using BelriDex.Shared.Models;
@@ -141,14 +142,14 @@ public class CourseParticipantEditor : ComponentBase
         // The EditContext argument is ignored. The fields read _courseParticipantModel directly,
         // which is the same object passed as Model.
         builder.AddAttribute(3, "ChildContent", (RenderFragment<EditContext>)(context => BuildFormFields));
-        // The form reference is captured but nothing shown here reads it.
+        // The footer's save button validates the form through this reference.
         builder.AddComponentReferenceCapture(4, value => _editForm = (EditForm)value);
         builder.CloseComponent();
     }
 
     private void BuildFormFields(RenderTreeBuilder builder)
     {
-        builder.OpenComponent<DataAnnotationsValidator>(0);
+        builder.OpenComponent<FluentValidationValidator>(0);
         builder.CloseComponent();
 
         // The sequence numbers 1–9 only order the rows. Each row opens its own region, so its
@@ -297,7 +298,8 @@ public class CourseParticipantEditor : ComponentBase
 
         builder.OpenComponent<Button>(4);
         builder.AddAttribute(5, "Color", Color.Primary);
-        builder.AddAttribute(6, "Clicked", EventCallback.Factory.Create<MouseEventArgs>(this, HandleValidSubmitAsync));
+        // The button is outside the EditForm, so it runs the form's rules itself before saving.
+        builder.AddAttribute(6, "Clicked", EventCallback.Factory.Create<MouseEventArgs>(this, () => _editForm.EditContext!.Validate() ? HandleValidSubmitAsync() : Task.CompletedTask));
         builder.AddAttribute(7, "Margin", Margin.Is1.FromStart);
         builder.AddAttribute(8, "ChildContent", (RenderFragment)(text => text.AddContent(0, "Tallenna")));
         builder.CloseComponent();

@@ -130,6 +130,7 @@ namespace BelriDex.Client.Pages.Event.Components
             // The form is rebuilt from the passed model on every open, so edits that were never
             // saved are discarded. The pricing list is attached before LessonPricing is looked up.
             _editEventForm = Mapper.Map<EventModel, EditEventForm>(eventModel);
+            _confirming = false;
             _editEventForm.LessonPricingModels = _lessonPricings.ToList();
             // SingleOrDefault leaves LessonPricing null when no loaded pricing has the event's id,
             // and it throws if two pricings share that id.
@@ -285,6 +286,7 @@ namespace BelriDex.Client.Pages.Event.Components
                 content.AddAttribute(12, "Visible", _confirming);
                 content.AddAttribute(13, "OnConfirmCallback", EventCallback.Factory.Create(this, DeleteEventAsync));
                 content.AddAttribute(14, "Body", TextContent("Oletko varma, että haluat poistaa varauksen?"));
+                content.AddAttribute(22, "VisibleChanged", EventCallback.Factory.Create<bool>(this, visible => _confirming = visible));
                 content.CloseComponent();
 
                 // The receipt is rendered but hidden. Printing finds it by its element id and

@@ -47,7 +47,7 @@ namespace BelriDex.Client.Pages.Event.Components
         private bool _loading = false;
         /// <summary>
         /// Controls the delete confirmation overlay. It is set only by the delete button and
-        /// cleared when the dialog opens or closes.
+        /// cleared by the overlay's "Ei" and when the dialog opens or closes.
         /// </summary>
         private bool _confirming = false;
 
@@ -470,6 +470,7 @@ namespace BelriDex.Client.Pages.Event.Components
                     {
                         overlay.AddMarkupContent(170, "Oletko varma, että haluat poistaa tauon?");
                     }));
+                    content.AddAttribute(172, "VisibleChanged", EventCallback.Factory.Create<bool>(this, visible => _confirming = visible));
                     content.CloseComponent();
                 }));
                 modal.CloseComponent();

@@ -118,6 +118,7 @@ public class ShiftModal : ComponentBase
     {
         _form = new EditShiftForm(shiftModel);
         _editContext = new EditContext(_form);
+        _confirming = false;
         await _modal.Show();
     }
     
@@ -383,9 +384,10 @@ public class ShiftModal : ComponentBase
 
                 content.OpenComponent<ConfirmationOverlay>(167);
                 content.AddAttribute(168, "OnConfirmCallback", EventCallback.Factory.Create(this, DeleteAsync));
-                // The overlay's visibility follows _confirming, which is cleared only after a
-                // successful delete.
+                // The overlay's visibility follows _confirming, which is cleared by a successful
+                // delete, by the overlay's "Ei" and when the modal opens.
                 content.AddAttribute(169, "Visible", _confirming);
+                content.AddAttribute(173, "VisibleChanged", EventCallback.Factory.Create<bool>(this, visible => _confirming = visible));
                 content.AddAttribute(170, "Title", (RenderFragment)(title => title.AddMarkupContent(171, "Oletko varma, että haluat poistaa vuoron?")));
                 content.CloseComponent();
             }));
