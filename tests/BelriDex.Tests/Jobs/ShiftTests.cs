@@ -140,10 +140,14 @@ public class ShiftTests : JobTest
         var cut = Render<Planner>();
         void Loaded() => cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".loading-overlay")), Wait);
         Loaded();
-        cut.FindAll(".multi-calendar table")[0].QuerySelectorAll("button")[4].Click();
-        cut.FindAll(".multi-calendar table")[0].QuerySelectorAll("button")[5].Click();
-        cut.FindAll("input[type=number]")[0].Change("3");
-        cut.FindAll("input[placeholder=Kommentti]")[0].Change("Avajaiset");
+        // On the renderer's thread, so that a render still finishing after the wait cannot queue the clicks behind it.
+        cut.InvokeAsync(() =>
+        {
+            cut.FindAll(".multi-calendar table")[0].QuerySelectorAll("button")[4].Click();
+            cut.FindAll(".multi-calendar table")[0].QuerySelectorAll("button")[5].Click();
+            cut.FindAll("input[type=number]")[0].Change("3");
+            cut.FindAll("input[placeholder=Kommentti]")[0].Change("Avajaiset");
+        }).Wait();
         cut.Find("form").Submit();
         Loaded();
         Assert.Equal(2, AdminApi.GetShiftPlansAsync(season.Id).Result.Count);
