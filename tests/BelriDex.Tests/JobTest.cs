@@ -81,6 +81,33 @@ public abstract class JobTest : BunitContext
         return JObject.Parse(await tokens.Content.ReadAsStringAsync());
     }
 
+    /// <summary>Finds and fires on the renderer's thread, so no render in between can retire the element's handler;
+    /// returns once the event's handler has run up to its first await and the page has redrawn.</summary>
+    protected static void Act<T>(IRenderedComponent<T> cut, Action action) where T : IComponent =>
+        Assert.True(cut.InvokeAsync(action).Wait(TimeSpan.FromSeconds(10)), "act timed out");
+
+    /// <summary>Fills the fields that <paramref name="fields"/> finds, in order, once the first of them or all shows, each through
+    /// the event it listens to (the library's boxes listen to input, the framework's to change); null leaves one as it is.</summary>
+    protected static void Fill<T>(IRenderedComponent<T> cut, string fields, params string[] values) where T : IComponent
+    {
+        cut.WaitForAssertion(() => Assert.True(cut.FindAll(fields).Count >= Math.Max(1, values.Length)), TimeSpan.FromSeconds(10));
+        for (var i = 0; i < values.Length; i++)
+        {
+            var n = i;
+            if (values[n] == null) continue;
+            Act(cut, () =>
+            {
+                var field = cut.FindAll(fields)[n];
+                if (field.HasAttribute("blazor:oninput")) field.Input(values[n]);
+                else field.Change(values[n]);
+            });
+        }
+    }
+
+    /// <summary>Waits until the page shows no loading overlay, that is until the loads it has started have ended.</summary>
+    protected static void Idle<T>(IRenderedComponent<T> cut) where T : IComponent =>
+        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".loading-overlay, .sub-loading-overlay")), TimeSpan.FromSeconds(10));
+
     /// <summary>Whether the open modal shows its delete confirmation (the overlay hides itself with display:none).</summary>
     protected static bool Confirming<T>(IRenderedComponent<T> cut) where T : IComponent =>
         cut.FindAll(".modal.show .confirmation-container").Any(c => !(c.GetAttribute("style") ?? "").Contains("none"));

@@ -63,12 +63,6 @@ public class ClubTests : JobTest
         return cut;
     }
 
-    /// <summary>Waits until the page and its wizard have loaded (no loading overlay).</summary>
-    private static void Idle<T>(IRenderedComponent<T> cut) where T : IComponent
-    {
-        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".loading-overlay")), Wait);
-    }
-
     [Fact]
     public void E1_staff_see_a_supporting_members_account_members_and_season_courses()
     {
@@ -77,12 +71,15 @@ public class ClubTests : JobTest
         Enrol(course, child, AdminApi.GetCoursesExtrasAsync(course.Id).Result.Single());
         SignIn(Admin);
         var cut = Render<SupportMember>(p => p.Add(x => x.Id, MemberUserId));
-        cut.WaitForAssertion(() => Assert.Contains("Lasten laskettelukurssi", Text(cut)), Wait);
-        Assert.Contains("jasen@belridex.example", Text(cut));
-        Assert.Contains("Lilli Lapsi", Text(cut));
-        Assert.Contains("1 / 5", Text(cut));
-        Assert.Contains("Lisä1", Text(cut));
-        Assert.Contains(cut.FindAll("button"), b => b.TextContent == "Peruuta" && b.Closest(".modal") == null);
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Contains("Lasten laskettelukurssi", Text(cut));
+            Assert.Contains("jasen@belridex.example", Text(cut));
+            Assert.Contains("Lilli Lapsi", Text(cut));
+            Assert.Contains("1 / 5", Text(cut));
+            Assert.Contains("Lisä1", Text(cut));
+            Assert.Contains(cut.FindAll("button"), b => b.TextContent == "Peruuta" && b.Closest(".modal") == null);
+        }, Wait);
     }
 
     [Fact]
@@ -94,9 +91,12 @@ public class ClubTests : JobTest
         Enrol(AddCourse("Lasten laskettelukurssi"), AddChild());
         SignIn(Member);
         var cut = RenderSelfService("Lasten laskettelukurssi");
-        Assert.Contains("<strong>jäsensivuille</strong>", cut.Markup);
-        Assert.Contains("Kalle Kannattaja", Text(cut));
-        Assert.Contains("Lilli Lapsi", Text(cut));
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Contains("<strong>jäsensivuille</strong>", cut.Markup);
+            Assert.Contains("Kalle Kannattaja", Text(cut));
+            Assert.Contains("Lilli Lapsi", Text(cut));
+        }, Wait);
     }
 
     [Fact]
@@ -104,16 +104,16 @@ public class ClubTests : JobTest
     {
         SignIn(Member);
         var cut = RenderSelfService("Kalle Kannattaja");
-        Button(cut, "Lisää jäsen").Click();
-        string[] values = { "Lilli Lapsi", "Rinnetie 1", "99130", "Levi", "2016" };
-        for (var i = 0; i < values.Length; i++) cut.FindAll(".modal.show input")[i].Change(values[i]);
-        Button(cut, "Tallenna", ".modal.show").Click();
+        Act(cut, () => Button(cut, "Lisää jäsen").Click());
+        Fill(cut, ".modal.show input", "Lilli Lapsi", "Rinnetie 1", "99130", "Levi", "2016");
+        Act(cut, () => Button(cut, "Tallenna", ".modal.show").Click());
         cut.WaitForAssertion(() => Assert.Contains("Lilli Lapsi", Text(cut)), Wait);
         Assert.Equal(2016, Api.GetMembersAsync(UserId).Result.Single().YearOfBirth);
 
-        cut.FindAll("a").First(a => a.TextContent == "00001").Click();
-        cut.Find(".modal.show input").Change("Leo Lapsi");
-        Button(cut, "Tallenna", ".modal.show").Click();
+        Idle(cut);
+        Act(cut, () => cut.FindAll("a").First(a => a.TextContent == "00001").Click());
+        Fill(cut, ".modal.show input", "Leo Lapsi");
+        Act(cut, () => Button(cut, "Tallenna", ".modal.show").Click());
         cut.WaitForAssertion(() => Assert.Contains("Leo Lapsi", Text(cut)), Wait);
         Assert.Equal("Leo Lapsi", Api.GetMembersAsync(UserId).Result.Single().Name);
     }
@@ -130,15 +130,16 @@ public class ClubTests : JobTest
         var child = AddChild();
         SignIn(Member);
         var cut = RenderSelfService("Lilli Lapsi");
-        Button(cut, "Ilmoita kurssille").Click();
+        Act(cut, () => Button(cut, "Ilmoita kurssille").Click());
         cut.WaitForAssertion(() => Assert.Contains("Laskettelu", cut.Find(".modal.show select").TextContent), Wait);
-        cut.Find(".modal.show select").Change("Laskettelu");
-        Button(cut, "Seuraava", ".modal.show").Click();
+        Act(cut, () => cut.Find(".modal.show select").Change("Laskettelu"));
+        Act(cut, () => Button(cut, "Seuraava", ".modal.show").Click());
+        cut.WaitForAssertion(() => Assert.Contains("Lasten laskettelukurssi", cut.Find(".modal.show .list-group").TextContent), Wait);
         Assert.DoesNotContain("Lautakurssi", cut.Find(".modal.show .list-group").TextContent);
-        cut.Find(".modal.show .list-group-item").Click();
-        Button(cut, "Seuraava", ".modal.show").Click();
-        cut.FindAll(".modal.show input[type=checkbox]")[0].Change(true);
-        Button(cut, "Vahvista ilmoittautuminen", ".modal.show").Click();
+        Act(cut, () => cut.Find(".modal.show .list-group-item").Click());
+        Act(cut, () => Button(cut, "Seuraava", ".modal.show").Click());
+        Act(cut, () => cut.FindAll(".modal.show input[type=checkbox]")[0].Change(true));
+        Act(cut, () => Button(cut, "Vahvista ilmoittautuminen", ".modal.show").Click());
 
         cut.WaitForAssertion(() => Assert.Contains("1 / 5", Text(cut)), Wait);
         var participant = AdminApi.GetCourseParticipantsAsync(course.Id).Result.Single();
@@ -154,8 +155,8 @@ public class ClubTests : JobTest
         Enrol(course, AddChild());
         SignIn(Member);
         var cut = RenderSelfService("Lasten laskettelukurssi");
-        Button(cut, "Peruuta").Click();
-        Button(cut, "Kyllä", ".modal.show").Click();
+        Act(cut, () => Button(cut, "Peruuta").Click());
+        Act(cut, () => Button(cut, "Kyllä", ".modal.show").Click());
         cut.WaitForAssertion(() => Assert.DoesNotContain("Lasten laskettelukurssi", Text(cut)), Wait);
         Assert.Empty(AdminApi.GetCourseParticipantsAsync(course.Id).Result);
     }
@@ -170,10 +171,10 @@ public class ClubTests : JobTest
         var cut = Render<SupportMember>(p => p.Add(x => x.Id, MemberUserId));
         cut.WaitForAssertion(() => Assert.Contains("Muokkaa", Text(cut)), Wait);
         Idle(cut);
-        cut.FindAll("a").First(a => a.TextContent == "Muokkaa").Click();
-        cut.FindAll(".modal.show input[type=checkbox]")[0].Change(false);
-        cut.FindAll(".modal.show input[type=checkbox]")[1].Change(true);
-        Button(cut, "Tallenna", ".modal.show").Click();
+        Act(cut, () => cut.FindAll("a").First(a => a.TextContent == "Muokkaa").Click());
+        Act(cut, () => cut.FindAll(".modal.show input[type=checkbox]")[0].Change(false));
+        Act(cut, () => cut.FindAll(".modal.show input[type=checkbox]")[1].Change(true));
+        Act(cut, () => Button(cut, "Tallenna", ".modal.show").Click());
         cut.WaitForAssertion(() => Assert.Contains("Lisä2", cut.Find("ul").TextContent), Wait);
         Assert.Equal(new[] { extras[1] }, AdminApi.GetCourseParticipantsAsync(course.Id).Result.Single().Extras);
     }
@@ -184,23 +185,24 @@ public class ClubTests : JobTest
         SignIn(Admin);
         var cut = Render<SupportMembers>();
         cut.WaitForAssertion(() => Assert.Contains("Kalle Kannattaja", Text(cut)), Wait);
-        cut.FindAll("button").First(b => b.TextContent.Trim() == "Lisää").Click();
-        string[] values = { "Maija Mäki", "maija@example.com", "0401234567", "Mäkitie 3", "96100", "Rovaniemi" };
-        for (var i = 0; i < values.Length; i++) cut.FindAll(".modal.show input")[i].Change(values[i]);
-        cut.FindAll(".modal.show button").First(b => b.TextContent.Trim() == "Tallenna").Click();
+        Idle(cut);
+        Act(cut, () => cut.FindAll("button").First(b => b.TextContent.Trim() == "Lisää").Click());
+        Fill(cut, ".modal.show input", "Maija Mäki", "maija@example.com", "0401234567", "Mäkitie 3", "96100", "Rovaniemi");
+        Act(cut, () => Button(cut, "Tallenna", ".modal.show").Click());
         cut.WaitForAssertion(() => Assert.Contains("Maija Mäki", Text(cut)), Wait);
         var id = Api.GetUsersAsync().Result.Single(u => u.Name == "Maija Mäki").Id;
         Assert.Equal($"/club/admin/member/{id}", cut.FindAll("a").Single(a => a.TextContent == "Maija Mäki").GetAttribute("href"));
 
-        Row(cut).QuerySelectorAll("button").First(b => b.TextContent == "Muokkaa").Click();
-        cut.FindAll(".modal.show input")[5].Change("Kemi");
-        cut.FindAll(".modal.show button").First(b => b.TextContent.Trim() == "Tallenna").Click();
+        Idle(cut);
+        Act(cut, () => Row(cut).QuerySelectorAll("button").First(b => b.TextContent == "Muokkaa").Click());
+        Fill(cut, ".modal.show input", null, null, null, null, null, "Kemi");
+        Act(cut, () => Button(cut, "Tallenna", ".modal.show").Click());
         cut.WaitForAssertion(() => Assert.Contains("Kemi", Row(cut).TextContent), Wait);
         Idle(cut);
 
-        Row(cut).QuerySelectorAll("button").First(b => b.TextContent == "Poista").Click();
+        Act(cut, () => Row(cut).QuerySelectorAll("button").First(b => b.TextContent == "Poista").Click());
         cut.WaitForAssertion(() => Assert.Contains("Maija Mäki?", cut.Find(".modal.show").TextContent), Wait);
-        cut.FindAll(".modal.show button").First(b => b.TextContent.Trim() == "Kyllä").Click();
+        Act(cut, () => Button(cut, "Kyllä", ".modal.show").Click());
         cut.WaitForAssertion(() => Assert.DoesNotContain("Maija Mäki", Text(cut)), Wait);
         Assert.DoesNotContain(Api.GetUsersAsync().Result, u => u.Id == id);
 
@@ -216,7 +218,7 @@ public class ClubTests : JobTest
         AddCourse("Avoin kurssi");
         SignIn(Member);
         var cut = RenderSelfService("Toinen Lapsi");
-        Button(cut, "Ilmoita kurssille").Click();
+        Act(cut, () => Button(cut, "Ilmoita kurssille").Click());
         cut.WaitForAssertion(() => Assert.Contains("Avoin kurssi", cut.Find(".modal.show .list-group").TextContent), Wait);
         Assert.DoesNotContain("Suljettu kurssi", cut.Find(".modal.show .list-group").TextContent);
         var fullItem = cut.FindAll(".modal.show .list-group-item").Single(i => i.TextContent.Contains("Täysi kurssi"));
@@ -232,16 +234,16 @@ public class ClubTests : JobTest
         AddChild();
         SignIn(Member);
         var cut = RenderSelfService("Lilli Lapsi");
-        Button(cut, "Ilmoita kurssille").Click();
+        Act(cut, () => Button(cut, "Ilmoita kurssille").Click());
         cut.WaitForAssertion(() => cut.Find(".modal.show .list-group-item"), Wait);
-        cut.Find(".modal.show .list-group-item").Click();
-        Button(cut, "Seuraava", ".modal.show").Click();
+        Act(cut, () => cut.Find(".modal.show .list-group-item").Click());
+        Act(cut, () => Button(cut, "Seuraava", ".modal.show").Click());
         string Price() => cut.FindAll(".modal.show .row").First(r => r.TextContent.StartsWith("Hinta")).TextContent;
         Assert.Contains("100,00", Price());
-        cut.FindAll(".modal.show input[type=checkbox]")[0].Change(true);
-        cut.FindAll(".modal.show input[type=checkbox]")[1].Change(true);
+        Act(cut, () => cut.FindAll(".modal.show input[type=checkbox]")[0].Change(true));
+        Act(cut, () => cut.FindAll(".modal.show input[type=checkbox]")[1].Change(true));
         Assert.Contains("135,00", Price());
-        cut.FindAll(".modal.show input[type=checkbox]")[0].Change(false);
+        Act(cut, () => cut.FindAll(".modal.show input[type=checkbox]")[0].Change(false));
         Assert.Contains("115,00", Price());
     }
 

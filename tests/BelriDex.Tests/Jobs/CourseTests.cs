@@ -48,17 +48,28 @@ public class CourseTests : JobTest
 
     private JArray Mails() => JArray.Parse(Server.CreateClient().GetStringAsync("/api/test/mails").Result);
 
-    private static void Click<T>(IRenderedComponent<T> cut, string text, string scope = "") where T : IComponent =>
-        cut.InvokeAsync(() => cut.FindAll(scope + " button").First(b => b.TextContent.Trim() == text).Click()).Wait();
+    /// <summary>Clicks the button once it shows.</summary>
+    private static void Click<T>(IRenderedComponent<T> cut, string text, string scope = "") where T : IComponent
+    {
+        IElement Button() => cut.FindAll(scope + " button").First(b => b.TextContent.Trim() == text);
+        cut.WaitForAssertion(() => Button(), Wait);
+        Act(cut, () => Button().Click());
+    }
 
     /// <summary>Fills the open participant modal's inputs in order: name, phone, city, year, guardian's name, phone and e-mail.</summary>
-    private static void FillParticipant<T>(IRenderedComponent<T> cut, params string[] values) where T : IComponent
-    {
-        for (var i = 0; i < values.Length; i++) cut.FindAll(".modal.show input")[i].Change(values[i]);
-    }
+    private static void FillParticipant<T>(IRenderedComponent<T> cut, params string[] values) where T : IComponent =>
+        Fill(cut, ".modal.show input", values);
 
     private static IElement Row<T>(IRenderedComponent<T> cut, string text) where T : IComponent =>
         cut.FindAll("tbody tr").First(r => r.TextContent.Contains(text));
+
+    /// <summary>Renders a page and waits until it has loaded its data.</summary>
+    private IRenderedComponent<T> RenderLoaded<T>() where T : IComponent
+    {
+        var cut = Render<T>();
+        Idle(cut);
+        return cut;
+    }
 
     private IRenderedComponent<CoursePage> RenderCourse(CourseModel course, string waitFor)
     {
@@ -78,26 +89,28 @@ public class CourseTests : JobTest
         var upcoming = AddCourse("Tuleva kurssi");
         AddCourse("Mennyt kurssi", days: -20);
         AddParticipants(upcoming, "Aada", "Bea");
-        var cut = Render<CourseList>();
-        cut.WaitForAssertion(() => Assert.Contains($"href=\"/course/{upcoming.Id}\"", cut.Markup), Wait);
+        var cut = RenderLoaded<CourseList>();
+        Assert.Contains($"href=\"/course/{upcoming.Id}\"", cut.Markup);
         Assert.DoesNotContain("Mennyt kurssi", cut.Markup);
         Assert.Contains("Kursseja yhteensä: 1", cut.Markup);
-        cut.Find(".custom-switch input").Change(true);
-        cut.WaitForAssertion(() => Assert.Contains("Mennyt kurssi", cut.Markup));
-        Assert.Contains("Kursseja yhteensä: 2", cut.Markup);
+        Act(cut, () => cut.Find(".custom-switch input").Change(true));
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Contains("Mennyt kurssi", cut.Markup);
+            Assert.Contains("Kursseja yhteensä: 2", cut.Markup);
+        }, Wait);
     }
 
     [Fact]
     public void D2_new_course_is_created_with_defaults_and_its_page_opens()
     {
         SignIn(Admin);
-        var cut = Render<CourseList>();
-        cut.WaitForAssertion(() => Assert.Contains("Lisää uusi kurssi", cut.Markup), Wait);
-        cut.Find("#newCourseModalId input").Change("");
-        cut.Find("#newCourseModalId form").Submit();
-        Assert.Contains("invalid", cut.Find("#newCourseModalId input").ClassList);
-        cut.Find("#newCourseModalId input").Change("Aikuisten kurssi");
-        cut.Find("#newCourseModalId form").Submit();
+        var cut = RenderLoaded<CourseList>();
+        Act(cut, () => cut.Find("#newCourseModalId input").Change(""));
+        Act(cut, () => cut.Find("#newCourseModalId form").Submit());
+        cut.WaitForAssertion(() => Assert.Contains("invalid", cut.Find("#newCourseModalId input").ClassList), Wait);
+        Act(cut, () => cut.Find("#newCourseModalId input").Change("Aikuisten kurssi"));
+        Act(cut, () => cut.Find("#newCourseModalId form").Submit());
         var nav = Services.GetRequiredService<NavigationManager>();
         cut.WaitForAssertion(() => Assert.Matches("/course/[0-9]+$", nav.Uri), Wait);
         var created = Api.GetCourseAsync(int.Parse(nav.Uri.Split('/').Last())).Result;
@@ -110,10 +123,10 @@ public class CourseTests : JobTest
         SignIn(Admin);
         var course = AddCourse("Laskutettava");
         AddParticipants(course, "Aada", "Bea");
-        var cut = Render<CourseList>();
-        cut.WaitForAssertion(() => Row(cut, "Laskutettava").QuerySelector("input[type=checkbox]").Change(true), Wait);
+        var cut = RenderLoaded<CourseList>();
+        Act(cut, () => Row(cut, "Laskutettava").QuerySelector("input[type=checkbox]").Change(true));
         Click(cut, "Lähetä laskut");
-        Assert.Contains("1 kurssille ja 2 osallistujalle", cut.Find(".modal.show").TextContent);
+        cut.WaitForAssertion(() => Assert.Contains("1 kurssille ja 2 osallistujalle", cut.Find(".modal.show").TextContent), Wait);
         Click(cut, "Kyllä", ".modal.show");
         cut.WaitForAssertion(() => Assert.Contains("Laskut lähetetty", cut.Find(".modal.show").TextContent), Wait);
         Eventually(() => Assert.Equal(2, Api.GetInvoicesAsync(null, null).Result.Count));
@@ -128,10 +141,10 @@ public class CourseTests : JobTest
         var first = AddParticipants(course, "Aada").Single();
         Api.CreateInvoicesAsync(course.Id, new[] { first.Id }).Wait();
         AddParticipants(course, "Bea");
-        var cut = Render<CourseList>();
-        cut.WaitForAssertion(() => Row(cut, "Osin laskutettu").QuerySelector("input[type=checkbox]").Change(true), Wait);
+        var cut = RenderLoaded<CourseList>();
+        Act(cut, () => Row(cut, "Osin laskutettu").QuerySelector("input[type=checkbox]").Change(true));
         Click(cut, "Lähetä laskut");
-        Assert.Contains("1 kurssille ja 1 osallistujalle", cut.Find(".modal.show").TextContent);
+        cut.WaitForAssertion(() => Assert.Contains("1 kurssille ja 1 osallistujalle", cut.Find(".modal.show").TextContent), Wait);
         Click(cut, "Kyllä", ".modal.show");
         cut.WaitForAssertion(() => Assert.Contains("Laskut lähetetty", cut.Find(".modal.show").TextContent), Wait);
         Assert.Equal(new[] { "Aada", "Bea" }, Api.GetInvoicesAsync(null, null).Result.Select(i => i.ParticipantName).OrderBy(n => n));
@@ -143,8 +156,8 @@ public class CourseTests : JobTest
         SignIn(Admin);
         var course = AddCourse("Vanha nimi");
         var cut = RenderCourse(course, "Vanha nimi");
-        cut.Find(".card-body input.form-control").Change("Uusi nimi");
-        cut.Find("form").Submit();
+        Act(cut, () => cut.Find(".card-body input.form-control").Change("Uusi nimi"));
+        Act(cut, () => cut.Find("form").Submit());
         Eventually(() => Assert.Equal("Uusi nimi", Api.GetCourseAsync(course.Id).Result.Name));
         Click(cut, "Poista kurssi");
         Click(cut, "Kyllä", ".modal.show");
@@ -160,16 +173,17 @@ public class CourseTests : JobTest
         var cut = RenderCourse(course, "Muokkaa");
         Click(cut, "Muokkaa");
         Click(cut, "NYT!");
-        cut.WaitForAssertion(() => Assert.Equal(4, cut.FindAll(".bt-input").Count));
-        cut.Find(".bt-input").Input("Aino");
-        cut.WaitForAssertion(() => cut.Find(".bt-result").Click(), Wait);
-        cut.FindAll(".input-group.mb-1 input[type=time]")[1].Change("17:00");
+        cut.WaitForAssertion(() => Assert.Equal(4, cut.FindAll(".bt-input").Count), Wait);
+        Act(cut, () => cut.Find(".bt-input").Input("Aino"));
+        cut.WaitForAssertion(() => cut.Find(".bt-result"), Wait);
+        Act(cut, () => cut.Find(".bt-result").Click());
+        Act(cut, () => cut.FindAll(".input-group.mb-1 input[type=time]")[1].Change("17:00"));
         Click(cut, "Tallenna kurssikerrat");
         cut.WaitForAssertion(() => Assert.False(cut.FindAll("button").Single(b => b.TextContent.Trim() == "Tallenna kurssikerrat").HasAttribute("disabled")), Wait);
         Assert.Contains(Services.GetRequiredService<IToaster>().Toasts, t => t.Type == ToastType.Error);
         Assert.Equal(8, cut.FindAll(".input-group.mb-1 input[type=time]").Count);
         Assert.Empty(Api.GetCourseEventsAsync(course.Id).Result);
-        cut.FindAll(".input-group.mb-1 input[type=time]")[1].Change("19:00");
+        Act(cut, () => cut.FindAll(".input-group.mb-1 input[type=time]")[1].Change("19:00"));
         Click(cut, "Tallenna kurssikerrat");
         Eventually(() => Assert.Equal(4, Api.GetCourseEventsAsync(course.Id).Result.Count));
         var events = Api.GetCourseEventsAsync(course.Id).Result.OrderBy(e => e.Start).ToList();
@@ -208,9 +222,9 @@ public class CourseTests : JobTest
         var course = AddCourse("Extrallinen");
         var cut = RenderCourse(course, "Välinevuokra");
         IElement Card() => cut.FindAll(".card").Last(c => c.QuerySelector(".card-header")?.TextContent.Contains("Extrat") == true);
-        Card().QuerySelector(".card-header button").Click();
-        cut.Find(".custom-switch input").Change(true);
-        Card().QuerySelectorAll("button").First(b => b.TextContent.Trim() == "Tallenna").Click();
+        Act(cut, () => Card().QuerySelector(".card-header button").Click());
+        Act(cut, () => cut.Find(".custom-switch input").Change(true));
+        Act(cut, () => Card().QuerySelectorAll("button").First(b => b.TextContent.Trim() == "Tallenna").Click());
         Eventually(() => Assert.Equal(new[] { extra.Id }, Api.GetCoursesExtrasAsync(course.Id).Result));
     }
 
@@ -221,10 +235,10 @@ public class CourseTests : JobTest
         var course = AddCourse("Läsnäolot", sessions: 2);
         var aada = AddParticipants(course, "Aada").Single();
         var cut = RenderCourse(course, "Aada");
-        cut.WaitForAssertion(() => Row(cut, "Aada").QuerySelectorAll("button")[1].Click(), Wait);
+        Act(cut, () => Row(cut, "Aada").QuerySelectorAll("button")[1].Click());
         Eventually(() => Assert.Equal(new[] { aada.Id },
             Api.GetCourseEventsAsync(course.Id).Result.OrderBy(e => e.Start).Last().Participants));
-        Assert.Contains("btn-primary", Row(cut, "Aada").QuerySelectorAll("button")[1].ClassName);
+        cut.WaitForAssertion(() => Assert.Contains("btn-primary", Row(cut, "Aada").QuerySelectorAll("button")[1].ClassName), Wait);
     }
 
     [Fact]
@@ -235,8 +249,11 @@ public class CourseTests : JobTest
         var cut = RenderCourse(course, "Osallistujat");
         Click(cut, "Lisää osallistuja");
         Click(cut, "Tallenna", ".modal.show");
-        Assert.Contains("Nimi on pakollinen tieto", cut.Find(".modal.show").TextContent);
-        Assert.Contains("Huoltajan sähköposti on pakollinen tieto", cut.Find(".modal.show").TextContent);
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Contains("Nimi on pakollinen tieto", cut.Find(".modal.show").TextContent);
+            Assert.Contains("Huoltajan sähköposti on pakollinen tieto", cut.Find(".modal.show").TextContent);
+        }, Wait);
         FillParticipant(cut, "Cecilia", "040 2", "Levi", "2016", "Huoltaja C", "050 3", "c@example.com");
         Click(cut, "Tallenna", ".modal.show");
         cut.WaitForAssertion(() =>
@@ -244,8 +261,8 @@ public class CourseTests : JobTest
             Assert.Contains("c@example.com", Row(cut, "Cecilia").TextContent);
             Assert.Empty(cut.FindAll(".modal.show"));
         }, Wait);
-        cut.InvokeAsync(() => cut.FindAll("tbody a").Single(a => a.TextContent == "Cecilia").Click()).Wait();
-        cut.WaitForAssertion(() => cut.FindAll(".modal.show input")[0].Change("Cecilia K"), Wait);
+        Act(cut, () => cut.FindAll("tbody a").Single(a => a.TextContent == "Cecilia").Click());
+        FillParticipant(cut, "Cecilia K");
         Click(cut, "Tallenna", ".modal.show");
         Eventually(() => Assert.Equal("Cecilia K", Api.GetCourseParticipantsAsync(course.Id).Result.Single().Name));
     }
@@ -272,7 +289,7 @@ public class CourseTests : JobTest
         var course = AddCourse("Poistot");
         AddParticipants(course, "Aada", "Bea");
         var cut = RenderCourse(course, "Bea");
-        Row(cut, "Bea").QuerySelector("input[type=checkbox]").Change(true);
+        Act(cut, () => Row(cut, "Bea").QuerySelector("input[type=checkbox]").Change(true));
         Click(cut, "Poista osallistuja(t)");
         Click(cut, "Kyllä", ".modal.show");
         cut.WaitForAssertion(() => Assert.DoesNotContain("Bea", cut.Find("tbody").TextContent), Wait);
@@ -287,10 +304,10 @@ public class CourseTests : JobTest
         var course = AddCourse("Postitus");
         AddParticipants(course, "Aada", "Bea");
         var cut = RenderCourse(course, "Bea");
-        Row(cut, "Aada").QuerySelector("input[type=checkbox]").Change(true);
+        Act(cut, () => Row(cut, "Aada").QuerySelector("input[type=checkbox]").Change(true));
         Click(cut, "Lähetä sähköpostia");
         cut.WaitForAssertion(() => Assert.Contains("aada@example.com", cut.Find(".modal.show").TextContent), Wait);
-        cut.Find(".modal.show input.form-control").Input("Tervetuloa kurssille");
+        Act(cut, () => cut.Find(".modal.show input.form-control").Input("Tervetuloa kurssille"));
         Click(cut, "Lähetä", ".modal.show");
         Eventually(() => Assert.Single(Mails()));
         cut.WaitForAssertion(() => Assert.Equal(DateTime.Today.ToString("dd.MM.yyyy"), Row(cut, "Aada").Children[7].TextContent.Trim()), Wait);
@@ -305,8 +322,8 @@ public class CourseTests : JobTest
         SignIn(Admin);
         var course = AddCourse("Maksut");
         AddParticipants(course, "Aada", "Bea");
-        var cut = Render<CoursePayments>();
-        cut.WaitForAssertion(() => Row(cut, "Bea").QuerySelector("input").Change(true), Wait);
+        var cut = RenderLoaded<CoursePayments>();
+        Act(cut, () => Row(cut, "Bea").QuerySelector("input").Change(true));
         Click(cut, "Tallenna");
         Eventually(() => Assert.Equal(new[] { "Bea" },
             Api.GetCourseParticipantsAsync(course.Id).Result.Where(p => p.PaymentOk).Select(p => p.Name)));
@@ -321,13 +338,14 @@ public class CourseTests : JobTest
         Api.CreateInvoicesAsync(course.Id, ids).Wait();
         var paid = Api.GetInvoicesAsync(null, null).Result.Single(i => i.ParticipantName == "Bea").ReferenceNumber;
         Api.ChangeInvoiceStatusAsync(new[] { paid }, InvoiceStatusType.Paid).Wait();
-        var invoices = Render<CourseInvoices>();
-        invoices.WaitForAssertion(() => Assert.Contains("Maksettu", Row(invoices, "Bea").TextContent), Wait);
-        invoices.Find("thead input").Change(true);
+        var invoices = RenderLoaded<CourseInvoices>();
+        Assert.Contains("Maksettu", Row(invoices, "Bea").TextContent);
+        Act(invoices, () => invoices.Find("thead input").Change(true));
         Click(invoices, "Lähetä valitut uudelleen");
         invoices.WaitForAssertion(() => Assert.Contains("Laskuja lähetetty 2 / 2", invoices.Markup), Wait);
         Assert.Equal(4, Mails().Count);
-        invoices.Find("thead input").Change(true);
+        Idle(invoices);
+        Act(invoices, () => invoices.Find("thead input").Change(true));
         Click(invoices, "Lähetä maksumuistutus");
         invoices.WaitForAssertion(() => Assert.Contains("Maksumuistutuksia lähetetty 1 / 1", invoices.Markup), Wait);
         Assert.Equal("aada@example.com", (string)Mails().Last["to"][0]);
@@ -342,8 +360,8 @@ public class CourseTests : JobTest
         Api.CreateInvoicesAsync(course.Id, ids).Wait();
         var reference = Api.GetInvoicesAsync(null, null).Result.Single(i => i.ParticipantName == "Aada").ReferenceNumber;
         var record = "3" + "12345678901234" + "240101" + "240101" + "1234567890123456" + reference.PadLeft(20, '0') + "MAKSAJA".PadRight(27);
-        var cut = Render<CoursePayments>();
-        cut.WaitForAssertion(() => Assert.Contains("Bea", cut.Markup), Wait);
+        var cut = RenderLoaded<CoursePayments>();
+        Assert.Contains("Bea", cut.Markup);
         Click(cut, "Tuo maksut tiedostosta");
         cut.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText($"0240101123456\n{record}\n9000001", "viite.txt"));
         cut.WaitForAssertion(() => Assert.Contains("käsiteltiin 1 viitenumeroa", cut.Find(".modal.show").TextContent), Wait);

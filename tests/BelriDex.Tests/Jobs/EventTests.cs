@@ -80,9 +80,6 @@ public class EventTests : JobTest
         cut.WaitForAssertion(() => Assert.Equal(7, cut.FindAll("[id^=time-container-]").Count), Wait);
     }
 
-    /// <summary>Finds and fires on the renderer's thread, so no render in between can retire the element's handler.</summary>
-    private static void Act(IRenderedComponent<List> cut, Action action) => Assert.True(cut.InvokeAsync(action).Wait(Wait), "act timed out");
-
     private static void WaitClosed(IRenderedComponent<List> cut) => cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".modal.show")), Wait);
 
     /// <summary>Fills the customer of a new lesson and copies them as its participant.</summary>
@@ -126,9 +123,12 @@ public class EventTests : JobTest
         Shift();
         Lesson(11);
         var cut = Render<List>();
-        cut.WaitForAssertion(() => Assert.Contains("10:00–16:00", cut.Find(".card-header").TextContent), Wait);
-        Assert.Equal(10, cut.FindAll(".card .event-slot").Count);
-        Assert.Contains("Maija", cut.Find(".card .calendar-event").TextContent);
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Contains("10:00–16:00", cut.Find(".card-header").TextContent);
+            Assert.Equal(10, cut.FindAll(".card .event-slot").Count);
+            Assert.Contains("Maija", cut.Find(".card .calendar-event").TextContent);
+        }, Wait);
     }
 
     [Fact]
@@ -290,13 +290,13 @@ public class EventTests : JobTest
         }, null).Result;
         var cut = RenderCalendar(1);
         OpenEvent(cut, "Lasten kurssi");
-        var liisa = cut.FindAll(".modal.show tr").Single(r => r.TextContent.Contains("Liisa"));
-        Assert.Contains("Ei", liisa.TextContent);
-        Act(cut, () => liisa.QuerySelector("input[type=checkbox]")!.Change(true));
+        IElement Liisa() => cut.FindAll(".modal.show tr").Single(r => r.TextContent.Contains("Liisa"));
+        cut.WaitForAssertion(() => Assert.Contains("Ei", Liisa().TextContent), Wait);
+        Act(cut, () => Liisa().QuerySelector("input[type=checkbox]")!.Change(true));
         Act(cut, () => Button(cut, "Tallenna").Click());
         var liisaId = pupils.Single(p => p.Name == "Liisa").Id;
         Assert.True(SpinWait.SpinUntil(() => Events().Single(e => e.Id == session.Id).EventParticipants.SequenceEqual(new[] { liisaId }), Wait));
-        Assert.True(cut.FindAll(".modal.show tr").Single(r => r.TextContent.Contains("Liisa")).QuerySelector("input")!.HasAttribute("checked"));
+        cut.WaitForAssertion(() => Assert.True(Liisa().QuerySelector("input")!.HasAttribute("checked")), Wait);
     }
 
     [Fact]

@@ -28,18 +28,16 @@ public class InstructorTests : JobTest
     private static IElement Button<T>(IRenderedComponent<T> cut, string text, string scope = "") where T : IComponent =>
         cut.FindAll(scope + " button").First(b => b.TextContent.Trim() == text);
 
-    /// <summary>Types into a text box: the library's boxes listen to input, the framework's to change.</summary>
-    private static void Type(IElement input, string text)
+    /// <summary>Renders the list and waits until it has loaded the instructors and the other users.</summary>
+    private IRenderedComponent<InstructorList> RenderList()
     {
-        if (input.HasAttribute("blazor:oninput")) input.Input(text);
-        else input.Change(text);
-    }
-
-    /// <summary>The inputs of the open dialog, once it shows at least <paramref name="count"/>.</summary>
-    private static IReadOnlyList<IElement> ModalInputs<T>(IRenderedComponent<T> cut, int count) where T : IComponent
-    {
-        cut.WaitForAssertion(() => Assert.True(cut.FindAll(".modal.show input").Count >= count), Wait);
-        return cut.FindAll(".modal.show input");
+        var cut = Render<InstructorList>();
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Contains("Aino Hallinto", cut.Markup);
+            Assert.Empty(cut.FindAll(".loading-overlay"));
+        }, Wait);
+        return cut;
     }
 
     private IRenderedComponent<InstructorPage> RenderPage(int id)
@@ -56,20 +54,20 @@ public class InstructorTests : JobTest
         SignIn(Admin);
         var gone = Api.CreateInstructorAsync(new CreateInstructorRequest { Email = "eino@koulu.example", Name = "Eino Entinen", Roles = { "Instructor" } }).Result;
         Api.UpdateInstructorAsync(gone.Id, new UpdateInstructorRequest { Name = gone.Name, Active = false }).Wait();
-        var cut = Render<InstructorList>();
-        cut.WaitForAssertion(() => Assert.Contains("Aino Hallinto", cut.Find("table").TextContent), Wait);
+        var cut = RenderList();
+        Assert.Contains("Aino Hallinto", cut.Find("table").TextContent);
         Assert.Contains("Muut käyttäjät", cut.Markup);
         Assert.DoesNotContain(cut.FindAll("a"), a => a.GetAttribute("href") == $"/instructors/{gone.Id}");
-        cut.Find(".card input[type=checkbox]").Change(false);
-        Assert.Contains(cut.FindAll("a"), a => a.GetAttribute("href") == $"/instructors/{gone.Id}");
+        Act(cut, () => cut.Find(".card input[type=checkbox]").Change(false));
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindAll("a"), a => a.GetAttribute("href") == $"/instructors/{gone.Id}"), Wait);
     }
 
     [Fact]
     public void C1_instructors_see_the_list_without_other_users()
     {
         SignIn(Instructor);
-        var cut = Render<InstructorList>();
-        cut.WaitForAssertion(() => Assert.Contains("Aino Hallinto", cut.Markup), Wait);
+        var cut = RenderList();
+        Assert.Contains("Aino Hallinto", cut.Markup);
         Assert.DoesNotContain("Muut käyttäjät", cut.Markup);
     }
 
@@ -77,14 +75,10 @@ public class InstructorTests : JobTest
     public void C2_administrator_adds_an_instructor_and_lands_on_the_new_page()
     {
         SignIn(Admin);
-        var cut = Render<InstructorList>();
-        cut.WaitForAssertion(() => Assert.Contains("Aino Hallinto", cut.Markup), Wait);
-        cut.FindAll("button").First(b => b.TextContent.Trim() == "Lisää").Click();
-        var inputs = ModalInputs(cut, 3);
-        Type(inputs[0], "uusi.ope@koulu.example");
-        Type(inputs[1], "Uusi Opettaja");
-        Type(inputs[2], "Uusi");
-        Button(cut, "Tallenna", ".modal.show").Click();
+        var cut = RenderList();
+        Act(cut, () => cut.FindAll("button").First(b => b.TextContent.Trim() == "Lisää").Click());
+        Fill(cut, ".modal.show input", "uusi.ope@koulu.example", "Uusi Opettaja", "Uusi");
+        Act(cut, () => Button(cut, "Tallenna", ".modal.show").Click());
         var nav = Services.GetRequiredService<NavigationManager>();
         cut.WaitForAssertion(() => Assert.Contains("/instructors/", nav.Uri), Wait);
         Assert.EndsWith($"/instructors/{IdOf("Uusi Opettaja")}", nav.Uri);
@@ -95,29 +89,23 @@ public class InstructorTests : JobTest
     public void C3_administrator_adds_a_basic_user_and_changes_its_name_and_password()
     {
         SignIn(Admin);
-        var cut = Render<InstructorList>();
-        cut.WaitForAssertion(() => Assert.Contains("Aino Hallinto", cut.Markup), Wait);
-        cut.FindAll("button").Last(b => b.TextContent.Trim() == "Lisää").Click();
-        var inputs = ModalInputs(cut, 4);
-        Type(inputs[0], "kassa");
-        Type(inputs[1], "Kassa Henkilö");
-        Type(inputs[2], "lyhyt");
-        Type(inputs[3], "lyhyt");
-        Button(cut, "Tallenna", ".modal.show").Click();
-        Assert.NotEmpty(cut.FindAll(".modal.show .is-invalid"));
+        var cut = RenderList();
+        Act(cut, () => cut.FindAll("button").Last(b => b.TextContent.Trim() == "Lisää").Click());
+        Fill(cut, ".modal.show input", "kassa", "Kassa Henkilö", "lyhyt", "lyhyt");
+        Act(cut, () => Button(cut, "Tallenna", ".modal.show").Click());
+        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll(".modal.show .is-invalid")), Wait);
         Assert.Empty(Api.GetBasicUsersAsync().Result);
 
-        Type(cut.FindAll(".modal.show input")[2], "KassaSalasana1");
-        Type(cut.FindAll(".modal.show input")[3], "KassaSalasana1");
-        Button(cut, "Tallenna", ".modal.show").Click();
+        Fill(cut, ".modal.show input", null, null, "KassaSalasana1", "KassaSalasana1");
+        Act(cut, () => Button(cut, "Tallenna", ".modal.show").Click());
         cut.WaitForAssertion(() => Assert.Contains("Kassa Henkilö", cut.Find(".card:last-child table").TextContent), Wait);
 
-        cut.FindAll("a").First(a => a.TextContent == "Kassa Henkilö").Click();
-        Type(ModalInputs(cut, 5)[0], "Kassa Muutettu");
-        cut.FindAll(".modal.show input[type=checkbox]")[1].Change(true);
-        Type(cut.FindAll(".modal.show input")[3], "UusiSalasana2");
-        Type(cut.FindAll(".modal.show input")[4], "UusiSalasana2");
-        Button(cut, "Tallenna", ".modal.show").Click();
+        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".modal.show, .loading-overlay")), Wait);
+        Act(cut, () => cut.FindAll("a").First(a => a.TextContent == "Kassa Henkilö").Click());
+        Fill(cut, ".modal.show input", "Kassa Muutettu");
+        Act(cut, () => cut.FindAll(".modal.show input[type=checkbox]")[1].Change(true));
+        Fill(cut, ".modal.show input", null, null, null, "UusiSalasana2", "UusiSalasana2");
+        Act(cut, () => Button(cut, "Tallenna", ".modal.show").Click());
         cut.WaitForAssertion(() => Assert.Contains("Kassa Muutettu", cut.Find(".card:last-child table").TextContent), Wait);
         Assert.NotNull(GetTokens("kassa", "UusiSalasana2").Result["access_token"]);
     }
@@ -127,11 +115,15 @@ public class InstructorTests : JobTest
     {
         SignIn(Instructor);
         var cut = RenderPage(UserId);
-        cut.Find(".card-header button .fa-edit").ParentElement!.Click();
-        cut.FindAll("input.form-control")[2].Change("040 123 4567");
-        cut.FindAll(".form-group input[type=checkbox]").First(c => c.ParentElement!.InnerHtml.Contains("fi-de")).Change(true);
-        cut.Find("form").Submit();
-        cut.WaitForAssertion(() => Assert.Contains("fi-de", cut.Find(".card").InnerHtml), Wait);
+        Act(cut, () => cut.Find(".card-header button .fa-edit").ParentElement!.Click());
+        Act(cut, () => cut.FindAll("input.form-control")[2].Change("040 123 4567"));
+        Act(cut, () => cut.FindAll(".form-group input[type=checkbox]").First(c => c.ParentElement!.InnerHtml.Contains("fi-de")).Change(true));
+        Act(cut, () => cut.Find("form").Submit());
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Contains("fi-de", cut.Find(".card").InnerHtml);
+            Assert.DoesNotContain(cut.FindAll(".form-group input[type=checkbox]"), c => c.ParentElement!.InnerHtml.Contains("fi-de"));
+        }, Wait);
         var saved = Api.GetInstructorAsync(UserId).Result;
         Assert.Equal("040 123 4567", saved.Phone);
         Assert.Contains(LanguageType.German, saved.Languages);
@@ -142,10 +134,9 @@ public class InstructorTests : JobTest
     {
         SignIn(Admin);
         var cut = RenderPage(IdOf("Olli Opettaja"));
-        Button(cut, "Vaihda salasana").Click();
-        Type(ModalInputs(cut, 3)[1], "VaihdettuSala1");
-        Type(cut.FindAll(".modal.show input")[2], "VaihdettuSala1");
-        Button(cut, "Tallenna", ".modal.show").Click();
+        Act(cut, () => Button(cut, "Vaihda salasana").Click());
+        Fill(cut, ".modal.show input", null, "VaihdettuSala1", "VaihdettuSala1");
+        Act(cut, () => Button(cut, "Tallenna", ".modal.show").Click());
         cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".modal.show")), Wait);
         Assert.NotNull(GetTokens("opettaja", "VaihdettuSala1").Result["access_token"]);
     }
@@ -156,8 +147,8 @@ public class InstructorTests : JobTest
         SignIn(Instructor);
         AddShift(UserId, DateTime.Today.AddDays(1).AddHours(9));
         var cut = RenderPage(UserId);
-        Button(cut, "iCal").Click();
-        Button(cut, "Luo linkki", ".modal.show").Click();
+        Act(cut, () => Button(cut, "iCal").Click());
+        Act(cut, () => Button(cut, "Luo linkki", ".modal.show").Click());
         cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll(".modal.show input").Count), Wait);
         var links = cut.FindAll(".modal.show input").Select(i => i.GetAttribute("value")).ToList();
         Assert.Contains("/api/Calendar/shifts?key=", links[0]);
@@ -175,12 +166,12 @@ public class InstructorTests : JobTest
         SignIn(Admin);
         Api.CreatePayGradeAsync(new PayGradeModel { Name = "Kokenut", PayPerHour = 20, Active = true }).Wait();
         var cut = RenderPage(IdOf("Olli Opettaja"));
-        Button(cut, "Vaihda").Click();
-        ModalInputs(cut, 1);
-        cut.Find(".modal.show input[type=date]").Change(DateTime.Today.ToString("yyyy-MM-dd"));
-        var select = cut.Find(".modal.show select");
-        select.Change(select.QuerySelectorAll("option").Single(o => o.TextContent == "Kokenut").GetAttribute("value"));
-        Button(cut, "Tallenna", ".modal.show").Click();
+        Act(cut, () => Button(cut, "Vaihda").Click());
+        var option = () => cut.Find(".modal.show select").QuerySelectorAll("option").Single(o => o.TextContent == "Kokenut");
+        cut.WaitForAssertion(() => option(), Wait);
+        Act(cut, () => cut.Find(".modal.show input[type=date]").Change(DateTime.Today.ToString("yyyy-MM-dd")));
+        Act(cut, () => cut.Find(".modal.show select").Change(option().GetAttribute("value")));
+        Act(cut, () => Button(cut, "Tallenna", ".modal.show").Click());
         cut.WaitForAssertion(() => Assert.Contains($"{DateTime.Today:dd.MM.yyyy}Kokenut", cut.Find(".card").TextContent), Wait);
     }
 
@@ -191,10 +182,10 @@ public class InstructorTests : JobTest
         var id = IdOf("Olli Opettaja");
         var cut = RenderPage(id);
         var card = () => cut.FindAll(".card").First(c => c.TextContent.Contains("Opetustasot"));
-        card().QuerySelector("button")!.Click();
-        card().QuerySelectorAll("select")[2].Change(SkillLevelType.Intermediate.ToString());
-        card().QuerySelectorAll("li input")[2].Change("Telemark-kurssi käyty");
-        card().QuerySelector("form")!.Submit();
+        Act(cut, () => card().QuerySelector("button")!.Click());
+        Act(cut, () => card().QuerySelectorAll("select")[2].Change(SkillLevelType.Intermediate.ToString()));
+        Act(cut, () => card().QuerySelectorAll("li input")[2].Change("Telemark-kurssi käyty"));
+        Act(cut, () => card().QuerySelector("form")!.Submit());
         cut.WaitForAssertion(() => Assert.Contains("Telemark-kurssi käyty", card().TextContent), Wait);
         var telemark = Api.GetInstructorSkillsAsync(id).Result.Single(s => s.Discipline == DisciplineType.Telemark);
         Assert.Equal((SkillLevelType.Intermediate, "Telemark-kurssi käyty"), (telemark.Level, telemark.Comment));
@@ -211,7 +202,7 @@ public class InstructorTests : JobTest
         Assert.Contains("Vuorot: 2", card.TextContent);
         Assert.Contains($"{DateTime.Today.AddDays(2):dd.MM.yyyy}", card.TextContent);
         Assert.DoesNotContain($"{DateTime.Today.AddDays(-2):dd.MM.yyyy}", card.TextContent);
-        cut.FindAll(".card").First(c => c.TextContent.Contains("Vuorot:")).QuerySelector("input[type=checkbox]")!.Change(true);
+        Act(cut, () => cut.FindAll(".card").First(c => c.TextContent.Contains("Vuorot:")).QuerySelector("input[type=checkbox]")!.Change(true));
         cut.WaitForAssertion(() => Assert.Contains($"{DateTime.Today.AddDays(-2):dd.MM.yyyy}", cut.FindAll(".card").First(c => c.TextContent.Contains("Vuorot:")).TextContent), Wait);
     }
 
@@ -221,11 +212,10 @@ public class InstructorTests : JobTest
         SignIn(Admin);
         var id = IdOf("Olli Opettaja");
         var cut = RenderPage(id);
-        Button(cut, "Korvaus").Click();
-        ModalInputs(cut, 5);
-        cut.Find(".modal.show input[type=number]").Change("40");
-        Type(cut.Find(".modal.show input[type=text]"), "Lumitöitä");
-        Button(cut, "Tallenna", ".modal.show").Click();
+        Act(cut, () => Button(cut, "Korvaus").Click());
+        Fill(cut, ".modal.show input[type=number]", "40");
+        Fill(cut, ".modal.show input[type=text]", "Lumitöitä");
+        Act(cut, () => Button(cut, "Tallenna", ".modal.show").Click());
         cut.WaitForAssertion(() => Assert.Contains("Muut:40,00", cut.FindAll(".card").First(c => c.TextContent.Contains("Yhteensä")).TextContent.Replace("\n", "").Replace(" ", "")), Wait);
         var saved = Api.GetEventsAsync(id, true, DateTime.Today, DateTime.Today.AddDays(2)).Result.Single();
         Assert.True(saved.HideFromCalendar);
@@ -242,14 +232,10 @@ public class InstructorTests : JobTest
             Pay = 40, Description = "Lumitöitä", HideFromCalendar = true, Discipline = DisciplineType.MC }).Wait();
         var cut = Render<InstructorEvents>(p => p.Add(x => x.Id, id));
         cut.WaitForAssertion(() => Assert.Contains("Korvaukset: 40", cut.Markup), Wait);
-        // The season bar reports its range more than once, so the grid may still be redrawn once.
-        for (var i = 0; ; i++)
-        {
-            try { cut.FindAll("a").First(a => a.TextContent == "Lumitöitä").Click(); break; }
-            catch (Bunit.Rendering.UnknownEventHandlerIdException) when (i < 20) { Thread.Sleep(100); }
-        }
-        cut.Find(".modal.show input[type=number]").Change("75");
-        Button(cut, "Tallenna", ".modal.show").Click();
+        // The grid may still be redrawn once after the totals show: Act finds the link and clicks it between renders.
+        Act(cut, () => cut.FindAll("a").First(a => a.TextContent == "Lumitöitä").Click());
+        Act(cut, () => cut.Find(".modal.show input[type=number]").Change("75"));
+        Act(cut, () => Button(cut, "Tallenna", ".modal.show").Click());
         cut.WaitForAssertion(() => Assert.Contains("Korvaukset: 75", cut.Markup), Wait);
     }
 

@@ -40,27 +40,38 @@ public class LinksAndMiscTests : JobTest
     {
         SignIn(Admin);
         var cut = Render<LinksList>();
-        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".sub-loading-overlay")), Wait);
-        Button(cut, "Lisää").Click();
-        cut.FindAll(".modal.show input")[0].Change("javascript:alert(1)");
-        cut.FindAll(".modal.show input")[1].Change("Ohje");
-        Button(cut, "Tallenna").Click();
-        Assert.Contains("Linkin kohteen on oltava http- tai https-osoite", cut.Markup);
+        Idle(cut);
+        Act(cut, () => Button(cut, "Lisää").Click());
+        Act(cut, () => cut.FindAll(".modal.show input")[0].Change("javascript:alert(1)"));
+        Act(cut, () => cut.FindAll(".modal.show input")[1].Change("Ohje"));
+        Act(cut, () => Button(cut, "Tallenna").Click());
+        cut.WaitForAssertion(() => Assert.Contains("Linkin kohteen on oltava http- tai https-osoite", cut.Markup), Wait);
         Assert.Empty(Api.GetLinksAsync().Result);
 
-        cut.FindAll(".modal.show input")[0].Change("https://example.com/ohje.pdf");
-        Button(cut, "Tallenna").Click();
-        cut.WaitForAssertion(() => Assert.Contains("Ohje", cut.Find("tbody").TextContent), Wait);
-        Assert.Empty(cut.FindAll(".modal.show"));
+        Act(cut, () => cut.FindAll(".modal.show input")[0].Change("https://example.com/ohje.pdf"));
+        Act(cut, () => Button(cut, "Tallenna").Click());
+        // The row's buttons come with its administrator part, which may be drawn after the row.
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Contains("Ohje", cut.Find("tbody").TextContent);
+            Assert.Equal(2, cut.FindAll("tbody button").Count);
+            Assert.Empty(cut.FindAll(".modal.show, .sub-loading-overlay"));
+        }, Wait);
 
-        cut.FindAll("tbody button")[0].Click();
-        cut.FindAll(".modal.show input")[1].Change("Ohje 2");
-        Button(cut, "Tallenna").Click();
+        Act(cut, () => cut.FindAll("tbody button")[0].Click());
+        Act(cut, () => cut.FindAll(".modal.show input")[1].Change("Ohje 2"));
+        Act(cut, () => Button(cut, "Tallenna").Click());
         cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".modal.show")), Wait);
         Assert.Equal("Ohje 2", Api.GetLinksAsync().Result.Single().Name);
 
-        cut.FindAll("tbody button")[1].Click();
-        Button(cut, "Kyllä").Click();
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Contains("Ohje 2", cut.Find("tbody").TextContent);
+            Assert.Equal(2, cut.FindAll("tbody button").Count);
+            Assert.Empty(cut.FindAll(".sub-loading-overlay"));
+        }, Wait);
+        Act(cut, () => cut.FindAll("tbody button")[1].Click());
+        Act(cut, () => Button(cut, "Kyllä").Click());
         cut.WaitForAssertion(() => Assert.Empty(cut.FindAll("tbody tr")), Wait);
         Assert.Empty(Api.GetLinksAsync().Result);
     }
@@ -95,7 +106,7 @@ public class LinksAndMiscTests : JobTest
     {
         SignIn(Instructor);
         var cut = Render<BlazoriseNavBar>();
-        cut.FindAll("a").First(a => a.QuerySelector(".fa-sign-out-alt") != null).Click();
+        Act(cut, () => cut.FindAll("a").First(a => a.QuerySelector(".fa-sign-out-alt") != null).Click());
         cut.WaitForAssertion(() => Assert.EndsWith("/authentication/logout", Nav.Uri), Wait);
     }
 
@@ -152,7 +163,7 @@ public class LinksAndMiscTests : JobTest
         app.WaitForAssertion(() => Assert.Contains("Ei vuoroja tälle päivälle", app.Markup), Wait);
         Assert.DoesNotContain("Viikko", app.Markup);
 
-        app.Find(".navbar input[type=checkbox]").Change(false);
+        Act(app, () => app.Find(".navbar input[type=checkbox]").Change(false));
         Nav.NavigateTo("links");
         Nav.NavigateTo("event");
         app.WaitForAssertion(() => Assert.Contains("Viikko", app.Markup), Wait);

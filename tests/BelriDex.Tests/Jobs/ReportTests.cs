@@ -73,8 +73,11 @@ public class ReportTests : JobTest
         Assert.Equal($"Aino Hallinto|{C(17)}|{C(30)}|{C(40)}|{C(87)}|0", rows[0]);
         Assert.Equal($"Olli Opettaja|{C(15)}|{C(0)}|{C(0)}|{C(15)}|1", rows[1]);
         Assert.Equal($"|{C(32)}|{C(30)}|{C(40)}|{C(102)}|1", rows[2]);
-        cut.WaitForAssertion(() => Assert.Contains("\"labels\":[\"Aino Hallinto\",\"Olli Opettaja\"]", DrawnCharts()[0]), Wait);
-        Assert.Contains("Perustaso", DrawnCharts()[2]);
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Contains("\"labels\":[\"Aino Hallinto\",\"Olli Opettaja\"]", DrawnCharts()[0]);
+            Assert.Contains("Perustaso", DrawnCharts()[2]);
+        }, Wait);
     }
 
     [Fact]
@@ -83,7 +86,7 @@ public class ReportTests : JobTest
         SignIn(Admin);
         EnterData();
         var cut = RenderReports();
-        Button(cut, "Kuukaudet / lajit").Click();
+        Act(cut, () => Button(cut, "Kuukaudet / lajit").Click());
         string month = null;
         cut.WaitForAssertion(() => month = cut.FindComponent<MonthlyReport>().FindAll("tbody tr").Select(Text).Single(r => r.StartsWith(Today.ToString("Y"))), Wait);
         Assert.Equal($"{Today:Y}|2|3|{C(135)}|3|{C(0)}", month);
@@ -96,12 +99,15 @@ public class ReportTests : JobTest
         SignIn(Admin);
         EnterData();
         var cut = RenderReports();
-        Button(cut, "SHKY").Click();
-        var rows = cut.FindAll(".tab-pane").Single(p => p.TextContent.Contains("SHKY tunnusluvut")).QuerySelectorAll("tr").Select(Text).ToList();
-        Assert.Equal($"Myynti sisältäen alv%|{C(135)}", rows[0]);
-        Assert.Contains("Alppi|3|0|0", rows);
-        Assert.Contains("Alppi|2|0", rows);
-        Assert.Contains("Lauta|0|1", rows);
+        Act(cut, () => Button(cut, "SHKY").Click());
+        cut.WaitForAssertion(() =>
+        {
+            var rows = cut.FindAll(".tab-pane").Single(p => p.TextContent.Contains("SHKY tunnusluvut")).QuerySelectorAll("tr").Select(Text).ToList();
+            Assert.Equal($"Myynti sisältäen alv%|{C(135)}", rows[0]);
+            Assert.Contains("Alppi|3|0|0", rows);
+            Assert.Contains("Alppi|2|0", rows);
+            Assert.Contains("Lauta|0|1", rows);
+        }, Wait);
     }
 
     [Fact]
@@ -112,15 +118,20 @@ public class ReportTests : JobTest
         var current = Api.GetSeasonsAsync().Result.Single();
         Api.CreateSeasonAsync(new SeasonModel { Name = "Edellinen", Start = current.Start.AddYears(-1), End = current.Start.AddDays(-1) }).Wait();
         var cut = RenderReports();
-        Assert.True(Button(cut, "Seuraava kausi").HasAttribute("disabled"));
+        cut.WaitForAssertion(() => Assert.True(Button(cut, "Seuraava kausi").HasAttribute("disabled")), Wait);
+        Idle(cut);
 
-        Button(cut, "Edellinen kausi").Click();
-        cut.WaitForAssertion(() => Assert.DoesNotContain("Olli Opettaja", cut.FindComponent<InstructorsReport>().Markup), Wait);
-        Assert.Equal(new[] { $"{current.Start.AddYears(-1):yyyy-MM-dd}", $"{current.Start.AddDays(-1):yyyy-MM-dd}" }, cut.FindAll("input[type=date]").Select(i => i.GetAttribute("value")));
-        Assert.True(Button(cut, "Edellinen kausi").HasAttribute("disabled"));
+        Act(cut, () => Button(cut, "Edellinen kausi").Click());
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Equal(new[] { $"{current.Start.AddYears(-1):yyyy-MM-dd}", $"{current.Start.AddDays(-1):yyyy-MM-dd}" }, cut.FindAll("input[type=date]").Select(i => i.GetAttribute("value")));
+            Assert.True(Button(cut, "Edellinen kausi").HasAttribute("disabled"));
+            Assert.DoesNotContain("Olli Opettaja", cut.FindComponent<InstructorsReport>().Markup);
+        }, Wait);
         cut.WaitForAssertion(() => Assert.DoesNotContain("Aino Hallinto", DrawnCharts()[0]), Wait);
+        Idle(cut);
 
-        cut.FindAll("input[type=date]")[1].Change(Today.ToString("yyyy-MM-dd"));
+        Act(cut, () => cut.FindAll("input[type=date]")[1].Change(Today.ToString("yyyy-MM-dd")));
         cut.WaitForAssertion(() => Assert.Contains($"Aino Hallinto|{C(17)}|{C(0)}|{C(40)}|{C(57)}|0",
             cut.FindComponent<InstructorsReport>().FindAll("tbody tr").Select(Text)), Wait);
     }
@@ -138,11 +149,9 @@ public class ReportTests : JobTest
         EnterData();
 
         var cut = Render<DailyReport>();
-        cut.WaitForAssertion(() => Assert.Contains("Käteinen", cut.Markup), Wait);
-        var items = cut.FindAll(".list-group-item").Select(Text).ToList();
         // 135 € includes 24 % VAT: 135 - 135 / 1.24 = 26.13 €.
-        Assert.Equal(new[] { $"Hiihtokoulumyynti|{C(135)}", $"Alv 24% osuus|{C(26.13m)}", $"Ryhmä A|{C(75)}", $"Muu / ei tiedossa|{C(60)}",
-            $"Kortti|{C(75)}", $"Käteinen|{C(60)}" }, items);
+        cut.WaitForAssertion(() => Assert.Equal(new[] { $"Hiihtokoulumyynti|{C(135)}", $"Alv 24% osuus|{C(26.13m)}", $"Ryhmä A|{C(75)}",
+            $"Muu / ei tiedossa|{C(60)}", $"Kortti|{C(75)}", $"Käteinen|{C(60)}" }, cut.FindAll(".list-group-item").Select(Text)), Wait);
     }
 
     [Fact]
@@ -152,18 +161,20 @@ public class ReportTests : JobTest
         EnterData();
         var cut = Render<AllEvents>();
         cut.WaitForAssertion(() => Assert.Contains("OLLI1", cut.Markup), Wait);
+        Idle(cut);
 
-        Button(cut, "Uusi").Click();
-        cut.Find("#dg-edit-Start").Change(Today.AddDays(2).AddHours(10).ToString("yyyy-MM-dd'T'HH':'mm"));
-        cut.Find("#dg-edit-End").Change(Today.AddDays(2).AddHours(11).ToString("yyyy-MM-dd'T'HH':'mm"));
-        Button(cut, "Tallenna").Click();
+        Act(cut, () => Button(cut, "Uusi").Click());
+        Act(cut, () => cut.Find("#dg-edit-Start").Change(Today.AddDays(2).AddHours(10).ToString("yyyy-MM-dd'T'HH':'mm")));
+        Act(cut, () => cut.Find("#dg-edit-End").Change(Today.AddDays(2).AddHours(11).ToString("yyyy-MM-dd'T'HH':'mm")));
+        Act(cut, () => Button(cut, "Tallenna").Click());
         cut.WaitForAssertion(() => Assert.Contains(Today.AddDays(2).AddHours(11).ToString("g"), cut.Markup), Wait);
         Assert.Single(Api.GetEventsAsync(null, true, Today.AddDays(2), Today.AddDays(3)).Result, e => e.InstructorId == UserId);
+        Idle(cut);
 
-        cut.FindAll("tbody tr").First(r => r.TextContent.Contains("OLLI1")).Click();
-        Button(cut, "Poista").Click();
-        Assert.Contains("Oletko aivan varma, että haluat poistaa tapahtuman OLLI1", cut.Markup);
-        Button(cut, "Kyllä").Click();
+        Act(cut, () => cut.FindAll("tbody tr").First(r => r.TextContent.Contains("OLLI1")).Click());
+        Act(cut, () => Button(cut, "Poista").Click());
+        cut.WaitForAssertion(() => Assert.Contains("Oletko aivan varma, että haluat poistaa tapahtuman OLLI1", cut.Markup), Wait);
+        Act(cut, () => Button(cut, "Kyllä").Click());
         cut.WaitForAssertion(() => Assert.DoesNotContain(cut.FindAll("tbody tr"), r => r.TextContent.Contains("OLLI1")), Wait);
         Assert.DoesNotContain(Api.GetEventsAsync(null, true, Today, Today.AddDays(1)).Result, e => e.Abbreviation == "OLLI1");
     }

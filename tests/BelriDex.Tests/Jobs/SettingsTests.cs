@@ -49,34 +49,31 @@ public class SettingsTests : JobTest
         var cut = Render<T>();
         cut.WaitForState(() => cut.RenderCount > 1, Wait);
         cut.WaitForAssertion(() => Assert.Contains(waitFor, cut.Markup), Wait);
+        Idle(cut);
         return cut;
     }
 
     /// <summary>Fills the open modal's fields in order; null leaves one as it is.</summary>
-    private static void Fill<T>(IRenderedComponent<T> cut, params string[] values) where T : IComponent
-    {
-        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll(".modal.show .form-group input")), Wait);
-        for (var i = 0; i < values.Length; i++)
-            if (values[i] != null) cut.FindAll(".modal.show .form-group input, .modal.show .form-group select, .modal.show .form-group textarea")[i].Change(values[i]);
-    }
+    private static void Fill<T>(IRenderedComponent<T> cut, params string[] values) where T : IComponent =>
+        JobTest.Fill(cut, ".modal.show .form-group input, .modal.show .form-group select, .modal.show .form-group textarea", values);
 
     private static void Save<T>(IRenderedComponent<T> cut, params string[] values) where T : IComponent
     {
         Fill(cut, values);
-        Button(cut, "Tallenna", ".modal.show").Click();
+        Act(cut, () => Button(cut, "Tallenna", ".modal.show").Click());
     }
 
     /// <summary>Answers "Kyllä" in the confirmation once it shows.</summary>
     private static void Confirm<T>(IRenderedComponent<T> cut) where T : IComponent
     {
         cut.WaitForAssertion(() => Button(cut, "Kyllä", ".modal.show"), Wait);
-        Button(cut, "Kyllä", ".modal.show").Click();
+        Act(cut, () => Button(cut, "Kyllä", ".modal.show").Click());
     }
 
     /// <summary>Deletes the table row showing <paramref name="name"/> through the confirmation.</summary>
     private static void Delete<T>(IRenderedComponent<T> cut, string name) where T : IComponent
     {
-        cut.FindAll("tbody tr").First(r => r.TextContent.Contains(name)).QuerySelector("button")!.Click();
+        Act(cut, () => cut.FindAll("tbody tr").First(r => r.TextContent.Contains(name)).QuerySelector("button")!.Click());
         Confirm(cut);
         cut.WaitForAssertion(() => Assert.DoesNotContain(name, cut.Find("tbody").TextContent), Wait);
     }
@@ -85,12 +82,12 @@ public class SettingsTests : JobTest
     public void G1_tenant_settings_are_saved_and_read_back()
     {
         var cut = Open<TenantSettings>("Demo Hiihtokoulu");
-        Field(cut, "Yrityksen").Input("Testikoulu Oy");
-        Field(cut, "Vuorotoiveet").Change(true);
-        Field(cut, "Kauden pituus").Change("7");
-        Field(cut, "Maksutavat").Change(true);
-        Field(cut, "Maksutavat", 0, "textarea").Input("Käteinen\nKortti");
-        cut.Find("form").Submit();
+        Act(cut, () => Field(cut, "Yrityksen").Input("Testikoulu Oy"));
+        Act(cut, () => Field(cut, "Vuorotoiveet").Change(true));
+        Act(cut, () => Field(cut, "Kauden pituus").Change("7"));
+        Act(cut, () => Field(cut, "Maksutavat").Change(true));
+        Act(cut, () => Field(cut, "Maksutavat", 0, "textarea").Input("Käteinen\nKortti"));
+        Act(cut, () => cut.Find("form").Submit());
         Eventually(() => Assert.Equal("Testikoulu Oy", Settings.CompanyName));
         var saved = Settings;
         Assert.True(saved.EnableShiftWishes);
@@ -115,10 +112,10 @@ public class SettingsTests : JobTest
     public void G3_discipline_colour_is_saved_and_previewed()
     {
         var cut = Open<Colors>("Suksi");
-        cut.FindAll("input[type=color]")[0].Change("#ff0000");
-        Button(cut, "Tallenna").Click();
+        Act(cut, () => cut.FindAll("input[type=color]")[0].Change("#ff0000"));
+        Act(cut, () => Button(cut, "Tallenna").Click());
         Eventually(() => Assert.Equal("#ff0000", Settings.SkiColor));
-        Assert.Contains("background-color:#ff0000", cut.FindAll(".calendar-event")[0].GetAttribute("style"));
+        cut.WaitForAssertion(() => Assert.Contains("background-color:#ff0000", cut.FindAll(".calendar-event")[0].GetAttribute("style")), Wait);
     }
 
     [Fact]
@@ -135,21 +132,30 @@ public class SettingsTests : JobTest
     public void G5_templates_are_created_previewed_and_edited()
     {
         var cut = Open<EmailTemplates>("Sähköpostipohjat");
-        Button(cut, "Lisää").Click();
+        Act(cut, () => Button(cut, "Lisää").Click());
         Fill(cut, null, "Muistutus", "Kurssi alkaa", "Viite #REFERENCENUMBER#");
-        Button(cut, "Päivitä", ".modal.show").Click();
+        Act(cut, () => Button(cut, "Päivitä", ".modal.show").Click());
         cut.WaitForAssertion(() => Assert.Matches(@"Viite \d+", cut.Find(".modal textarea[readonly]").OuterHtml), Wait);
-        Button(cut, "Tallenna", ".modal.show").Click();
-        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".modal.show")), Wait);
+        Act(cut, () => Button(cut, "Tallenna", ".modal.show").Click());
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Empty(cut.FindAll(".modal.show"));
+            Assert.Contains("Muistutus", cut.Find("tbody").TextContent);
+        }, Wait);
+        Idle(cut);
 
-        Button(cut, "Lisää").Click();
+        Act(cut, () => Button(cut, "Lisää").Click());
         Save(cut, null, "Koe", "Koe", "Hei");
-        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".modal.show")), Wait);
-        Assert.Contains("Koe", cut.Find("tbody").TextContent);
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Empty(cut.FindAll(".modal.show"));
+            Assert.Contains("Koe", cut.Find("tbody").TextContent);
+        }, Wait);
+        Idle(cut);
         Assert.Equal(new[] { EmailTemplateType.CombinedReminder, EmailTemplateType.ExamSingleUserAllowed },
             Api.GetEmailTemplatesAsync().Result.Select(t => t.TemplateType).OrderBy(t => t));
 
-        cut.FindAll("tbody a").First(a => a.TextContent == "Koe").Click();
+        Act(cut, () => cut.FindAll("tbody a").First(a => a.TextContent == "Koe").Click());
         Save(cut, null, "Koekutsu");
         Eventually(() => Assert.Contains(Api.GetEmailTemplatesAsync().Result, t => t.Name == "Koekutsu"));
     }
@@ -158,9 +164,10 @@ public class SettingsTests : JobTest
     public void G6_ghost_is_added_and_deleted()
     {
         var cut = Open<Ghosts>("Haamuopettajat");
-        Button(cut, "Lisää").Click();
+        Act(cut, () => Button(cut, "Lisää").Click());
         cut.WaitForAssertion(() => Assert.Single(cut.FindAll(".list-group-item")), Wait);
-        Button(cut, "Poista").Click();
+        Idle(cut);
+        Act(cut, () => Button(cut, "Poista").Click());
         Confirm(cut);
         cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".list-group-item")), Wait);
         Assert.DoesNotContain(Api.GetInstructorsAsync().Result, i => i.UserAccountType == BelriDex.Shared.Enums.UserAccountType.Ghost);
@@ -179,7 +186,7 @@ public class SettingsTests : JobTest
         // The service caches the current season, so the page has it at its first render.
         Services.GetRequiredService<IAppDataService>().GetCurrentSeasonAsync().Wait();
         var cut = Render<ZeroTemp>();
-        Button(cut, "Laske").Click();
+        Act(cut, () => Button(cut, "Laske").Click());
         cut.WaitForAssertion(() => Assert.Equal("2", cut.Find("pre").TextContent), Wait);
     }
 
@@ -187,7 +194,7 @@ public class SettingsTests : JobTest
     public void G8_pricing_is_created_with_its_pay_duration_and_deleted()
     {
         var cut = Open<Prices>("Yksityistunti");
-        Button(cut, "Lisää").Click();
+        Act(cut, () => Button(cut, "Lisää").Click());
         Save(cut, "Perhetunti", "Group", "90", "60", "120", "20", "2", "5");
         cut.WaitForAssertion(() => Assert.Contains("Perhetunti", cut.Find("tbody").TextContent), Wait);
         var pricing = Api.GetLessonPricingsAsync().Result.Single(p => p.Name == "Perhetunti");
@@ -199,10 +206,11 @@ public class SettingsTests : JobTest
     public void G9_pay_grade_is_created_and_edited()
     {
         var cut = Open<PayGrades>("Perustaso");
-        Button(cut, "Lisää").Click();
+        Act(cut, () => Button(cut, "Lisää").Click());
         Save(cut, "Kouluttaja", "18.5", "2", "1.5", "3", "Kokeneet");
         cut.WaitForAssertion(() => Assert.Contains("Kouluttaja", cut.Find("tbody").TextContent), Wait);
-        cut.FindAll("tbody a").First(a => a.TextContent == "Kouluttaja").Click();
+        Idle(cut);
+        Act(cut, () => cut.FindAll("tbody a").First(a => a.TextContent == "Kouluttaja").Click());
         Save(cut, null, "19");
         cut.WaitForAssertion(() => Assert.Contains("19,00", cut.Find("tbody").TextContent), Wait);
         var grade = Api.GetPayGradesAsync().Result.Single(g => g.Name == "Kouluttaja");
@@ -214,7 +222,7 @@ public class SettingsTests : JobTest
     {
         var cut = Open<Seasons>("nykyinen");
         var current = Api.GetSeasonsAsync().Result.Single();
-        Button(cut, "Lisää").Click();
+        Act(cut, () => Button(cut, "Lisää").Click());
         Save(cut, "Seuraava");
         cut.WaitForAssertion(() => Assert.Contains("Seuraava", cut.Find("tbody").TextContent), Wait);
         var added = Api.GetSeasonsAsync().Result.Single(s => s.Name == "Seuraava");
@@ -225,7 +233,7 @@ public class SettingsTests : JobTest
     public void G11_shift_config_is_created_and_deleted()
     {
         var cut = Open<ShiftConfigs>("Päivävuoro");
-        Button(cut, "Lisää").Click();
+        Act(cut, () => Button(cut, "Lisää").Click());
         Save(cut, "Iltavuoro", "14", "21");
         cut.WaitForAssertion(() => Assert.Contains("Iltavuoro", cut.Find("tbody").TextContent), Wait);
         var config = Api.GetShiftConfigsAsync().Result.Single(c => c.Name == "Iltavuoro");
@@ -239,9 +247,10 @@ public class SettingsTests : JobTest
         var cut = Open<PublicRegistration>("Infoteksti");
         cut.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(Png, "header.png", contentType: "image/png"));
         cut.WaitForAssertion(() => Assert.Contains("/api/settings/tenant/public-image/", cut.Find("form img").GetAttribute("src")), Wait);
-        cut.FindAll("textarea")[0].Change("# Tervetuloa");
-        cut.FindAll("textarea")[1].Change("h1 { color: red; }");
-        cut.Find("form").Submit();
+        Idle(cut);
+        Act(cut, () => cut.FindAll("textarea")[0].Change("# Tervetuloa"));
+        Act(cut, () => cut.FindAll("textarea")[1].Change("h1 { color: red; }"));
+        Act(cut, () => cut.Find("form").Submit());
         Eventually(() => Assert.Equal("# Tervetuloa", Settings.PublicInfoText));
         Assert.Equal(("h1 { color: red; }", cut.Find("form img").GetAttribute("src")), (Settings.PublicCssDefinition, Settings.PublicHeaderImageUrl));
     }
@@ -250,10 +259,11 @@ public class SettingsTests : JobTest
     public void G13_course_extra_is_created_and_edited()
     {
         var cut = Open<CourseExtras>("Kurssiextrat");
-        Button(cut, "Lisää").Click();
+        Act(cut, () => Button(cut, "Lisää").Click());
         Save(cut, "Vuokravälineet", "35.5");
         cut.WaitForAssertion(() => Assert.Contains("35,50", cut.Find("tbody").TextContent), Wait);
-        cut.FindAll("tbody a").First(a => a.TextContent == "Vuokravälineet").Click();
+        Idle(cut);
+        Act(cut, () => cut.FindAll("tbody a").First(a => a.TextContent == "Vuokravälineet").Click());
         Save(cut, null, "40");
         Eventually(() => Assert.Equal(40m, Api.GetCourseExtrasAsync().Result.Single().Price));
     }
@@ -262,13 +272,14 @@ public class SettingsTests : JobTest
     public void Only_one_pricing_stays_default()
     {
         var cut = Open<Prices>("Yksityistunti");
-        Button(cut, "Lisää").Click();
+        Act(cut, () => Button(cut, "Lisää").Click());
         Save(cut, "Ryhmä", "Group", "60");
         cut.WaitForAssertion(() => Assert.Contains("Ryhmä", cut.Find("tbody").TextContent), Wait);
-        cut.FindAll("tbody a").First(a => a.TextContent == "Ryhmä").Click();
+        Idle(cut);
+        Act(cut, () => cut.FindAll("tbody a").First(a => a.TextContent == "Ryhmä").Click());
         Fill(cut);
-        cut.Find(".modal.show #pricing-default").Change(true);
-        Button(cut, "Tallenna", ".modal.show").Click();
+        Act(cut, () => cut.Find(".modal.show #pricing-default").Change(true));
+        Act(cut, () => Button(cut, "Tallenna", ".modal.show").Click());
         Eventually(() => Assert.Equal("Ryhmä", Api.GetLessonPricingsAsync().Result.Single(p => p.IsDefault).Name));
     }
 
@@ -276,7 +287,7 @@ public class SettingsTests : JobTest
     public void Overlapping_season_is_refused_with_the_localized_text()
     {
         var cut = Open<Seasons>("nykyinen");
-        Button(cut, "Lisää").Click();
+        Act(cut, () => Button(cut, "Lisää").Click());
         Save(cut, "Päällekkäinen", DateTime.Today.ToString("yyyy-MM-dd"));
         var toaster = Services.GetRequiredService<IToaster>();
         cut.WaitForAssertion(() => Assert.Contains(toaster.Toasts, t => t.Type == ToastType.Error

@@ -34,8 +34,15 @@ public class ShiftTests : JobTest
     /// <summary>Clicks the modal's save and waits until the modal has closed.</summary>
     private static void Save(IRenderedComponent<ShiftList> cut)
     {
-        Button(cut, "Tallenna", ".modal").Click();
+        Act(cut, () => Button(cut, "Tallenna", ".modal").Click());
         cut.WaitForAssertion(() => Assert.DoesNotContain("show", cut.Find(".modal").ClassList), Wait);
+    }
+
+    /// <summary>Clicks the list's button for the instructor's shift once the list shows it.</summary>
+    private static void OpenShift(IRenderedComponent<ShiftList> cut, string name)
+    {
+        cut.WaitForAssertion(() => Button(cut, name, ".list-group"), Wait);
+        Act(cut, () => Button(cut, name, ".list-group").Click());
     }
 
     /// <summary>Renders the list and waits for the text and for the page's last render after loading.</summary>
@@ -60,10 +67,13 @@ public class ShiftTests : JobTest
         Assert.DoesNotContain("Aino Hallinto", ListText(cut));
         Assert.Equal("1", Assert.Single(cut.FindAll("input[name=DayCount][checked]")).GetAttribute("value"));
 
-        cut.Find("input[value='7']").Change("7");
-        cut.WaitForAssertion(() => Assert.Equal(7, cut.FindAll(".list-group").Count), Wait);
-        Assert.Contains("Aino Hallinto", cut.FindAll(".list-group")[3].TextContent);
-        Assert.Equal(5, cut.FindAll(".list-group-item").Count(i => i.TextContent.Trim() == "Ei vuoroja"));
+        Act(cut, () => cut.Find("input[value='7']").Change("7"));
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Equal(7, cut.FindAll(".list-group").Count);
+            Assert.Contains("Aino Hallinto", cut.FindAll(".list-group")[3].TextContent);
+            Assert.Equal(5, cut.FindAll(".list-group-item").Count(i => i.TextContent.Trim() == "Ei vuoroja"));
+        }, Wait);
     }
 
     [Fact]
@@ -71,33 +81,37 @@ public class ShiftTests : JobTest
     {
         SignIn(Admin);
         var cut = RenderList("Ei vuoroja");
-        Button(cut, "Lisää").Click();
-        cut.Find(".modal select").Change(IdOf("Olli Opettaja").ToString());
-        cut.FindAll(".modal input[type=time]")[1].Change("08:00");
-        Button(cut, "Tallenna", ".modal").Click();
-        Assert.Contains("Vuoron on päätyttävä alkamisensa jälkeen", cut.Find(".modal").TextContent);
+        var olli = IdOf("Olli Opettaja").ToString();
+        Act(cut, () => Button(cut, "Lisää").Click());
+        Act(cut, () => cut.Find(".modal select").Change(olli));
+        Act(cut, () => cut.FindAll(".modal input[type=time]")[1].Change("08:00"));
+        Act(cut, () => Button(cut, "Tallenna", ".modal").Click());
+        cut.WaitForAssertion(() => Assert.Contains("Vuoron on päätyttävä alkamisensa jälkeen", cut.Find(".modal").TextContent), Wait);
         Assert.Empty(ShiftsOn(DateTime.Today));
 
-        cut.FindAll(".modal input[type=time]")[1].Change("16:00");
+        Act(cut, () => cut.FindAll(".modal input[type=time]")[1].Change("16:00"));
         Save(cut);
         Assert.Equal(DateTime.Today.AddHours(16), ShiftsOn(DateTime.Today).Single().End);
 
-        Button(cut, "Olli Opettaja").Click();
+        OpenShift(cut, "Olli Opettaja");
         Assert.Equal("10:00", cut.FindAll(".modal input[type=time]")[0].GetAttribute("value"));
-        cut.FindAll(".modal input[type=time]")[1].Change("18:30");
+        Act(cut, () => cut.FindAll(".modal input[type=time]")[1].Change("18:30"));
         Save(cut);
-        Assert.Contains("18.30", ListText(cut));
+        cut.WaitForAssertion(() => Assert.Contains("18.30", ListText(cut)), Wait);
         Assert.Equal(DateTime.Today.AddHours(18.5), ShiftsOn(DateTime.Today).Single().End);
 
-        Button(cut, "Olli Opettaja").Click();
-        Button(cut, "Poista", ".modal").Click();
-        Button(cut, "Ei", ".modal").Click();
-        cut.FindAll(".modal input[type=time]")[1].Change("18:00");
+        OpenShift(cut, "Olli Opettaja");
+        Act(cut, () => Button(cut, "Poista", ".modal").Click());
+        Act(cut, () => Button(cut, "Ei", ".modal").Click());
+        Act(cut, () => cut.FindAll(".modal input[type=time]")[1].Change("18:00"));
         Assert.False(Confirming(cut));
-        Button(cut, "Poista", ".modal").Click();
-        Button(cut, "Kyllä", ".modal").Click();
-        cut.WaitForAssertion(() => Assert.DoesNotContain("show", cut.Find(".modal").ClassList), Wait);
-        Assert.Contains("Ei vuoroja", ListText(cut));
+        Act(cut, () => Button(cut, "Poista", ".modal").Click());
+        Act(cut, () => Button(cut, "Kyllä", ".modal").Click());
+        cut.WaitForAssertion(() =>
+        {
+            Assert.DoesNotContain("show", cut.Find(".modal").ClassList);
+            Assert.Contains("Ei vuoroja", ListText(cut));
+        }, Wait);
         Assert.Empty(ShiftsOn(DateTime.Today));
     }
 
@@ -122,9 +136,10 @@ public class ShiftTests : JobTest
         AddShift("Olli Opettaja", DateTime.Today.AddHours(9));
         SignIn(Admin);
         var cut = RenderList("Olli Opettaja");
-        Button(cut, "Lisää").Click();
-        cut.Find(".modal select").Change(IdOf("Olli Opettaja").ToString());
-        Button(cut, "Tallenna", ".modal").Click();
+        var olli = IdOf("Olli Opettaja").ToString();
+        Act(cut, () => Button(cut, "Lisää").Click());
+        Act(cut, () => cut.Find(".modal select").Change(olli));
+        Act(cut, () => Button(cut, "Tallenna", ".modal").Click());
         var toaster = Services.GetRequiredService<IToaster>();
         cut.WaitForAssertion(() => Assert.Contains(toaster.Toasts, t => t.Type == ToastType.Error
             && t.Message.Contains("Ohjaajalla on vuoro samaan aikaan.")), Wait);
@@ -148,15 +163,15 @@ public class ShiftTests : JobTest
             cut.FindAll("input[type=number]")[0].Change("3");
             cut.FindAll("input[placeholder=Kommentti]")[0].Change("Avajaiset");
         }).Wait();
-        cut.Find("form").Submit();
+        Act(cut, () => cut.Find("form").Submit());
         Loaded();
         Assert.Equal(2, AdminApi.GetShiftPlansAsync(season.Id).Result.Count);
         var first = AdminApi.GetShiftPlansAsync(season.Id).Result.First();
         Assert.Equal((season.Start.Date.AddDays(4), 3, "Avajaiset"), (first.Date, first.Capacity, first.Comment));
 
-        cut.FindAll(".multi-calendar table")[0].QuerySelectorAll("button")[4].Click();
+        Act(cut, () => cut.FindAll(".multi-calendar table")[0].QuerySelectorAll("button")[4].Click());
         Assert.Contains("deleted-overlay", cut.Markup);
-        cut.Find("form").Submit();
+        Act(cut, () => cut.Find("form").Submit());
         Loaded();
         Assert.Equal(season.Start.Date.AddDays(5), AdminApi.GetShiftPlansAsync(season.Id).Result.Single().Date);
     }
@@ -175,8 +190,9 @@ public class ShiftTests : JobTest
         SignIn(Admin);
         var cut = Render<Confirm>();
         cut.WaitForAssertion(() => Assert.Contains("Olli Opettaja", cut.Markup), Wait);
-        cut.Find("table input[type=checkbox]").Change(true);
-        Button(cut, "Vahvista vuorot").Click();
+        Idle(cut);
+        Act(cut, () => cut.Find("table input[type=checkbox]").Change(true));
+        Act(cut, () => Button(cut, "Vahvista vuorot").Click());
         cut.WaitForAssertion(() => Assert.Contains("Luotiin 1 vuoroa.", cut.Markup), Wait);
         var shift = ShiftsOn(day).Single();
         Assert.Equal((IdOf("Olli Opettaja"), day.AddHours(9), true), (shift.InstructorId, shift.Start, shift.IsPlanned));

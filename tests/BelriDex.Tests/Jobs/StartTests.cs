@@ -35,7 +35,7 @@ public class StartTests : JobTest
     {
         AddAuthorization();
         ComponentFactories.AddStub<Microsoft.AspNetCore.Components.WebAssembly.Authentication.RemoteAuthenticatorView>();
-        Render<App>();
-        Assert.Contains("authentication/login", Services.GetRequiredService<NavigationManager>().Uri);
+        var app = Render<App>();
+        app.WaitForAssertion(() => Assert.Contains("authentication/login", Services.GetRequiredService<NavigationManager>().Uri), TimeSpan.FromSeconds(10));
     }
 }
