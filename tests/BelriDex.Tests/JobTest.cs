@@ -86,8 +86,8 @@ public abstract class JobTest : BunitContext
     protected static void Act<T>(IRenderedComponent<T> cut, Action action) where T : IComponent =>
         Assert.True(cut.InvokeAsync(action).Wait(TimeSpan.FromSeconds(10)), "act timed out");
 
-    /// <summary>Fills the fields that <paramref name="fields"/> finds, in order, once the first of them or all shows, each through
-    /// the event it listens to (the library's boxes listen to input, the framework's to change); null leaves one as it is.</summary>
+    /// <summary>Fills the fields that <paramref name="fields"/> finds, in order, once there are as many (and at least one), each
+    /// through the event it listens to (the library's boxes listen to input, the framework's to change); null leaves one as it is.</summary>
     protected static void Fill<T>(IRenderedComponent<T> cut, string fields, params string[] values) where T : IComponent
     {
         cut.WaitForAssertion(() => Assert.True(cut.FindAll(fields).Count >= Math.Max(1, values.Length)), TimeSpan.FromSeconds(10));

@@ -94,7 +94,7 @@ public class ShiftTests : JobTest
         Assert.Equal(DateTime.Today.AddHours(16), ShiftsOn(DateTime.Today).Single().End);
 
         OpenShift(cut, "Olli Opettaja");
-        Assert.Equal("10:00", cut.FindAll(".modal input[type=time]")[0].GetAttribute("value"));
+        cut.WaitForAssertion(() => Assert.Equal("10:00", cut.FindAll(".modal.show input[type=time]")[0].GetAttribute("value")), Wait);
         Act(cut, () => cut.FindAll(".modal input[type=time]")[1].Change("18:30"));
         Save(cut);
         cut.WaitForAssertion(() => Assert.Contains("18.30", ListText(cut)), Wait);
@@ -153,18 +153,17 @@ public class ShiftTests : JobTest
         SignIn(Admin);
         var season = AdminApi.GetSeasonsAsync().Result.Single(s => s.IsCurrent);
         var cut = Render<Planner>();
-        void Loaded() => cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".loading-overlay")), Wait);
-        Loaded();
+        Idle(cut);
         // On the renderer's thread, so that a render still finishing after the wait cannot queue the clicks behind it.
-        cut.InvokeAsync(() =>
+        Act(cut, () =>
         {
             cut.FindAll(".multi-calendar table")[0].QuerySelectorAll("button")[4].Click();
             cut.FindAll(".multi-calendar table")[0].QuerySelectorAll("button")[5].Click();
             cut.FindAll("input[type=number]")[0].Change("3");
             cut.FindAll("input[placeholder=Kommentti]")[0].Change("Avajaiset");
-        }).Wait();
+        });
         Act(cut, () => cut.Find("form").Submit());
-        Loaded();
+        Idle(cut);
         Assert.Equal(2, AdminApi.GetShiftPlansAsync(season.Id).Result.Count);
         var first = AdminApi.GetShiftPlansAsync(season.Id).Result.First();
         Assert.Equal((season.Start.Date.AddDays(4), 3, "Avajaiset"), (first.Date, first.Capacity, first.Comment));
@@ -172,7 +171,7 @@ public class ShiftTests : JobTest
         Act(cut, () => cut.FindAll(".multi-calendar table")[0].QuerySelectorAll("button")[4].Click());
         Assert.Contains("deleted-overlay", cut.Markup);
         Act(cut, () => cut.Find("form").Submit());
-        Loaded();
+        Idle(cut);
         Assert.Equal(season.Start.Date.AddDays(5), AdminApi.GetShiftPlansAsync(season.Id).Result.Single().Date);
     }
 
