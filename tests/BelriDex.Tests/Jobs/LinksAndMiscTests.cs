@@ -40,6 +40,13 @@ public class LinksAndMiscTests : JobTest
     {
         SignIn(Admin);
         var cut = Render<LinksList>();
+        // The row's buttons come with its administrator part, which may be drawn after the row.
+        void Listed(string name) => cut.WaitForAssertion(() =>
+        {
+            Assert.Contains(name, cut.Find("tbody").TextContent);
+            Assert.Equal(2, cut.FindAll("tbody button").Count);
+            Assert.Empty(cut.FindAll(".modal.show, .sub-loading-overlay"));
+        }, Wait);
         Idle(cut);
         Act(cut, () => Button(cut, "Lisää").Click());
         Act(cut, () => cut.FindAll(".modal.show input")[0].Change("javascript:alert(1)"));
@@ -50,13 +57,7 @@ public class LinksAndMiscTests : JobTest
 
         Act(cut, () => cut.FindAll(".modal.show input")[0].Change("https://example.com/ohje.pdf"));
         Act(cut, () => Button(cut, "Tallenna").Click());
-        // The row's buttons come with its administrator part, which may be drawn after the row.
-        cut.WaitForAssertion(() =>
-        {
-            Assert.Contains("Ohje", cut.Find("tbody").TextContent);
-            Assert.Equal(2, cut.FindAll("tbody button").Count);
-            Assert.Empty(cut.FindAll(".modal.show, .sub-loading-overlay"));
-        }, Wait);
+        Listed("Ohje");
 
         Act(cut, () => cut.FindAll("tbody button")[0].Click());
         Act(cut, () => cut.FindAll(".modal.show input")[1].Change("Ohje 2"));
@@ -64,12 +65,7 @@ public class LinksAndMiscTests : JobTest
         cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".modal.show")), Wait);
         Assert.Equal("Ohje 2", Api.GetLinksAsync().Result.Single().Name);
 
-        cut.WaitForAssertion(() =>
-        {
-            Assert.Contains("Ohje 2", cut.Find("tbody").TextContent);
-            Assert.Equal(2, cut.FindAll("tbody button").Count);
-            Assert.Empty(cut.FindAll(".sub-loading-overlay"));
-        }, Wait);
+        Listed("Ohje 2");
         Act(cut, () => cut.FindAll("tbody button")[1].Click());
         Act(cut, () => Button(cut, "Kyllä").Click());
         cut.WaitForAssertion(() => Assert.Empty(cut.FindAll("tbody tr")), Wait);
