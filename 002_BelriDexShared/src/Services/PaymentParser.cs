@@ -64,9 +64,8 @@ public class PaymentParser
         {
             case RP:
             case DP:
-                // Lines shorter than 64 characters are skipped, which covers the 63 characters the
-                // reference needs.
-                if (data.Length < 64) return null;
+                // Lines shorter than the 63 characters the reference needs are skipped.
+                if (data.Length < RSI + RL) return null;
                 // Leading zeros of the padded field are removed; an all-zero field becomes an
                 // empty string, which is still added.
                 return data.Substring(RSI, RL).TrimStart('0');
