@@ -88,8 +88,8 @@ public class DateTimeTest : ComponentBase
         builder.AddAttribute(3, "type", "radio");
         builder.AddAttribute(4, "value", days.ToString());
         builder.AddAttribute(5, "name", "DayCount");
-        // Selected buttons get "checked"; others get an empty value.
-        builder.AddAttribute(6, "checked", selected ? "checked" : "");
+        // Only the selected button gets "checked"; false leaves the attribute off.
+        builder.AddAttribute(6, "checked", selected);
         builder.AddAttribute(7, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, args => OnDayCountChanged(args.Value)));
         builder.CloseElement();
         builder.AddMarkupContent(8, "<i class=\"" + iconClass + "\"></i>");

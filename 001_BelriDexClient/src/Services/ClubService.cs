@@ -56,12 +56,14 @@ public class ClubService : BaseService, IClubService
 
     public async Task DeleteSupportMemberAsync(int userId)
     {
-        await TryExecuteApiMethod(() =>
+        // The cached entry is dropped only when the delete succeeded, and only if the cache was
+        // loaded.
+        if (await TryExecuteApiMethod(() =>
             Api.DeleteUserAsync(userId), "Error while deleting SupportMember",
-            "Käyttäjän poisto ei onnistunut", "Käyttäjä poistettu", "OK");
-        // Runs even when the delete failed, so the cached entry is dropped anyway. It throws
-        // NullReferenceException if the cache was never loaded.
-        _supportMemberDict!.Remove(userId);
+            "Käyttäjän poisto ei onnistunut", "Käyttäjä poistettu", "OK"))
+        {
+            _supportMemberDict?.Remove(userId);
+        }
     }
 
     public async Task<ICollection<MemberCourseModel>?> GetMemberCoursesAsync(int userId, DateTime start, DateTime end)

@@ -19,8 +19,8 @@ namespace BelriDex.Client.Services
         private IAppDataService _appDataService;
         private IMapper _mapper;
         /// <summary>
-        /// Filled once per service instance by EnsureLessonPricings and never refreshed, so
-        /// pricings added later are not seen until the service is created again.
+        /// Filled by EnsureLessonPricings on first use, and fetched anew when loaded events name a
+        /// pricing it lacks, such as one created after the first load.
         /// </summary>
         private Dictionary<int, LessonPricingModel>? _lessonPricingModels;
         private IClipboardService _clipboardService;
@@ -37,9 +37,9 @@ namespace BelriDex.Client.Services
         {
             await EnsureLessonPricings();
             var res = await TryExecuteApiMethod(() => Api.GetEventsAsync(includeHidden: includeHidden, start: date, end: date.AddDays(1)), "Error while fetching Events", "Varausten haku ei onnistunut");
-            // A LessonPricingId that is missing from the cached dictionary throws
-            // KeyNotFoundException here.
-            foreach (var e in res)
+            await EnsureLessonPricings(res);
+            // A failed fetch that gives null is handed on as null.
+            foreach (var e in res ?? new List<EventModel>())
             {
                 if (e.LessonPricingId != null)
                 {
@@ -52,7 +52,8 @@ namespace BelriDex.Client.Services
         {
             await EnsureLessonPricings();
             var res = await TryExecuteApiMethod(() => Api.GetEventsAsync(instructorId, true, start, end), "Error while fetching instructor events", "Opettajan tapahtumien haku ei onnistunut");
-            foreach (var e in res)
+            await EnsureLessonPricings(res);
+            foreach (var e in res ?? new List<EventModel>())
             {
                 if(e.LessonPricingId != null)
                 {
@@ -62,11 +63,11 @@ namespace BelriDex.Client.Services
             return res;
         }
 
-        private async Task EnsureLessonPricings()
+        private async Task EnsureLessonPricings(ICollection<EventModel>? events = null)
         {
-            // The first load fixes the cache; later calls skip the fetch.
-            if (_lessonPricingModels is not null) return;
-            var tmp = await _appDataService.GetLessonPricingsAsync(false);
+            // Later calls skip the fetch unless an event names a pricing that the cache lacks.
+            if (_lessonPricingModels is not null && (events ?? new List<EventModel>()).All(e => e.LessonPricingId == null || _lessonPricingModels.ContainsKey((int)e.LessonPricingId))) return;
+            var tmp = await _appDataService.GetLessonPricingsAsync(_lessonPricingModels is not null);
             _lessonPricingModels = tmp.ToDictionary(x => x.Id);
         }
 

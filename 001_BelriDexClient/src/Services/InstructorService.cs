@@ -25,6 +25,8 @@ namespace BelriDex.Client.Services
             if (_instructors == null || force)
             {
                 var tmp = await TryExecuteApiMethod(() => Api.GetInstructorsAsync(), "Error while fetching Instructors", "Opettajien haku ei onnistunut");
+                // A failed fetch that gives null is handed on, and nothing is cached.
+                if (tmp == null) return null;
                 // ToDictionary throws if two instructors share an Id.
                 _instructors = new List<InstructorModel>(tmp.OrderBy(x => x.Name));
                 _instrDict = _instructors.ToDictionary(x => x.Id);
@@ -94,15 +96,14 @@ namespace BelriDex.Client.Services
 
         public async Task<InstructorModel?> GetInstructorAsync(int id, bool force = false)
         {
-            // Reloads the whole instructor list when either cache is empty, so one lookup can cost
-            // a full fetch.
-            if (_instructors == null || _instrDict == null || force)
+            // Reloads the whole instructor list when either cache is empty or lacks the id (an
+            // instructor created after the load), so one lookup can cost a full fetch.
+            if (_instructors == null || _instrDict == null || force || !_instrDict.ContainsKey(id))
             {
                 await GetInstructorsAsync(true);
             }
-            // An id that is not in the loaded set throws KeyNotFoundException instead of returning
-            // null.
-            return _instrDict[id];
+            // An id that is still not in the loaded set gives null.
+            return _instrDict?.GetValueOrDefault(id);
         }
 
         public async ValueTask<bool> CreateBasicUserAsync(CreateInstructorRequest request)

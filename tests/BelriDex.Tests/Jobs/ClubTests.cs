@@ -149,6 +149,36 @@ public class ClubTests : JobTest
     }
 
     [Fact]
+    public void Wizard_starts_at_a_later_grouping_when_the_earlier_is_off()
+    {
+        var settings = AdminApi.GetTenantSettingAsync().Result;
+        settings.CourseGroup2Enabled = true;
+        settings.CourseGroup2Name = "Taso";
+        AdminApi.UpdateTenantSettingAsync(settings).Wait();
+        var course = AdminApi.CreateCourseAsync(new CourseModel
+        {
+            Name = "Alkeiskurssi", Start = DateTime.Today.AddDays(7).AddHours(10), Duration = 60, MinPax = 1, MaxPax = 5, Price = 100m, Group2 = "Alku",
+            RegistrationStart = DateTime.Today.AddDays(-1), RegistrationEnd = DateTime.Today.AddDays(6), ShowInPublicRegistration = true,
+        }).Result;
+        AdminApi.UpdateCourseEventsAsync(course.Id, new[] { new CourseEventModel { Start = course.Start, End = course.Start.AddHours(1) } }).Wait();
+        AddChild();
+        SignIn(Member);
+        var cut = RenderSelfService("Lilli Lapsi");
+        Act(cut, () => Button(cut, "Ilmoita kurssille").Click());
+        cut.WaitForAssertion(() => Assert.Contains("Taso", cut.Find(".modal.show .nav-link.active").TextContent), Wait);
+        Act(cut, () => Button(cut, "Seuraava", ".modal.show").Click());
+        Assert.Contains("Taso", cut.Find(".modal.show .nav-link.active").TextContent);
+        Act(cut, () => cut.Find(".modal.show select").Change("Alku"));
+        Act(cut, () => Button(cut, "Seuraava", ".modal.show").Click());
+        Assert.Contains("Kurssivalinta", cut.Find(".modal.show .nav-link.active").TextContent);
+        Act(cut, () => Button(cut, "Seuraava", ".modal.show").Click());
+        Assert.Contains("Kurssivalinta", cut.Find(".modal.show .nav-link.active").TextContent);
+        Act(cut, () => cut.Find(".modal.show .list-group-item").Click());
+        Act(cut, () => Button(cut, "Seuraava", ".modal.show").Click());
+        Assert.Contains("Vahvistus", cut.Find(".modal.show .nav-link.active").TextContent);
+    }
+
+    [Fact]
     public void E5_member_cancels_an_enrolment_and_frees_the_seat()
     {
         var course = AddCourse("Lasten laskettelukurssi");

@@ -212,6 +212,27 @@ public class CourseTests : JobTest
             .Add(x => x.OnEventsGeneratedCallback, (List<CourseEventModel> list) => generated = list));
         cut.Find("button").Click();
         Assert.Equal(new[] { start.AddDays(14) }, generated.Select(e => e.Start));
+        Assert.Equal(3, generated.Single().Sequence);
+    }
+
+    [Fact]
+    public void Session_time_and_date_edits_reach_the_course_page()
+    {
+        SignIn(Admin);
+        var course = AddCourse("Päiväkurssi", sessions: 0);
+        var day = DateTime.Today.AddDays(7);
+        Api.UpdateCourseEventsAsync(course.Id, new[] { 10, 12 }.Select(h => new CourseEventModel
+            { CourseId = course.Id, Start = day.AddHours(h), End = day.AddHours(h + 1) }).ToList()).Wait();
+        var cut = RenderCourse(course, "Muokkaa");
+        Click(cut, "Muokkaa");
+        IElement Row(string sequence) => cut.FindAll(".input-group.mb-1").Single(r => r.QuerySelector(".input-group-text")!.TextContent.Trim() == sequence);
+        string[] Order() => cut.FindAll(".input-group.mb-1 > .input-group-prepend:first-child > .input-group-text").Select(t => t.TextContent.Trim()).ToArray();
+        cut.WaitForAssertion(() => Assert.Equal(new[] { "# 1", "# 2" }, Order()), Wait);
+        // The page lists the sessions by start, so it reorders them once it hears of an edit.
+        Act(cut, () => Row("# 1").QuerySelector("input[type=time]")!.Change("14:00"));
+        Assert.Equal(new[] { "# 2", "# 1" }, Order());
+        Act(cut, () => Row("# 1").QuerySelector("input[type=date]")!.Change(day.AddDays(-1).ToString("yyyy-MM-dd")));
+        Assert.Equal(new[] { "# 1", "# 2" }, Order());
     }
 
     [Fact]

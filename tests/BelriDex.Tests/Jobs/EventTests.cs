@@ -25,11 +25,11 @@ public class EventTests : JobTest
     private ShiftModel Shift(double from = 10, double to = 16, int days = 0) =>
         Api.AddShiftAsync(new CreateShiftRequest { InstructorId = Olli, Start = At(from, days), End = At(to, days) }).Result;
 
-    private EventModel Lesson(double hour, DisciplineType discipline = DisciplineType.Ski, bool paid = false, int pax = 1) =>
+    private EventModel Lesson(double hour, DisciplineType discipline = DisciplineType.Ski, bool paid = false, int pax = 1, int? pricing = null) =>
         Api.CreateEventAsync(new CreateEventModel
         {
             InstructorId = Olli, Type = EventType.Lesson, Discipline = discipline, Start = At(hour), End = At(hour + 1), IsPaid = paid,
-            LessonPricingId = Api.GetLessonPricingsAsync().Result.Single(p => p.IsDefault).Id, CustomerName = "Maija",
+            LessonPricingId = pricing ?? Api.GetLessonPricingsAsync().Result.Single(p => p.IsDefault).Id, CustomerName = "Maija",
             Participants = Enumerable.Range(1, pax).Select(i => new ParticipantModel { Name = $"Oppilas {i}" }).ToList(),
         }).Result;
 
@@ -129,6 +129,21 @@ public class EventTests : JobTest
             Assert.Equal(10, cut.FindAll(".card .event-slot").Count);
             Assert.Contains("Maija", cut.Find(".card .calendar-event").TextContent);
         }, Wait);
+    }
+
+    [Fact]
+    public void Rule_a_booking_with_a_pricing_added_after_the_first_load_is_listed()
+    {
+        JSInterop.Setup<bool>("mobileDetectInterop.isMobile").SetResult(true);
+        Shift();
+        Lesson(11);
+        var cut = Render<List>();
+        cut.WaitForAssertion(() => Assert.Single(cut.FindAll(".card .calendar-event")), Wait);
+        var pricing = Api.CreateLessonPricingAsync(new CreateLessonPricing
+            { Name = "Tuplatunti", BasePrice = 120m, Duration = 120, PayDuration = 120, MinPax = 1, MaxPax = 4, Active = true }).Result;
+        Lesson(13, pricing: pricing.Id);
+        cut = Render<List>();
+        cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll(".card .calendar-event").Count), Wait);
     }
 
     [Fact]

@@ -130,6 +130,16 @@ public class InstructorTests : JobTest
     }
 
     [Fact]
+    public void Instructor_created_after_the_list_was_loaded_opens_on_its_page()
+    {
+        SignIn(Admin);
+        RenderList();
+        var added = AdminApi.CreateInstructorAsync(new CreateInstructorRequest { Email = "myoh@koulu.example", Name = "Myöhäinen Opettaja", Roles = { "Instructor" } }).Result;
+        var cut = RenderPage(added.Id);
+        Assert.Contains("Myöhäinen Opettaja", cut.Markup);
+    }
+
+    [Fact]
     public void C5_administrator_changes_a_password_that_then_signs_in()
     {
         SignIn(Admin);

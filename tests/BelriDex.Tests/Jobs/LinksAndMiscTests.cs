@@ -128,6 +128,7 @@ public class LinksAndMiscTests : JobTest
     public void I4_date_time_test_page_enables_its_pickers_and_changes_the_day_count()
     {
         var cut = Render<DateTimeTest>();
+        Assert.Equal(new[] { "1" }, cut.FindAll("input[name=DayCount][checked]").Select(i => i.GetAttribute("value")));
         Assert.Equal(3, cut.FindAll("input[type=date][disabled]").Count);
         cut.Find("li input[type=checkbox]").Change(true);
         Assert.Empty(cut.FindAll("input[type=date][disabled]"));

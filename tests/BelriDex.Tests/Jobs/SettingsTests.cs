@@ -100,6 +100,19 @@ public class SettingsTests : JobTest
     }
 
     [Fact]
+    public void Failed_save_keeps_the_edits_on_the_page()
+    {
+        var cut = Open<TenantSettings>("Demo Hiihtokoulu");
+        Act(cut, () => Field(cut, "Yrityksen").Input("Testikoulu Oy"));
+        // The server goes away, so the save fails as on a network error.
+        Server.Dispose();
+        Act(cut, () => cut.Find("form").Submit());
+        cut.WaitForAssertion(() => Assert.Contains(Services.GetRequiredService<IToaster>().Toasts, t => t.Type == ToastType.Error), Wait);
+        Idle(cut);
+        Assert.Equal("Testikoulu Oy", Field(cut, "Yrityksen").GetAttribute("value"));
+    }
+
+    [Fact]
     public void G2_uploaded_invoice_logo_is_shown()
     {
         var cut = Open<TenantSettings>("Demo Hiihtokoulu");

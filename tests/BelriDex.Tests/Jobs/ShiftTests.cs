@@ -2,6 +2,7 @@ using AngleSharp.Dom;
 using BelriDex.Client.Pages.Shift;
 using BelriDex.Client.Pages.ShiftPlan;
 using BelriDex.Shared.ApiClient;
+using BelriDex.Shared.Models.Settings;
 using BelriDex.Shared.Models.Shift;
 using BelriDex.Shared.Models.ShiftPlan;
 using Sotsera.Blazor.Toaster;
@@ -173,6 +174,28 @@ public class ShiftTests : JobTest
         Act(cut, () => cut.Find("form").Submit());
         Idle(cut);
         Assert.Equal(season.Start.Date.AddDays(5), AdminApi.GetShiftPlansAsync(season.Id).Result.Single().Date);
+    }
+
+    [Fact]
+    public void Planner_colours_a_plan_as_its_config_in_the_legend_past_an_inactive_config_and_the_palette()
+    {
+        var seeded = AdminApi.GetShiftConfigsAsync().Result.Single();
+        seeded.Active = false;
+        AdminApi.UpdateShiftConfigAsync(seeded, seeded.Id).Wait();
+        var configs = Enumerable.Range(1, 11).Select(i => AdminApi.CreateShiftConfigAsync(
+            new CreateShiftConfigRequest { Name = $"Vuoro {i}", WorkStart = 9, WorkEnd = 15, Active = true }).Result).ToList();
+        var season = AdminApi.GetSeasonsAsync().Result.Single(s => s.IsCurrent);
+        AdminApi.UpdateSeasonPlansAsync(new UpdateShiftPlansRequest { SeasonId = season.Id, ShiftPlans = new List<ShiftPlanModel>
+        {
+            new() { ShiftConfigId = configs[0].Id, Date = season.Start.Date.AddDays(1), Capacity = 1 },
+            new() { ShiftConfigId = configs[10].Id, Date = season.Start.Date.AddDays(2), Capacity = 1 },
+        } }).Wait();
+        SignIn(Admin);
+        var cut = Render<Planner>();
+        cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll(".form-inline-row").Count), Wait);
+        string Colour(IElement e) => e.GetAttribute("style")!.Split("background-color")[1].Trim(' ', ':', ';');
+        foreach (var (row, config) in cut.FindAll(".form-inline-row").Zip(new[] { configs[0], configs[10] }))
+            Assert.Equal(Colour(cut.FindAll("div[style]").Single(d => d.TextContent == config.Name)), Colour(row));
     }
 
     [Fact]

@@ -86,8 +86,8 @@ public partial class Colors
     {
         _loading = true;
         // Replaces the local model with the server's returned copy, so the pickers and previews
-        // then show the saved values.
-        _tenantSettingModel = await AppDataService.UpdateTenantSettingAsync(_tenantSettingModel);
+        // then show the saved values. A failed save gives null, and the chosen colours stay.
+        _tenantSettingModel = await AppDataService.UpdateTenantSettingAsync(_tenantSettingModel) ?? _tenantSettingModel;
         _loading = false;
     }
 }

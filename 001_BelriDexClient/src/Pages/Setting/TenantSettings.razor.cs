@@ -49,8 +49,9 @@ namespace BelriDex.Client.Pages.Setting
         {
             _loading = true;
             // The model returned by the service replaces the edited one, so what shows after
-            // saving is the stored state rather than the local edits.
-            _form = await AppDataService.UpdateTenantSettingAsync(_form);
+            // saving is the stored state rather than the local edits. A failed save gives null,
+            // and the edits stay.
+            _form = await AppDataService.UpdateTenantSettingAsync(_form) ?? _form;
             _loading = false;
         }
 

@@ -47,7 +47,7 @@ public class Planner : ComponentBase
     {
         return new StyleBuilder()
             .AddStyle("border", $"1px solid silver")
-            .AddStyle("background-color", colors[i])
+            .AddStyle("background-color", colors[i % colors.Length])
             .Build();
     }
 
@@ -195,8 +195,9 @@ public class Planner : ComponentBase
 
     private void RenderShiftConfigLegend(RenderTreeBuilder builder)
     {
-        // Here i counts only active configs, 0 for the first active one.
-        foreach (var (shiftConfig, i) in _shiftConfigs.Where(x => x.Active).Select((x, i) => (x, i)))
+        // Here i is the config's position among all configs, as for the plan rows, so a legend
+        // entry has the colour of its plans.
+        foreach (var (shiftConfig, i) in _shiftConfigs.Select((x, i) => (x, i)).Where(x => x.x.Active))
         {
             builder.OpenComponent<Blazorise.Div>(0);
             builder.AddAttribute(1, "Style", ShiftConfigStyle(i));
@@ -227,16 +228,13 @@ public class Planner : ComponentBase
 
             foreach (var shiftPlan in month.OrderBy(x => x.Date))
             {
-                // The dictionary indexer throws if a plan's config id is missing. IndexOf compares
-                // the lookup result against the exact objects in _shiftConfigs, so both
-                // collections must hold the same instances. Otherwise it returns -1, which is not
-                // a valid colour index.
-                var shiftConfig = _shiftConfigItems[shiftPlan.ShiftConfigId];
-                var i = _shiftConfigs.IndexOf(shiftConfig);
+                // The config is found by id in _shiftConfigs; a config missing from the list gives
+                // -1 and the row stays uncoloured. Colours repeat past the end of the palette.
+                var i = _shiftConfigs.FindIndex(x => x.Id == shiftPlan.ShiftConfigId);
 
                 builder.OpenElement(4, "div");
                 builder.AddAttribute(5, "class", "form-inline-row align-items-center py-1 pl-1");
-                builder.AddAttribute(6, "style", "position: relative; background-color: " + colors[i]);
+                builder.AddAttribute(6, "style", "position: relative; background-color: " + (i < 0 ? "transparent" : colors[i % colors.Length]));
                 builder.AddAttribute(7, CssScope);
 
                 builder.OpenElement(8, "label");

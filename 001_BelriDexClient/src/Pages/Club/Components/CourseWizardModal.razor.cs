@@ -36,6 +36,11 @@ public class CourseWizardModal : ComponentBase
     private List<string> _group2options = new();
     private List<string> _group3options = new();
     private int _groupingCount = 0;
+    /// <summary>
+    /// Filter slots (0..2) of the enabled groupings, in step order; the n-th step leaves slot
+    /// _groupSlots[n - 1].
+    /// </summary>
+    private List<int> _groupSlots = new();
     private bool _loading = false;
     private string? _selectedCourseItem;
     private Modal _modalRef = null!;
@@ -59,6 +64,11 @@ public class CourseWizardModal : ComponentBase
     /// </summary>
     private string CourseSelectionStep => $"{_groupingCount + 1}";
     private string FinalStep => $"{_groupingCount + 2}";
+    /// <summary>
+    /// The first enabled grouping's step, named by its group number, or the course selection when
+    /// no grouping is enabled.
+    /// </summary>
+    private string FirstStep => _groupSlots.Count > 0 ? $"{_groupSlots[0] + 1}" : CourseSelectionStep;
 
     /// <summary>
     /// Setting a course id replaces SelectedCourse and rebuilds _checkedExtras with every extra of
@@ -124,8 +134,8 @@ public class CourseWizardModal : ComponentBase
     {
         _groupFilter = new() { "", "", "" };
         // _stepsRef is only captured once BuildWizard has rendered after initialization; before
-        // that the wizard still starts at step "1".
-        if (_stepsRef != null) await _stepsRef.SelectStep("1");
+        // that the wizard still starts at the first step.
+        if (_stepsRef != null) await _stepsRef.SelectStep(FirstStep);
     }
     /// <summary>
     /// Only the ids of checked extras are sent. The parent fields come from the support member
@@ -213,6 +223,7 @@ public class CourseWizardModal : ComponentBase
         var courses = await CourseService.GetCoursesAsync(season.Start, season.End);
         _availableCourses = courses.Where(c => c.ShowInPublicRegistration && c.EventCount > 0 && c.RegistrationEnd > DateTime.Now && c.RegistrationStart <= DateTime.Now).ToList();
         CalculateGroupingCount();
+        _selectedStep = FirstStep;
         _loading = false;
         // This flag gates both wizard rendering and the navigation checks, so neither works on an
         // empty course list before loading finishes.
@@ -222,23 +233,26 @@ public class CourseWizardModal : ComponentBase
     /// <summary>
     /// Later enabled groups overwrite the count, so it ends up as the highest enabled group number,
     /// not how many groups are enabled. For example, if only group 3 is enabled, the count is 3,
-    /// the course step is "4" and the final step is "5".
+    /// the course step is "4" and the final step is "5". _groupSlots lists the enabled ones.
     /// </summary>
     private void CalculateGroupingCount()
     {
         if (_tenantSettingModel.CourseGroup1Enabled)
         {
             _groupingCount = 1;
+            _groupSlots.Add(0);
             _group1options = _availableCourses.Select(x => x.Group1).Distinct().ToList();
         }
         if (_tenantSettingModel.CourseGroup2Enabled)
         {
             _groupingCount = 2;
+            _groupSlots.Add(1);
             _group2options = _availableCourses.Select(x => x.Group2).Distinct().ToList();
         }
         if (_tenantSettingModel.CourseGroup3Enabled)
         {
             _groupingCount = 3;
+            _groupSlots.Add(2);
             _group3options = _availableCourses.Select(x => x.Group3).Distinct().ToList();
         }
     }
@@ -247,7 +261,7 @@ public class CourseWizardModal : ComponentBase
     /// Step guard passed to Steps. It does nothing until initialization has finished, and leaving
     /// the first index is always allowed. Otherwise it blocks two moves: going forward from course
     /// selection to confirmation when no course is picked, and leaving a grouping step whose filter
-    /// value is still the empty placeholder.
+    /// value is still the empty placeholder. Step positions count only the enabled groupings.
     /// </summary>
     private bool NavigationAllowed(StepNavigationContext context)
     {
@@ -257,13 +271,13 @@ public class CourseWizardModal : ComponentBase
             {
                 return true;
             }
-            if (context.CurrentStepIndex == _groupingCount + 1 && String.IsNullOrEmpty(SelectedCourseItem) && context.NextStepIndex == _groupingCount + 2)
+            if (context.CurrentStepIndex == _groupSlots.Count + 1 && String.IsNullOrEmpty(SelectedCourseItem) && context.NextStepIndex == _groupSlots.Count + 2)
             {
                 return false;
             }
-            // Indexes _groupFilter by CurrentStepIndex - 1, so it relies on step indexes up to
-            // _groupingCount lining up with filter slots 0..2.
-            if (context.CurrentStepIndex <= _groupingCount && String.IsNullOrEmpty(_groupFilter[context.CurrentStepIndex - 1]))
+            // A grouping step's position picks its filter slot through _groupSlots, so a disabled
+            // earlier grouping is skipped.
+            if (context.CurrentStepIndex <= _groupSlots.Count && String.IsNullOrEmpty(_groupFilter[_groupSlots[context.CurrentStepIndex - 1]]))
             {
                 return false;
             }
@@ -272,8 +286,8 @@ public class CourseWizardModal : ComponentBase
     }
 
     /// <summary>
-    /// Reset runs before the new member and user are assigned, so the dialog always starts at step
-    /// "1" for a new participant.
+    /// Reset runs before the new member and user are assigned, so the dialog always starts at the
+    /// first step for a new participant.
     /// </summary>
     public async Task OpenAsync(MemberModel model, SupportMemberModel user)
     {

@@ -22,8 +22,8 @@ public partial class MemberModal : ComponentBase
 
 	public async Task OpenAsync(MemberModel model, int userId)
 	{
-		// The caller's instance is bound directly, so form edits change it before saving.
-		_member = model;
+		// The form edits a copy, so the caller's instance changes only through a saved reload.
+		_member = new MemberModel { Id = model.Id, MemberNumber = model.MemberNumber, Name = model.Name, Address = model.Address, PostalCode = model.PostalCode, City = model.City, YearOfBirth = model.YearOfBirth };
 		_userId = userId;
 		await _modalRef.Show();
 	}

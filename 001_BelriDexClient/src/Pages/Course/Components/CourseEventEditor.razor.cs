@@ -219,10 +219,8 @@ namespace BelriDex.Client.Pages.Course.Components
                 builder.AddAttribute(19, "DisplayFormat", "dd.MM.yyyy");
                 builder.AddAttribute(20, "Size", (Size?)Size.Small);
                 builder.AddAttribute(21, "Date", EventModel.Date);
-                // Only the date field is set here and the parent is not notified.
-                // OnTimeChangedAsync, which also invokes the callback, is not wired to this
-                // picker.
-                builder.AddAttribute(22, "DateChanged", EventCallback.Factory.Create<DateTime>(this, value => EventModel.Date = value));
+                // OnTimeChangedAsync sets the date and notifies the parent.
+                builder.AddAttribute(22, "DateChanged", EventCallback.Factory.Create<DateTime>(this, OnTimeChangedAsync));
                 builder.AddAttribute(23, "DateExpression", (Expression<Func<DateTime>>)(() => EventModel.Date));
                 builder.CloseComponent();
                 builder.AddMarkupContent(24, "\n");
@@ -234,7 +232,7 @@ namespace BelriDex.Client.Pages.Course.Components
                 builder.AddAttribute(28, "IsStart", true);
                 builder.AddAttribute(29, "IsEnd", true);
                 builder.AddAttribute(30, "Value", EventModel.StartTime);
-                builder.AddAttribute(31, "ValueChanged", EventCallback.Factory.Create<string>(this, value => EventModel.StartTime = value));
+                builder.AddAttribute(31, "ValueChanged", EventCallback.Factory.Create<string>(this, async value => { EventModel.StartTime = value; await OnChangeCallback.InvokeAsync(EventModel); }));
                 builder.AddAttribute(32, "ValueExpression", (Expression<Func<string>>)(() => EventModel.StartTime));
                 builder.CloseComponent();
                 builder.AddMarkupContent(33, "\n");
@@ -246,7 +244,7 @@ namespace BelriDex.Client.Pages.Course.Components
                 builder.AddAttribute(37, "IsStart", false);
                 builder.AddAttribute(38, "IsEnd", true);
                 builder.AddAttribute(39, "Value", EventModel.EndTime);
-                builder.AddAttribute(40, "ValueChanged", EventCallback.Factory.Create<string>(this, value => EventModel.EndTime = value));
+                builder.AddAttribute(40, "ValueChanged", EventCallback.Factory.Create<string>(this, async value => { EventModel.EndTime = value; await OnChangeCallback.InvokeAsync(EventModel); }));
                 builder.AddAttribute(41, "ValueExpression", (Expression<Func<string>>)(() => EventModel.EndTime));
                 builder.CloseComponent();
 

@@ -65,7 +65,8 @@ namespace BelriDex.Client.Pages.Course.Components
                 {
                     Start = eventStart,
                     End = eventStart.AddMinutes(CourseModel.Duration),
-                    Sequence = i + 1,
+                    // Numbering goes on after the existing sessions, which all start earlier.
+                    Sequence = Events.Count + i + 1,
                     CourseId = CourseModel.Id,
                 };
 

@@ -128,10 +128,10 @@ namespace BelriDex.Client.Pages.Course.Components
             }
             catch (Exception ex)
             {
-                // On a read or parse failure the earlier state is kept: _fileProcessed and
-                // _referenceNumbers keep the values from before this upload, so a previous result
-                // can still be saved.
+                // On a read or parse failure the result of an earlier upload is cleared, so it can
+                // no longer be saved for this file.
                 Console.WriteLine(ex.Message);
+                await ResetAsync();
                 _loading = false;
             }
             finally

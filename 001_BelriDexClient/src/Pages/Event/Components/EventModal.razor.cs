@@ -74,7 +74,7 @@ namespace BelriDex.Client.Pages.Event.Components
 
         private static IFluentColumn LabelColumnSize => ColumnSize.Is2.OnWidescreen.Is3.OnDesktop.Is4.OnTablet;
 
-        private static IFluentColumn BodyColumnSize => ColumnSize.Is10.OnWidescreen.Is9.OnDesktop.Is4.OnTablet;
+        private static IFluentColumn BodyColumnSize => ColumnSize.Is10.OnWidescreen.Is9.OnDesktop.Is8.OnTablet;
         
         protected override async Task OnInitializedAsync()
         {

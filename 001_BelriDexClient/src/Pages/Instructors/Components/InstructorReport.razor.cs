@@ -33,9 +33,9 @@ public class InstructorReport : ComponentBase
     protected override async Task OnInitializedAsync()
     {
         _loading = true;
-        // Indexing the dictionary throws if Id is not a known instructor, so the component never
-        // renders a report for an unknown id.
-        _instructor = (await InstructorService.GetInstructorDict())[Id];
+        // The lookup loads the list anew when Id is not cached yet, such as an instructor created
+        // after the list was loaded.
+        _instructor = (await InstructorService.GetInstructorAsync(Id))!;
         _season = await AppDataService.GetCurrentSeasonAsync();
         _loading = false;
         // _loading is cleared before the report fetch and set again inside RefreshReport, so the

@@ -134,6 +134,7 @@ namespace BelriDex.Client.Shared.Components.Calendar
                         dayBuilder.AddContent(28, DayTemplate(item));
                     }
                 }));
+                builder.AddAttribute(29, nameof(CalendarDay.DayNumberTemplate), DayNumberTemplate);
                 builder.CloseComponent();
             }
             builder.CloseElement();

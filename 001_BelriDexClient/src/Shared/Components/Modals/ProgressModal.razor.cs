@@ -57,11 +57,18 @@ namespace BelriDex.Client.Shared.Components.Modals
             // in-progress text and disabled buttons before the task finishes.
             _inProgress = true;
             _progressStarted = true;
-            await OnConfirmCallback.InvokeAsync();
+            try
+            {
+                await OnConfirmCallback.InvokeAsync();
+            }
+            finally
+            {
+                // Cleared even when the task throws, so the dialog can still be closed.
+                _inProgress = false;
+            }
             // _progressStarted is deliberately left true, so Ei and Kyllä stay disabled after
             // completion. Only ShowAsync clears it, which keeps a finished task from being
             // confirmed twice.
-            _inProgress = false;
             _progressCompleted = true;
         }
 
