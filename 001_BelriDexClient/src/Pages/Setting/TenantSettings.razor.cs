@@ -87,7 +87,8 @@ namespace BelriDex.Client.Pages.Setting
                     // CopyToAsync leaves the position at the end. Without rewinding, the service
                     // would read zero bytes.
                     stream.Seek(0, SeekOrigin.Begin);
-                    _form = await AppDataService.UpdateInvoiceLogoAsync(file.Name, stream);
+                    // A failed upload gives null, and the form stays as it was.
+                    _form = await AppDataService.UpdateInvoiceLogoAsync(file.Name, stream) ?? _form;
                 }
             }
             catch (Exception exc)
