@@ -20,12 +20,12 @@ public class ClubTests : JobTest
     { BearerToken = (string)GetTokens(Admin.User, Admin.Password).GetAwaiter().GetResult()["access_token"] };
 
     /// <summary>An open public course a week ahead with two sessions and the given extras (price 100).</summary>
-    private CourseModel AddCourse(string name, int maxPax = 5, int registrationDays = 6, string group1 = null, params decimal[] extras)
+    private CourseModel AddCourse(string name, int maxPax = 5, int registrationDays = 6, string group1 = null, string group2 = null, params decimal[] extras)
     {
         var day = DateTime.Today.AddDays(7).AddHours(10);
         var course = AdminApi.CreateCourseAsync(new CourseModel
         {
-            Name = name, Start = day, Duration = 60, MinPax = 1, MaxPax = maxPax, Price = 100m, Group1 = group1,
+            Name = name, Start = day, Duration = 60, MinPax = 1, MaxPax = maxPax, Price = 100m, Group1 = group1, Group2 = group2,
             RegistrationStart = DateTime.Today.AddDays(-1), RegistrationEnd = DateTime.Today.AddDays(registrationDays),
             ShowInPublicRegistration = true,
         }).Result;
@@ -155,12 +155,7 @@ public class ClubTests : JobTest
         settings.CourseGroup2Enabled = true;
         settings.CourseGroup2Name = "Taso";
         AdminApi.UpdateTenantSettingAsync(settings).Wait();
-        var course = AdminApi.CreateCourseAsync(new CourseModel
-        {
-            Name = "Alkeiskurssi", Start = DateTime.Today.AddDays(7).AddHours(10), Duration = 60, MinPax = 1, MaxPax = 5, Price = 100m, Group2 = "Alku",
-            RegistrationStart = DateTime.Today.AddDays(-1), RegistrationEnd = DateTime.Today.AddDays(6), ShowInPublicRegistration = true,
-        }).Result;
-        AdminApi.UpdateCourseEventsAsync(course.Id, new[] { new CourseEventModel { Start = course.Start, End = course.Start.AddHours(1) } }).Wait();
+        AddCourse("Alkeiskurssi", group2: "Alku");
         AddChild();
         SignIn(Member);
         var cut = RenderSelfService("Lilli Lapsi");
