@@ -35,7 +35,6 @@ namespace BelriDex.Client.Services
 
         public async Task<ICollection<EventModel>?> GetEventsAsync(DateTime date, bool includeHidden = false)
         {
-            await EnsureLessonPricings();
             var res = await TryExecuteApiMethod(() => Api.GetEventsAsync(includeHidden: includeHidden, start: date, end: date.AddDays(1)), "Error while fetching Events", "Varausten haku ei onnistunut");
             await EnsureLessonPricings(res);
             // A failed fetch that gives null is handed on as null.
@@ -50,7 +49,6 @@ namespace BelriDex.Client.Services
         }
         public async Task<ICollection<EventModel>?> GetInstructorEventsAsync(DateTime start, DateTime end, int instructorId)
         {
-            await EnsureLessonPricings();
             var res = await TryExecuteApiMethod(() => Api.GetEventsAsync(instructorId, true, start, end), "Error while fetching instructor events", "Opettajan tapahtumien haku ei onnistunut");
             await EnsureLessonPricings(res);
             foreach (var e in res ?? new List<EventModel>())
@@ -63,9 +61,10 @@ namespace BelriDex.Client.Services
             return res;
         }
 
-        private async Task EnsureLessonPricings(ICollection<EventModel>? events = null)
+        private async Task EnsureLessonPricings(ICollection<EventModel>? events)
         {
-            // Later calls skip the fetch unless an event names a pricing that the cache lacks.
+            // After the first load the fetch is skipped unless an event names a pricing that the
+            // cache lacks.
             if (_lessonPricingModels is not null && (events ?? new List<EventModel>()).All(e => e.LessonPricingId == null || _lessonPricingModels.ContainsKey((int)e.LessonPricingId))) return;
             var tmp = await _appDataService.GetLessonPricingsAsync(_lessonPricingModels is not null);
             _lessonPricingModels = tmp.ToDictionary(x => x.Id);

@@ -34,7 +34,6 @@ public class Planner : ComponentBase
     private ICollection<SeasonModel> _seasons;
     private SeasonModel _selectedSeason = new SeasonModel();
     private TenantSettingModel _tenantSetting = new TenantSettingModel();
-    private Dictionary<int, ShiftConfigModel> _shiftConfigItems = new();
     private bool _loading = true;
 
     /// <summary>
@@ -60,7 +59,6 @@ public class Planner : ComponentBase
         _seasons = await AppDataService.GetSeasonsAsync(force: false);
         var t2 = await AppDataService.GetShiftConfigsAsync(force: false);
         _shiftConfigs = t2.ToList();
-        _shiftConfigItems = await AppDataService.GetShiftConfigDictionaryAsync();
         _tenantSetting = await AppDataService.GetTenantSettingAsync(false);
 
         // Single throws unless exactly one visible season is flagged IsCurrent.
