@@ -289,7 +289,7 @@ public class BaseService
         }
         catch (ApiException<Error> ex)
         {
-            // Unlike the other overloads, this branch does not log the exception.
+            Logger.LogError(ex, logMessage);
             string message = ex.Result.Message;
             if (!string.IsNullOrEmpty(ex.Result.Code))
             {

@@ -91,9 +91,8 @@ public partial class LinksList : ComponentBase
 
     private async Task OpenEditLinkModalAsync(DocumentLinkModel item)
     {
-        // The row's own instance is bound, so edits show in the list before saving and remain even
-        // if the dialog is cancelled.
-        _selectedLinkModel = item;
+        // The dialog edits a copy, so the row changes only through a saved reload.
+        _selectedLinkModel = new DocumentLinkModel { Id = item.Id, Name = item.Name, Url = item.Url, Created = item.Created, CreatedBy = item.CreatedBy, Modified = item.Modified, ModifiedBy = item.ModifiedBy };
         await _addLinkModalRef.OpenAsync();
     }
 
@@ -116,10 +115,12 @@ public partial class LinksList : ComponentBase
                 success = await _linkService.UpdateLinkAsync(_selectedLinkModel);
             }
 
-            // The result of the save is not checked; the dialog closes and the list reloads either
-            // way.
-            await _addLinkModalRef.CloseAsync();
-            await RefreshLinksAsync();
+            // A failed save keeps the dialog open with the user's input; the service shows the error.
+            if (success)
+            {
+                await _addLinkModalRef.CloseAsync();
+                await RefreshLinksAsync();
+            }
 
             _loading = false;
         }

@@ -18,9 +18,9 @@ public partial class Colors
     private List<ColorModel> _disciplineColors = new();
     private List<ColorModel> _eventColors = new();
     /// <summary>
-    /// Preset palette; each string is a hex colour, most with a leading '#'.
+    /// Preset palette; each string is a hex colour with a leading '#'.
     /// </summary>
-    private string[] _defaultColors = new[] { "9e0142", "#d53e4f", "#f46d43", "#fdae61", "#fee08b", "#e6f598", "#abdda4", "#66c2a5", "#3288bd", "#5e4fa2" };
+    private string[] _defaultColors = new[] { "#9e0142", "#d53e4f", "#f46d43", "#fdae61", "#fee08b", "#e6f598", "#abdda4", "#66c2a5", "#3288bd", "#5e4fa2" };
 
     [Inject] private IAppDataService AppDataService { get; set; }
 

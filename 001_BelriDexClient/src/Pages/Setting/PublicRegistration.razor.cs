@@ -50,7 +50,8 @@ public partial class PublicRegistration
         _loading = true;
         using (var stream = new MemoryStream())
         {
-            await file.OpenReadStream(long.MaxValue).CopyToAsync(stream);
+            await using (var fileStream = file.OpenReadStream(long.MaxValue))
+                await fileStream.CopyToAsync(stream);
             stream.Seek(0, SeekOrigin.Begin);
             var saved = await AppDataService.UpdatePublicImageAsync(file.Name, stream);
             if (saved != null)

@@ -83,7 +83,8 @@ namespace BelriDex.Client.Pages.Setting
                     // The argument raises the browser file stream's byte limit, so large images
                     // are not rejected on the client. The whole file is buffered in memory before
                     // upload.
-                    await e.Files.FirstOrDefault().OpenReadStream(long.MaxValue).CopyToAsync(stream);
+                    await using (var fileStream = e.Files.FirstOrDefault().OpenReadStream(long.MaxValue))
+                        await fileStream.CopyToAsync(stream);
                     // CopyToAsync leaves the position at the end. Without rewinding, the service
                     // would read zero bytes.
                     stream.Seek(0, SeekOrigin.Begin);

@@ -118,6 +118,9 @@ public class EventGrid : ComponentBase
                 case EventType.Other:
                     await _otherWorkModal!.OpenModal(eventModel);
                     break;
+                case EventType.Course:
+                    await _showCourseEventModal!.OpenModal(eventModel);
+                    break;
                 case EventType.RestDay or EventType.Pause or EventType.Sickness:
                     await _editPauseModal!.OpenAsync(eventModel);
                     break;
@@ -281,6 +284,16 @@ public class EventGrid : ComponentBase
                 // EventChangedArgs as the other modals.
                 builder.AddAttribute(63, "OnSaveCallback", EventCallback.Factory.Create<EventChangedArgs>(this, OnEventChangedAsync));
                 builder.AddComponentReferenceCapture(64, value => _otherWorkModal = (OtherWorkModal)value);
+                builder.CloseComponent();
+            }
+
+            if (EnableCourseModal)
+            {
+                builder.OpenComponent<ShowCourseEventModal>(65);
+                // The modal saves attendance onto the listed event itself, so only a refreshing
+                // parent is told.
+                builder.AddAttribute(66, "OnParticipantsSavedCallback", EventCallback.Factory.Create(this, () => RefreshOnChange ? EventChangedCallback.InvokeAsync() : Task.CompletedTask));
+                builder.AddComponentReferenceCapture(67, value => _showCourseEventModal = (ShowCourseEventModal)value);
                 builder.CloseComponent();
             }
         }

@@ -98,7 +98,7 @@ public class MemberItem : ComponentBase
                     column.OpenComponent<Link>(13);
                     column.AddAttribute(14, "To", "#");
                     column.AddAttribute(15, "Clicked", EventCallback.Factory.Create<MouseEventArgs>(this, OnMemberClicked));
-                    column.AddAttribute(16, "Color", "Color.Primary");
+                    column.AddAttribute(16, "Color", Color.Primary);
                     column.AddAttribute(17, "ChildContent", (RenderFragment)(link =>
                     {
                         // Reading Member here throws if Member is null.

@@ -114,7 +114,8 @@ namespace BelriDex.Client.Pages.Course.Components
                 using MemoryStream result = new MemoryStream();
                 // OpenReadStream caps the upload at its maxAllowedSize argument; long.MaxValue
                 // leaves no cap, so the whole file is buffered in browser memory before parsing.
-                await file.OpenReadStream(long.MaxValue).CopyToAsync(result);
+                await using (var fileStream = file.OpenReadStream(long.MaxValue))
+                    await fileStream.CopyToAsync(result);
                 // CopyToAsync leaves the position at the end of the buffer; without rewinding, the
                 // parser would read from the end and find nothing.
                 result.Seek(0, SeekOrigin.Begin);

@@ -44,13 +44,15 @@ public class ApiKeyModal : ComponentBase
     private async Task GenerateApiKeys()
     {
         _loading = true;
-        // The result is used without a null check, so a missing result throws when Key is read.
+        // A failed call gives null; the service has shown the error and the links stay as they were.
         var result = await InstructorService.GenerateApiKeyAsync(InstructorId);
-
-        // BaseUri ends with a slash, which is why the path is appended with none.
-        _shiftsLink = $"{NavigationManager.BaseUri}api/Calendar/shifts?key={result.Key}";
-        // Built from the same key as the shifts link; both links are shown in the dialog.
-        _eventsLink = $"{NavigationManager.BaseUri}api/Calendar/events?key={result.Key}";
+        if (result != null)
+        {
+            // BaseUri ends with a slash, which is why the path is appended with none.
+            _shiftsLink = $"{NavigationManager.BaseUri}api/Calendar/shifts?key={result.Key}";
+            // Built from the same key as the shifts link; both links are shown in the dialog.
+            _eventsLink = $"{NavigationManager.BaseUri}api/Calendar/events?key={result.Key}";
+        }
 
         _loading = false;
     }

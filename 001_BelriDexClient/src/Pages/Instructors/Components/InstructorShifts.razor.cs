@@ -138,9 +138,8 @@ public class InstructorShifts : ComponentBase
         }
 
         builder.AddMarkupContent(25, "<li class=\"list-group-item list-group-item-fat font-weight-bolder\">Tulevat</li>");
-        // The comparison is strict, so a shift starting exactly at midnight today is shown in
-        // neither list.
-        foreach (var shift in _shifts.Where(x => x.Start > DateTime.Today))
+        // A shift starting exactly at midnight today counts as upcoming.
+        foreach (var shift in _shifts.Where(x => x.Start >= DateTime.Today))
         {
             RenderShift(builder, 26, shift);
         }

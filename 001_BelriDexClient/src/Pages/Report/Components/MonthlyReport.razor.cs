@@ -132,10 +132,10 @@ public class MonthlyReport : ComponentBase
       _barConfigLessons.SetLabels(Reports.OrderBy(x => x.Date).Select(x => x.Date.ToString("Y")).ToList());
 
 
-      // Each distinct lesson type becomes one dataset in both charts; its position in first-seen
-      // order picks the palette colour, so more types than ChartJsColors.Palette holds would index
-      // past its end. Course types that never appear among lessons get no dataset at all.
-      foreach (var (discipline, index) in Reports.SelectMany(x => x.Lessons).Select(x => x.Type)
+      // Each distinct lesson or course type becomes one dataset in both charts, so a type sold only
+      // as courses still gets one; its position in first-seen order picks the palette colour, so
+      // more types than ChartJsColors.Palette holds would index past its end.
+      foreach (var (discipline, index) in Reports.SelectMany(x => x.Lessons.Concat(x.Courses)).Select(x => x.Type)
                                   .Distinct().Select((x, y) => (x, y)))
       {
         //bar chart
