@@ -5,7 +5,7 @@ namespace BelriDex.Shared
     /// </summary>
     public static class DateTimeExtensions
     {
-        public static DateTime StartOfMOnth(this DateTime date)
+        public static DateTime StartOfMonth(this DateTime date)
         {
             // Returns the first day of the month
             return new DateTime(date.Year, date.Month, 1);
@@ -15,7 +15,7 @@ namespace BelriDex.Shared
         /// Midnight of the last day, so times later that day fall after it; e.g. any date in Feb
         /// 2024 gives 2024-02-29 00:00.
         /// </summary>
-        public static DateTime EndOfMOnth(this DateTime date)
+        public static DateTime EndOfMonth(this DateTime date)
         {
             // Returns the last day of the month
             return new DateTime(date.Year, date.Month, DateTime.DaysInMonth(date.Year, date.Month));

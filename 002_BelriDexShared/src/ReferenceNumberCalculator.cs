@@ -25,8 +25,7 @@ namespace BelriDex.Shared
             // number is zero-padded to at least five digits; a negative prefix or number puts '-'
             // in the string and int.Parse throws.
             string n1 = $"{prefix}{number:D5}";
-            string n2 = $"{n1}{Check(n1)}";
-            return n2;
+            return $"{n1}{Check(n1)}";
         }
     }
 }

@@ -21,11 +21,11 @@ namespace BelriDex.Shared.Models
         public string ErrorMessage { get; private set; }
         public string ErrorCode { get; private set; }
 
-        public static ServiceResponse<T> Success<T>(T Payload, int statusCode = 200)
+        public static ServiceResponse<T> Success<T>(T payload, int statusCode = 200)
         {
             return new ServiceResponse<T>
             {
-                Payload = Payload,
+                Payload = payload,
                 IsSuccess = true,
                 PreferredStatusCode = statusCode
             };

@@ -95,7 +95,7 @@ namespace BelriDex.Shared.Services
                     body);
                 return false;
             }
-            catch (System.Exception e)
+            catch (Exception e)
             {
                 _logger.LogError(e, "Error while sending email");
                 return false;

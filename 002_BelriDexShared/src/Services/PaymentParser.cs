@@ -38,10 +38,10 @@ public class PaymentParser
                 // Other file types yield no values, giving an empty list.
                 switch (fileType)
                 {
-                    case PaymentFileTypes.FINA:
+                    case PaymentFileTypes.Osuuspankki:
                         value = ParseOPLine(line);
                         break;
-                    case PaymentFileTypes.FINABINARY:
+                    case PaymentFileTypes.Finanssiala:
                         value = ParseFINALine(line);
                         break;
                     default:

@@ -10,7 +10,7 @@ using Sotsera.Blazor.Toaster;
 
 namespace BelriDex.Tests.Jobs;
 
-/// <summary>Issue 3: BelriDexApiClient's error mapping as BaseService meets it, and its query and body forms.</summary>
+/// <summary>BelriDexApiClient's error mapping as BaseService meets it, and its query and body forms.</summary>
 public class ApiClientTests : JobTest
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);

@@ -32,8 +32,8 @@ public class CoreTests
     public void MonthBounds_AreFirstAndLastDayAtMidnight()
     {
         var d = new DateTime(2024, 2, 15, 13, 45, 0);
-        Assert.Equal(new DateTime(2024, 2, 1), d.StartOfMOnth());
-        Assert.Equal(new DateTime(2024, 2, 29), d.EndOfMOnth());
+        Assert.Equal(new DateTime(2024, 2, 1), d.StartOfMonth());
+        Assert.Equal(new DateTime(2024, 2, 29), d.EndOfMonth());
     }
 
     [Fact]

@@ -23,7 +23,7 @@ public class InvoiceLineModel
     /// </summary>
     public decimal TotalExlVat => Quantity * Price * (100M / (100M + 100M * VatPercent));
     /// <summary>
-    /// The difference of the two totals; in the example above it is 4.80.
+    /// The difference of the two totals.
     /// </summary>
     public decimal VatTotal => Total - TotalExlVat;
 

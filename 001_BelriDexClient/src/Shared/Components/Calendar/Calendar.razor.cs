@@ -42,7 +42,7 @@ namespace BelriDex.Client.Shared.Components.Calendar
         [Parameter]
         public DateTime Date { get; set; }
 
-        private DateTime StartDate => Date.StartOfMOnth();
+        private DateTime StartDate => Date.StartOfMonth();
 
         /// <summary>
         /// Monday-based column of the 1st: Monday is 0, Sunday is 6. A month starting on a Sunday
