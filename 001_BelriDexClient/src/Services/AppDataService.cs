@@ -45,7 +45,7 @@ namespace BelriDex.Client.Services
         {
             // Loads only on first use or when force is true. If the fetch fails, whatever
             // TryExecuteApiMethod returns is stored, so a null result is retried on the next call.
-            if (_seasons == null || force) _seasons = await TryExecuteApiMethod<SeasonModel>(() => Api.GetSeasonsAsync(), "Error while fetching Seasons", "Kausien haku ei onnistunut"); ;
+            if (_seasons == null || force) _seasons = await TryExecuteApiMethod<SeasonModel>(() => Api.GetSeasonsAsync(), "Error while fetching Seasons", "Kausien haku ei onnistunut");
             return _seasons;
         }
 

@@ -1,6 +1,7 @@
 using AutoMapper;
 using BelriDex.Shared;
 using BelriDex.Shared.ApiClient;
+using BelriDex.Shared.Enums;
 using BelriDex.Shared.Models.Event;
 using BelriDex.Shared.Models.Settings;
 using BelriDex.Shared.Models.User;
@@ -82,19 +83,19 @@ namespace BelriDex.Client.Services
             else
             {
                 //Api can't handle local times, just let it take whatever user submits.
-                var foo = _mapper.Map<EventModel>(e);
+                var updateModel = _mapper.Map<EventModel>(e);
                 // Rebuilding the DateTime from Ticks keeps the clock time while dropping the kind,
                 // so 10:00 Local goes out as 10:00 Unspecified.
-                foo.Start = new DateTime(e.Start.Ticks, DateTimeKind.Unspecified);
-                foo.End = new DateTime(e.End.Ticks, DateTimeKind.Unspecified);
+                updateModel.Start = new DateTime(e.Start.Ticks, DateTimeKind.Unspecified);
+                updateModel.End = new DateTime(e.End.Ticks, DateTimeKind.Unspecified);
                 // The selected pricing object takes precedence over any LessonPricingId that came
                 // through the mapping.
                 if (e.LessonPricing is not null)
                 {
-                    foo.LessonPricingId = e.LessonPricing.Id;
-                    foo.LessonPricing = e.LessonPricing;
+                    updateModel.LessonPricingId = e.LessonPricing.Id;
+                    updateModel.LessonPricing = e.LessonPricing;
                 }
-                return await TryExecuteApiMethod(() => Api.UpdateEventAsync(e.Id, foo), $"Error while updating Event", "Varauksen tallennus ei onnistunut");
+                return await TryExecuteApiMethod(() => Api.UpdateEventAsync(e.Id, updateModel), $"Error while updating Event", "Varauksen tallennus ei onnistunut");
             }
         }
 
@@ -110,17 +111,17 @@ namespace BelriDex.Client.Services
 
         public async ValueTask<bool> PasteEventAsync(int instructorId, DateTime start)
         {
-            var foo = _clipboardService.Copy;
+            var copiedEvent = _clipboardService.Copy;
             // The duration is kept across the paste; a 09:00 to 10:30 copy pasted at 13:00 ends at
             // 14:30.
-            var duration = foo.End.Subtract(foo.Start);
+            var duration = copiedEvent.End.Subtract(copiedEvent.Start);
 
             // The clipboard event is changed in place before saving, and the clipboard is cleared
             // afterwards whether or not the save worked.
-            foo.InstructorId = instructorId;
-            foo.Start = start;
-            foo.End = start.Add(duration);
-            var result = await UpsertEventAsync(foo);
+            copiedEvent.InstructorId = instructorId;
+            copiedEvent.Start = start;
+            copiedEvent.End = start.Add(duration);
+            var result = await UpsertEventAsync(copiedEvent);
             _clipboardService.Clear();
             return result is not null;
         }
@@ -139,7 +140,7 @@ namespace BelriDex.Client.Services
         {
             // Pasting is allowed only when the instructor has a skill in the copied event's
             // discipline with a Level above 0.
-            return instructor.Skils.Any(s => s.Discipline == _clipboardService.Copy.Discipline && s.Level > 0);
+            return instructor.Skils.Any(s => s.Discipline == _clipboardService.Copy.Discipline && s.Level > SkillLevelType.None);
         }
     }
 }

@@ -6,6 +6,7 @@ using Microsoft.Extensions.Logging;
 
 using Sotsera.Blazor.Toaster;
 
+using BelriDex.Shared;
 using BelriDex.Shared.ApiClient;
 using BelriDex.Shared.Enums;
 using BelriDex.Shared.Models.Invoice;
@@ -20,7 +21,7 @@ public class InvoiceService : BaseService, IInvoiceService
 	IBelriDexApiClient api,
 	ILogger<InvoiceService> logger,
 	IToaster toaster,
-	IStringLocalizer<global::BelriDex.Shared.Global> localizer)
+	IStringLocalizer<Global> localizer)
 		: base(navigationManager, api, logger, toaster, localizer)
 	{
 	}

@@ -6,6 +6,7 @@ using Microsoft.Extensions.Logging;
 
 using Sotsera.Blazor.Toaster;
 
+using BelriDex.Shared;
 using BelriDex.Shared.ApiClient;
 using BelriDex.Shared.Models.Link;
 
@@ -17,7 +18,7 @@ public class LinkService : BaseService, ILinkService
 	IBelriDexApiClient api,
 	ILogger<LinkService> logger,
 	IToaster toaster,
-	IStringLocalizer<global::BelriDex.Shared.Global> localizer)
+	IStringLocalizer<Global> localizer)
 		: base(navigationManager, api, logger, toaster, localizer)
 	{
 	}
