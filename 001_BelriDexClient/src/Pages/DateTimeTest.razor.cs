@@ -25,7 +25,7 @@ public class DateTimeTest : ComponentBase
         // Today is passed on every render; the chosen date comes back through OnDateChanged into
         // NaviDate.
         builder.AddAttribute(2, "InitialDate", DateTime.Today);
-        builder.AddAttribute(3, "OnDateChanged", EventCallback.Factory.Create<DateTime>(this, Callback));
+        builder.AddAttribute(3, "OnDateChanged", EventCallback.Factory.Create<DateTime>(this, OnNavigatorDateChanged));
         builder.AddAttribute(4, "AfterDatePicker", (RenderFragment)RenderDayCountButtons);
         builder.CloseComponent();
 
@@ -136,18 +136,17 @@ public class DateTimeTest : ComponentBase
         builder.CloseComponent();
     }
 
-    private void Callback(DateTime dateTime)
+    private void OnNavigatorDateChanged(DateTime dateTime)
     {
         NaviDate = dateTime;
     }
 
     void OnDayCountChanged(object value)
     {
-        int cnt;
         // A value that doesn't parse leaves the current day count in place.
-        if (int.TryParse(value.ToString(), out cnt))
+        if (int.TryParse(value.ToString(), out var count))
         {
-            _dayCount = cnt;
+            _dayCount = count;
         }
     }
 
@@ -155,8 +154,7 @@ public class DateTimeTest : ComponentBase
     {
         // The checkbox onchange value is expected to be a bool here; a cast of anything else
         // throws.
-        bool edit = (bool)value;
-        _editing = edit;
+        _editing = (bool)value;
     }
 
     class FooForm

@@ -19,10 +19,10 @@ public partial class LinksList : ComponentBase
     private bool _isAdmin;
     private bool _loading;
 
-    private ModalWrapper? _addLinkModalRef;
+    private ModalWrapper? _linkModalRef;
     private ModalWrapper? _confirmDeleteLinkModalRef;
 
-    private EditForm? _addLinkEditForm;
+    private EditForm? _linkEditForm;
     #endregion PrivateFields
 
 
@@ -67,7 +67,7 @@ public partial class LinksList : ComponentBase
     {
         // A fresh model has Id 0, which makes the shared dialog add rather than edit.
         _selectedLinkModel = new DocumentLinkModel();
-        await _addLinkModalRef.OpenAsync();
+        await _linkModalRef.OpenAsync();
     }
 
     private async Task DeleteLinkAsync()
@@ -93,13 +93,13 @@ public partial class LinksList : ComponentBase
     {
         // The dialog edits a copy, so the row changes only through a saved reload.
         _selectedLinkModel = new DocumentLinkModel { Id = item.Id, Name = item.Name, Url = item.Url, Created = item.Created, CreatedBy = item.CreatedBy, Modified = item.Modified, ModifiedBy = item.ModifiedBy };
-        await _addLinkModalRef.OpenAsync();
+        await _linkModalRef.OpenAsync();
     }
 
-    private async Task SaveNewLinkAsync()
+    private async Task SaveLinkAsync()
     {
         // Runs the FluentValidation rules; an invalid form stays open and nothing is sent.
-        if (_addLinkEditForm.EditContext.Validate())
+        if (_linkEditForm.EditContext.Validate())
         {
             _loading = true;
 
@@ -118,7 +118,7 @@ public partial class LinksList : ComponentBase
             // A failed save keeps the dialog open with the user's input; the service shows the error.
             if (success)
             {
-                await _addLinkModalRef.CloseAsync();
+                await _linkModalRef.CloseAsync();
                 await RefreshLinksAsync();
             }
 
