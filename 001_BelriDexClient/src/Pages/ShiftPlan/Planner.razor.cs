@@ -17,8 +17,8 @@ namespace BelriDex.Client.Pages.ShiftPlan;
 public class Planner : ComponentBase
 {
     /// <summary>
-    /// Every element built here carries this attribute so the page's scoped CSS matches. The markup
-    /// strings at 244 and 251 hard-code the same value, so all three must change together.
+    /// Every element built here carries this attribute so the page's scoped CSS matches. The two markup
+    /// strings in RenderShiftPlans hard-code the same value, so all three must change together.
     /// </summary>
     private const string CssScope = "b-l0enzm6src";
 
@@ -57,8 +57,7 @@ public class Planner : ComponentBase
         // ShiftPlans list, never the object, so the context stays valid.
         _plannerEditContext = new EditContext(_updateShiftPlansRequest);
         _seasons = await AppDataService.GetSeasonsAsync(force: false);
-        var t2 = await AppDataService.GetShiftConfigsAsync(force: false);
-        _shiftConfigs = t2.ToList();
+        _shiftConfigs = (await AppDataService.GetShiftConfigsAsync(force: false)).ToList();
         _tenantSetting = await AppDataService.GetTenantSettingAsync(false);
 
         // Single throws unless exactly one visible season is flagged IsCurrent.
@@ -93,7 +92,7 @@ public class Planner : ComponentBase
                 _updateShiftPlansRequest.ShiftPlans.Add(new ShiftPlanModel()
                 {
                     Date = e.Date,
-                    ShiftConfigId = (_shiftConfigs).First().Id
+                    ShiftConfigId = _shiftConfigs.First().Id
                 });
             }
             else

@@ -31,7 +31,7 @@ public class BlazoriseNavBar : ComponentBase
 
     private bool _isMobile;
     /// <summary>
-    /// Initialised so the first render, which can run before OnInitializedAsync finishes its await,
+    /// Initialised so the first render, which can run before OnParametersSetAsync finishes its await,
     /// never reads a null model.
     /// </summary>
     private TenantSettingModel _tenantSetting { get; set; } = new();

@@ -90,8 +90,8 @@ public class EventGrid : ComponentBase
             {
                 // SingleOrDefault throws if two events share an Id. If the Id is not found, the
                 // list is left unchanged.
-                var editableModel = Events.SingleOrDefault(x => x.Id == args.EventModel.Id);
-                Events.Remove(editableModel!);
+                var deletedModel = Events.SingleOrDefault(x => x.Id == args.EventModel.Id);
+                Events.Remove(deletedModel!);
                 return;
             }
 

@@ -52,10 +52,10 @@ namespace BelriDex.Client.Shared.Components.Calendar
 
         private DateTime GetDate(int dayIndex)
         {
-            var firstDate = FirstDayIndex;
+            var firstDayIndex = FirstDayIndex;
             // Cells before FirstDayIndex fall in the previous month, e.g. with FirstDayIndex 3,
             // cell 0 is three days before the 1st.
-            return dayIndex >= firstDate ? StartDate.AddDays(dayIndex - firstDate) : StartDate.AddDays(-(firstDate - dayIndex));
+            return dayIndex >= firstDayIndex ? StartDate.AddDays(dayIndex - firstDayIndex) : StartDate.AddDays(-(firstDayIndex - dayIndex));
         }
 
         private bool InCurrentMonth(DateTime date) => date.Month == StartDate.Month;

@@ -540,14 +540,12 @@ public class ShiftModal : ComponentBase
 
         private void SetEnd(DateTime date, string? value)
         {
-            TimeSpan timeSpan = ParseTimeSpan(value);
-            End = date.Add(timeSpan);
+            End = date.Add(ParseTimeSpan(value));
         }
 
         private void SetStart(DateTime date, string? value)
         {
-            TimeSpan timeSpan = ParseTimeSpan(value);
-            Start = date.Add(timeSpan);
+            Start = date.Add(ParseTimeSpan(value));
         }
         
         /// <summary>
