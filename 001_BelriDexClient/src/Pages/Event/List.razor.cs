@@ -93,8 +93,7 @@ namespace BelriDex.Client.Pages.Event
 
             _instructors = await InstructorService.GetInstructorsAsync();
 
-            var lessonPricingModel = await AppDataService.GetLessonPricingsAsync();
-            _lessonPricingModels = lessonPricingModel.ToList();
+            _lessonPricingModels = (await AppDataService.GetLessonPricingsAsync()).ToList();
 
             _tenantSettingModel = await AppDataService.GetTenantSettingAsync();
 

@@ -611,10 +611,10 @@ namespace BelriDex.Client.Pages.Event.Components
         }
 
         /// <summary>
-        /// The region lets all participant rows reuse the same inner sequences. participantId is
+        /// The region lets all participant rows reuse the same inner sequences. participantIndex is
         /// the list index and is used only to keep element ids unique.
         /// </summary>
-        private void RenderParticipant(RenderTreeBuilder builder, int sequence, ParticipantModel participant, int participantId)
+        private void RenderParticipant(RenderTreeBuilder builder, int sequence, ParticipantModel participant, int participantIndex)
         {
             builder.OpenRegion(sequence);
             builder.OpenElement(0, "div");
@@ -653,8 +653,8 @@ namespace BelriDex.Client.Pages.Event.Components
                 // The participant index goes into the ids so each radio's label for attribute
                 // points only to its own input. Without it, every "Adult" label would share the id
                 // adult_ and select the first row.
-                RenderRadio(radios, 0, "Adult", "adult_" + participantId, "Aikuinen");
-                RenderRadio(radios, 1, "Child", "child_" + participantId, "Lapsi");
+                RenderRadio(radios, 0, "Adult", "adult_" + participantIndex, "Aikuinen");
+                RenderRadio(radios, 1, "Child", "child_" + participantIndex, "Lapsi");
             }));
             builder.CloseComponent();
             builder.CloseElement();

@@ -1,5 +1,3 @@
-#pragma warning disable 1591
-
 using AutoMapper;
 using BelriDex.Client.Services;
 using BelriDex.Client.Shared.Components;

@@ -2,7 +2,6 @@ using System.Linq.Expressions;
 using Blazorise;
 using BelriDex.Client.Services;
 using BelriDex.Shared.Enums;
-using BelriDex.Shared.Models;
 using BelriDex.Shared.Models.Event;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -44,9 +43,7 @@ public class ShowCourseEventModal : ComponentBase
 
         List<int> participantIds = _attendance.Where(x => x.Value).Select(x => x.Key).ToList();
 
-        ICollection<int> updatedParticipantIds = await _courseService.UpdateCourseEventParticipantsAsync(_eventModel.Id, participantIds);
-
-        List<int> updated = updatedParticipantIds.ToList();
+        List<int> updated = (await _courseService.UpdateCourseEventParticipantsAsync(_eventModel.Id, participantIds)).ToList();
         // The map is rebuilt from the ids the service returned, not the ones sent, so the switches
         // show what was actually stored.
         _attendance = _eventModel.Participants.ToDictionary(p => p.Id, p => updated.Contains(p.Id));
@@ -109,12 +106,11 @@ public class ShowCourseEventModal : ComponentBase
             title.CloseElement();
             title.AddMarkupContent(10, " ");
             title.OpenElement(11, "span");
-            // The cast picks the Start and End members as seen through CalendarEvent. "g" gives
-            // the start date and time, "t" only the end time, so sessions crossing midnight show
+            // "g" gives the start date and time, "t" only the end time, so sessions crossing midnight show
             // no end date.
-            title.AddContent(12, ((CalendarEvent)_eventModel).Start.ToString("g"));
+            title.AddContent(12, _eventModel.Start.ToString("g"));
             title.AddContent(13, " - ");
-            title.AddContent(14, ((CalendarEvent)_eventModel).End.ToString("t"));
+            title.AddContent(14, _eventModel.End.ToString("t"));
             title.CloseElement();
         }));
         builder.CloseComponent();

@@ -72,23 +72,23 @@ namespace BelriDex.Client.Pages.Event.Components.FlexGrid
                 .ToDictionary(k => k.Key, v => v.ToList());
 
             // for each date, slot the shifts and events for rendering
-            foreach (var k in _dates)
+            foreach (var date in _dates)
             {
                 // Every date gets an entry even with nothing booked, so the row always has
                 // ViewModel.Days columns.
                 var item = new DayContent();
 
-                if (shifts.TryGetValue(k, out List<ShiftModel> dayShifts))
+                if (shifts.TryGetValue(date, out List<ShiftModel> dayShifts))
                 {
                     item.Shifts = dayShifts;
                 }
 
-                if (events.TryGetValue(k, out List<EventModel> dayEvents))
+                if (events.TryGetValue(date, out List<EventModel> dayEvents))
                 {
                     item.Events = dayEvents;
                 }
 
-                _items.Add(k, item);
+                _items.Add(date, item);
             }
 
             // Height covers one lane per instructor plus the header, e.g. 5 instructors at 40px
