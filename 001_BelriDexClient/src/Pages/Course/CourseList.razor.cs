@@ -85,7 +85,7 @@ public class CourseList : ComponentBase
     
     private async Task OnNewCourseClick()
     {
-        await _newCourseModal?.OpenAsync()!;
+        await _newCourseModal!.OpenAsync();
     }
 
     private void OnPaymentsClick()
@@ -100,8 +100,7 @@ public class CourseList : ComponentBase
 
     private void TogglePastCourses(object args)
     {
-        var showPast = (bool)args;
-        _showPastCourses = showPast;
+        _showPastCourses = (bool)args;
     }
         
     private string CourseLink(int id)
@@ -119,7 +118,7 @@ public class CourseList : ComponentBase
     
     private async Task SendEmailClickAsync()
     {
-        var text = _selectedCourses.SelectMany(x => x.Participants.Select(y => new EmailRecipient { CourseParticipantId = y.Id, ParentEmail = y.ParentEmail, ParentName = y.ParentName }));
+        var recipients = _selectedCourses.SelectMany(x => x.Participants.Select(y => new EmailRecipient { CourseParticipantId = y.Id, ParentEmail = y.ParentEmail, ParentName = y.ParentName }));
     }
 
     private async Task CreateInvoicesAsync()
@@ -357,7 +356,7 @@ public class CourseList : ComponentBase
         builder.AddAttribute(13, "Sortable", true);
         builder.AddAttribute(14, "Filterable", true);
         builder.AddAttribute(15, "DisplayTemplate", (RenderFragment<CourseListModel>)(context => cell =>
-            cell.AddContent(16, EnumExtensions.GetDisplayName(context.Discipline))));
+            cell.AddContent(16, context.Discipline.GetDisplayName())));
         builder.CloseComponent();
 
         // Each optional group column appears only when the tenant enables it. Its caption is the

@@ -198,7 +198,7 @@ public partial class CoursePage
             {
                 InstructorId = instructor.Id,
                 Name = instructor.Name ?? "",
-                CoursEventCount = sessions.Count,
+                CourseEventCount = sessions.Count,
                 AvailabilityCount = sessions.Count(session => shifts.Any(shift =>
                     shift.InstructorId == instructor.Id && shift.Start <= session.Start && shift.End >= session.End))
             })

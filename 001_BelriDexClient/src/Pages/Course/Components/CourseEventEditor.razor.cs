@@ -93,7 +93,7 @@ namespace BelriDex.Client.Pages.Course.Components
             OnChangeCallback.InvokeAsync(model);
         }
 
-        private async Task OnTimeChangedAsync(DateTime date)
+        private async Task OnDateChangedAsync(DateTime date)
         {
             EventModel.Date = date;
             await OnChangeCallback.InvokeAsync(EventModel);
@@ -150,12 +150,12 @@ namespace BelriDex.Client.Pages.Course.Components
                 builder.OpenElement(70, "div");
                 builder.AddAttribute(71, "class", "mt-1 d-flex flex-row");
                 // Only instructors with some availability get a badge. It is highlighted when
-                // AvailabilityCount reaches CoursEventCount, for example 5 of 5, and light for 3
+                // AvailabilityCount reaches CourseEventCount, for example 5 of 5, and light for 3
                 // of 5.
                 foreach (InstructorAvailability availability in InstructorAvailabilities.Where(x => x.AvailabilityCount > 0))
                 {
                     builder.OpenElement(72, "span");
-                    builder.AddAttribute(73, "class", "badge " + (availability.AvailabilityCount >= availability.CoursEventCount ? "badge-primary" : "badge-light") + " p-1 mr-1 mb-1");
+                    builder.AddAttribute(73, "class", "badge " + (availability.AvailabilityCount >= availability.CourseEventCount ? "badge-primary" : "badge-light") + " p-1 mr-1 mb-1");
                     builder.AddContent(74, availability.Name);
                     builder.CloseElement();
                 }
@@ -219,8 +219,8 @@ namespace BelriDex.Client.Pages.Course.Components
                 builder.AddAttribute(19, "DisplayFormat", "dd.MM.yyyy");
                 builder.AddAttribute(20, "Size", (Size?)Size.Small);
                 builder.AddAttribute(21, "Date", EventModel.Date);
-                // OnTimeChangedAsync sets the date and notifies the parent.
-                builder.AddAttribute(22, "DateChanged", EventCallback.Factory.Create<DateTime>(this, OnTimeChangedAsync));
+                // OnDateChangedAsync sets the date and notifies the parent.
+                builder.AddAttribute(22, "DateChanged", EventCallback.Factory.Create<DateTime>(this, OnDateChangedAsync));
                 builder.AddAttribute(23, "DateExpression", (Expression<Func<DateTime>>)(() => EventModel.Date));
                 builder.CloseComponent();
                 builder.AddMarkupContent(24, "\n");

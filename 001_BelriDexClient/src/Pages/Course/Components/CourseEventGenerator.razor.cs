@@ -43,16 +43,15 @@ namespace BelriDex.Client.Pages.Course.Components
             // the 17th.
             if (Events.Any ())
             {
-                DateTime GenerateStarter = Events.Max (x => x.Start);
+                DateTime lastStart = Events.Max (x => x.Start);
                 // The Kind is cleared so the generated times stay as wall-clock values and are not
                 // shifted by a UTC or local conversion.
-                DateTime generationStartDateKindTemp = DateTime.SpecifyKind (GenerateStarter, DateTimeKind.Unspecified);
+                DateTime generationStartDateKindTemp = DateTime.SpecifyKind (lastStart, DateTimeKind.Unspecified);
                 generationStartDate = generationStartDateKindTemp.AddDays (_generatorForm.NumberOfPeriodsBetween * (_generatorForm.PeriodType == GeneratorPeriodType.Day ? 1 : 7));
             }
             else
             {
-                DateTime generationStartDateKindTemp = DateTime.SpecifyKind(CourseModel.Start, DateTimeKind.Unspecified);
-                generationStartDate = generationStartDateKindTemp;
+                generationStartDate = DateTime.SpecifyKind(CourseModel.Start, DateTimeKind.Unspecified);
             }
 
             for (int i = 0; i < _generatorForm.NumberOfEvents; i++)

@@ -38,10 +38,10 @@ namespace BelriDex.Client.Pages.Course.Components
         {
             _loading = true;
             _extras = await AppDataService.GetCourseExtrasAsync();
-            var cx = await CourseService.GetCoursesExtrasAsync(Id);
+            var enabledExtraIds = await CourseService.GetCoursesExtrasAsync(Id);
             // An extra is on only if its Id appears in the course's list; Ids in that list with no
             // matching extra are dropped. Duplicate extra Ids would make ToDictionary throw.
-            _enabledExtras = _extras.ToDictionary(x => x.Id, v => cx.Contains(v.Id));
+            _enabledExtras = _extras.ToDictionary(x => x.Id, v => enabledExtraIds.Contains(v.Id));
             _initialized = true;
             _loading = false;
         }

@@ -101,8 +101,7 @@ public partial class CourseParticipants
     {
         _loading = true;
         _participants = await _courseService.GetCourseParticipantsAsync(Id);
-        var events = await _courseService.GetCourseEventsAsync(Id);
-        _events = events.ToList();
+        _events = (await _courseService.GetCourseEventsAsync(Id)).ToList();
         _loading = false;
     }
 
