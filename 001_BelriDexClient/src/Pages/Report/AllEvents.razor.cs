@@ -47,8 +47,7 @@ public partial class AllEvents : ComponentBase
     {
         // Reloads the whole chosen range after every change, so the grid shows what the service
         // holds rather than the edited row.
-        var result = await EventService.GetEventsAsync(_start, _end, true);
-        _models = result.ToList();
+        _models = (await EventService.GetEventsAsync(_start, _end, true)).ToList();
     }
 
     private void ShowConfirm()
@@ -73,7 +72,7 @@ public partial class AllEvents : ComponentBase
         return new EventModel();
     }
 
-    private void CancelDeleteAsync()
+    private void CancelDelete()
     {
         _confirmModalRef?.Hide();
     }

@@ -35,7 +35,7 @@ public class CourseWizardModal : ComponentBase
     private List<string> _group1options = new();
     private List<string> _group2options = new();
     private List<string> _group3options = new();
-    private int _groupingCount = 0;
+    private int _lastGroupNumber = 0;
     /// <summary>
     /// Filter slots (0..2) of the enabled groupings, in step order; the n-th step leaves slot
     /// _groupSlots[n - 1].
@@ -59,11 +59,11 @@ public class CourseWizardModal : ComponentBase
     public bool ShowNotificationControl { get; set; }
 
     /// <summary>
-    /// Step names are derived from _groupingCount, so they are only correct after
+    /// Step names are derived from _lastGroupNumber, so they are only correct after
     /// CalculateGroupingCount has run.
     /// </summary>
-    private string CourseSelectionStep => $"{_groupingCount + 1}";
-    private string FinalStep => $"{_groupingCount + 2}";
+    private string CourseSelectionStep => $"{_lastGroupNumber + 1}";
+    private string FinalStep => $"{_lastGroupNumber + 2}";
     /// <summary>
     /// The first enabled grouping's step, named by its group number, or the course selection when
     /// no grouping is enabled.
@@ -231,27 +231,27 @@ public class CourseWizardModal : ComponentBase
     }
 
     /// <summary>
-    /// Later enabled groups overwrite the count, so it ends up as the highest enabled group number,
-    /// not how many groups are enabled. For example, if only group 3 is enabled, the count is 3,
+    /// Later enabled groups overwrite _lastGroupNumber, so it ends up as the highest enabled group
+    /// number, not how many groups are enabled. For example, if only group 3 is enabled, it is 3,
     /// the course step is "4" and the final step is "5". _groupSlots lists the enabled ones.
     /// </summary>
     private void CalculateGroupingCount()
     {
         if (_tenantSettingModel.CourseGroup1Enabled)
         {
-            _groupingCount = 1;
+            _lastGroupNumber = 1;
             _groupSlots.Add(0);
             _group1options = _availableCourses.Select(x => x.Group1).Distinct().ToList();
         }
         if (_tenantSettingModel.CourseGroup2Enabled)
         {
-            _groupingCount = 2;
+            _lastGroupNumber = 2;
             _groupSlots.Add(1);
             _group2options = _availableCourses.Select(x => x.Group2).Distinct().ToList();
         }
         if (_tenantSettingModel.CourseGroup3Enabled)
         {
-            _groupingCount = 3;
+            _lastGroupNumber = 3;
             _groupSlots.Add(2);
             _group3options = _availableCourses.Select(x => x.Group3).Distinct().ToList();
         }

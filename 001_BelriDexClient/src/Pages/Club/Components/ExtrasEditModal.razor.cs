@@ -58,7 +58,7 @@ namespace BelriDex.Client.Pages.Club.Components
             CourseParticipantModel participant = _memberCourseModel.Participant;
             // The selection is written straight onto the participant object the caller passed in,
             // so the caller's model changes even if the upsert call below throws.
-            participant.Extras = _checkedExtras.Where(k => k.Value == true).Select(k => k.Key).ToList();
+            participant.Extras = _checkedExtras.Where(k => k.Value).Select(k => k.Key).ToList();
 
             // A single participant is sent for this course; the last argument is passed as false
             // on every save from this dialog.

@@ -10,8 +10,8 @@ namespace BelriDex.Client.Pages.Report.Components;
 public class InstructorsReport : ComponentBase
 {
     private ChartComponent? _barChart;
-    private ChartComponent? _pieChart0;
-    private ChartComponent? _pieChart1;
+    private ChartComponent? _pieChartPayGrades;
+    private ChartComponent? _pieChartByPayGrade;
     private ChartJsConfig _barConfig = default!;
     private ChartJsConfig _pieConfigPayGrades = default!;
     private ChartJsConfig _pieConfigByPayGrade = default!;
@@ -204,7 +204,7 @@ public class InstructorsReport : ComponentBase
             {
                 // Rows use the same descending Total order as the bar chart so the table and the
                 // chart read top to bottom alike.
-                foreach (var i in Reports.OrderByDescending(x => x.Total))
+                foreach (var report in Reports.OrderByDescending(x => x.Total))
                 {
                     body.OpenComponent<Blazorise.TableRow>(9);
                     body.AddAttribute(10, "ChildContent", (RenderFragment)(row =>
@@ -215,18 +215,18 @@ public class InstructorsReport : ComponentBase
                             cell.OpenComponent<Blazorise.Link>(13);
                             // The name links to that instructor's event list, using the id from
                             // the report row.
-                            cell.AddAttribute(14, "To", $"/instructor/{i.InstructorId}/events");
-                            cell.AddAttribute(15, "ChildContent", (RenderFragment)(link => link.AddContent(16, Instructors[i.InstructorId].Name)));
+                            cell.AddAttribute(14, "To", $"/instructor/{report.InstructorId}/events");
+                            cell.AddAttribute(15, "ChildContent", (RenderFragment)(link => link.AddContent(16, Instructors[report.InstructorId].Name)));
                             cell.CloseComponent();
                         }));
                         row.CloseComponent();
-                        AddRowCell(row, i.Lessons.ToString("C"));
-                        AddRowCell(row, i.Courses.ToString("C"));
-                        AddRowCell(row, i.Other.ToString("C"));
-                        AddRowCell(row, i.Total.ToString("C"));
+                        AddRowCell(row, report.Lessons.ToString("C"));
+                        AddRowCell(row, report.Courses.ToString("C"));
+                        AddRowCell(row, report.Other.ToString("C"));
+                        AddRowCell(row, report.Total.ToString("C"));
                         // Shifts is passed as an object without formatting, while money columns
                         // use the current culture's currency format.
-                        AddRowCell(row, i.Shifts);
+                        AddRowCell(row, report.Shifts);
                     }));
                     body.CloseComponent();
                 }
@@ -262,8 +262,8 @@ public class InstructorsReport : ComponentBase
         builder.OpenComponent<Blazorise.Row>(23);
         builder.AddAttribute(24, "ChildContent", (RenderFragment)(row =>
         {
-            AddPieColumn(row, "Palkkatasot", _pieConfigPayGrades, chart => _pieChart0 = chart);
-            AddPieColumn(row, "Opetukset palkkatasoittain", _pieConfigByPayGrade, chart => _pieChart1 = chart);
+            AddPieColumn(row, "Palkkatasot", _pieConfigPayGrades, chart => _pieChartPayGrades = chart);
+            AddPieColumn(row, "Opetukset palkkatasoittain", _pieConfigByPayGrade, chart => _pieChartByPayGrade = chart);
         }));
         builder.CloseComponent();
     }

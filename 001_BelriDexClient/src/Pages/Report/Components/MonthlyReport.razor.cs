@@ -136,10 +136,10 @@ public class MonthlyReport : ComponentBase
       // as courses still gets one; its position in first-seen order picks the palette colour, so
       // more types than ChartJsColors.Palette holds would index past its end.
       foreach (var (discipline, index) in Reports.SelectMany(x => x.Lessons.Concat(x.Courses)).Select(x => x.Type)
-                                  .Distinct().Select((x, y) => (x, y)))
+                                  .Distinct().Select((type, index) => (type, index)))
       {
         //bar chart
-        var disciplineEuros = new List<decimal?>();
+        var lessonEuros = new List<decimal?>();
         var courseEuros = new List<decimal?>();
 
         foreach (var item in Reports)
@@ -149,13 +149,13 @@ public class MonthlyReport : ComponentBase
           // match when Reports arrives already sorted.
           if (item.Lessons.Any(x => x.Type == discipline))
           {
-            disciplineEuros.Add(item.Lessons.Where(x => x.Type == discipline).Sum(x => x.Euros));
+            lessonEuros.Add(item.Lessons.Where(x => x.Type == discipline).Sum(x => x.Euros));
           }
           else
           {
             // Null rather than zero marks a month with no sales of this type, so Chart.js leaves
             // the bar out instead of drawing a zero-height one.
-            disciplineEuros.Add(null);
+            lessonEuros.Add(null);
           }
 
           if (item.Courses.Any(x => x.Type == discipline))
@@ -184,7 +184,7 @@ public class MonthlyReport : ComponentBase
         _barConfigLessons.Data.Datasets.Add(new BarDataset
         {
           Label = discipline,
-          Data = disciplineEuros.Cast<object>().ToList(),
+          Data = lessonEuros.Cast<object>().ToList(),
           BackgroundColor = new IndexableOption<string>(ChartJsColors.Palette[index]),
           BorderColor = new IndexableOption<string>(ChartJsColors.PaletteBorder[index]),
           BorderWidth = new IndexableOption<double>(1)
