@@ -15,9 +15,9 @@ public partial class InstructorEvents
     [Inject] private IAppDataService AppDataService { get; set; }
     private bool _loading;
     private List<EventModel> _events = new();
-    private int _shifts;
+    private int _shiftCount;
     private decimal _totalPay;
-    private int _count;
+    private int _lessonCount;
     private DateTime _start;
     private DateTime _end;
     private TenantSettingModel _tenantSettings = new();
@@ -33,14 +33,14 @@ public partial class InstructorEvents
         _events = events.Where(x => !x.IsPause).OrderBy(x => x.Start).ToList();
         // A shift is a calendar day with at least one visible event: three visible lessons on one
         // day give one shift.
-        _shifts = _events
+        _shiftCount = _events
             .Where(x => !x.HideFromCalendar)
             .GroupBy(x => x.Start.Date)
             .Count();
         // Pay includes events hidden from the calendar, while the shift and lesson counts leave
         // them out.
         _totalPay = _events.Sum(x => x.Pay);
-        _count = _events.Where(x => !x.HideFromCalendar).Count();
+        _lessonCount = _events.Where(x => !x.HideFromCalendar).Count();
         _loading = false;
         StateHasChanged();
     }

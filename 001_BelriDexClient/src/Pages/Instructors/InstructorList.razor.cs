@@ -65,7 +65,7 @@ public partial class InstructorList
     /// <summary>
     /// Only the other-users list is reloaded after a save; the instructor list keeps its data.
     /// </summary>
-    private async Task UserAddedCallback()
+    private async Task UserSavedCallback()
     {
         _loading = true;
         _users = await InstructorService.GetBasicUsersAsync();

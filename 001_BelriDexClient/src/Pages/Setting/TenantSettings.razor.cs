@@ -83,7 +83,7 @@ namespace BelriDex.Client.Pages.Setting
                     // The argument raises the browser file stream's byte limit, so large images
                     // are not rejected on the client. The whole file is buffered in memory before
                     // upload.
-                    await using (var fileStream = e.Files.FirstOrDefault().OpenReadStream(long.MaxValue))
+                    await using (var fileStream = file.OpenReadStream(long.MaxValue))
                         await fileStream.CopyToAsync(stream);
                     // CopyToAsync leaves the position at the end. Without rewinding, the service
                     // would read zero bytes.

@@ -18,8 +18,8 @@ public partial class ZeroTemp
     {
         // Reads the season loaded in OnInitializedAsync, so a click before that load completes
         // would find it null.
-        var count = await _appDataService.CreateZeroTempEventsAsync(_selectedSeason.Start, _selectedSeason.End);
-        _result = count?.Count.ToString();
+        var events = await _appDataService.CreateZeroTempEventsAsync(_selectedSeason.Start, _selectedSeason.End);
+        _result = events?.Count.ToString();
     }
 
     protected override async Task OnInitializedAsync()

@@ -107,7 +107,7 @@ public class InstructorForm : ComponentBase
         _loading = false;
     }
 
-    private async Task OnPaygraedeChangedAsync(InstructorPayGradeModel model)
+    private async Task OnPayGradeChangedAsync(InstructorPayGradeModel model)
     {
         // The saved pay-grade model passed in is not used; the instructor is fetched again so
         // CurrentPayGrade and HasPayGrade reflect the change.
@@ -218,7 +218,7 @@ public class InstructorForm : ComponentBase
 
         builder.OpenComponent<PayGradeModal>(30);
         builder.AddAttribute(31, "Id", Id);
-        builder.AddAttribute(32, "OnInstructorPayGradeSavedCallback", EventCallback.Factory.Create<InstructorPayGradeModel>(this, OnPaygraedeChangedAsync));
+        builder.AddAttribute(32, "OnInstructorPayGradeSavedCallback", EventCallback.Factory.Create<InstructorPayGradeModel>(this, OnPayGradeChangedAsync));
         // These references are assigned during rendering, so the Show* handlers work only after
         // the first render has finished.
         builder.AddComponentReferenceCapture(33, value => _payGradeModalRef = (PayGradeModal)value);

@@ -48,11 +48,10 @@ public class InstructorShifts : ComponentBase
         _loading = false;
     }
 
-    void TogglePastEvents(object? args)
+    void TogglePastEvents(object? value)
     {
         // The checkbox onchange value is a bool, so this cast holds for this input only.
-        var state = (bool)args!;
-        _showPastEvents = state;
+        _showPastEvents = (bool)value!;
     }
 
     void RenderShift(RenderTreeBuilder builder, int sequence, ShiftModel shift)

@@ -26,7 +26,7 @@ public class PayGradeModal : ComponentBase
     /// Set by the reference capture in BuildRenderTree, so OpenModal and HideModal only work after
     /// the first render.
     /// </summary>
-    private Modal _showInstructorPayGradeModal = null;
+    private Modal _modal = null;
     private ICollection<PayGradeModel> _payGradeModels = new List<PayGradeModel>();
     /// <summary>
     /// The form model is created once per component instance, so values entered before a save stay
@@ -112,12 +112,12 @@ public class PayGradeModal : ComponentBase
 
     public async Task OpenModal()
     {
-        await _showInstructorPayGradeModal.Show();
+        await _modal.Show();
     }
 
     private async Task HideModal()
     {
-        await _showInstructorPayGradeModal.Hide();
+        await _modal.Hide();
     }
     #endregion
 
@@ -300,7 +300,7 @@ public class PayGradeModal : ComponentBase
         }));
         // The capture comes after the attributes and before CloseComponent, as the render tree
         // builder requires.
-        builder.AddComponentReferenceCapture(83, value => _showInstructorPayGradeModal = (Modal)value);
+        builder.AddComponentReferenceCapture(83, value => _modal = (Modal)value);
         builder.CloseComponent();
     }
     #endregion

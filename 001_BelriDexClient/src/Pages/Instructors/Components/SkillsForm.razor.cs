@@ -173,10 +173,10 @@ namespace BelriDex.Client.Pages.Instructors.Components
             // Shows the loading overlay during the first render while the role check and skill
             // loading are awaited.
             _loading = true;
-            var anAuthenticationState = await AuthenticationStateTask;
+            var authState = await AuthenticationStateTask;
             // Only users in the Administrator role get the edit toggle; for everyone else the card
             // stays read-only.
-            _canEdit = anAuthenticationState.User.IsInRole("Administrator");
+            _canEdit = authState.User.IsInRole("Administrator");
             await LoadSkills();
             _loading = false;
         }
