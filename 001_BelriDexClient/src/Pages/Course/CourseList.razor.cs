@@ -182,7 +182,7 @@ public class CourseList : ComponentBase
         builder.AddAttribute(12, "SelectionMode", DataGridSelectionMode.Multiple);
         builder.AddAttribute(13, "Filterable", true);
         builder.AddAttribute(14, "ShowPager", true);
-        builder.AddAttribute(15, "PageSizes", (IEnumerable<int>)_pageSizes);
+        builder.AddAttribute(15, "PageSizes", _pageSizes);
         builder.AddAttribute(16, "ShowPageSizes", true);
         // Two-way binding. The grid reports checkbox changes through SelectedRowsChanged, and
         // those replace _selectedCourses. The invoice dialog counts and CreateInvoicesAsync read

@@ -244,52 +244,52 @@ namespace BelriDex.Client.Pages.Event
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<SubLoading>(0);
-            builder.AddAttribute(1, "Visible", (object)_loading);
+            builder.AddAttribute(1, "Visible", _loading);
             builder.CloseComponent();
 
             if (_isMobile)
             {
                 builder.OpenComponent<NavigatorBar>(2);
                 // The navigator always starts from today, not from _currentDate.
-                builder.AddAttribute(3, "InitialDate", (object)DateTime.Today);
-                builder.AddAttribute(4, "OnDateChanged", (object)EventCallback.Factory.Create<DateTime>(this, OnDateChanged));
+                builder.AddAttribute(3, "InitialDate", DateTime.Today);
+                builder.AddAttribute(4, "OnDateChanged", EventCallback.Factory.Create<DateTime>(this, OnDateChanged));
                 builder.CloseComponent();
 
                 builder.OpenComponent<MobileEventList>(6);
-                builder.AddAttribute(7, "TenantSettings", (object)_tenantSettingModel);
-                builder.AddAttribute(8, "Events", (object)_events);
-                builder.AddAttribute(9, "Shifts", (object)_shifts);
-                builder.AddAttribute(10, "Instructors", (object)_availableInstructors);
-                builder.AddAttribute(11, "OnNewEvent", (object)EventCallback.Factory.Create<EventModel>(this, OnNewEventClick));
-                builder.AddAttribute(12, "OnExistingEvent", (object)EventCallback.Factory.Create<EventModel>(this, OnExistingEventClick));
-                builder.AddAttribute(13, "Date", (object)_currentDate);
+                builder.AddAttribute(7, "TenantSettings", _tenantSettingModel);
+                builder.AddAttribute(8, "Events", _events);
+                builder.AddAttribute(9, "Shifts", _shifts);
+                builder.AddAttribute(10, "Instructors", _availableInstructors);
+                builder.AddAttribute(11, "OnNewEvent", EventCallback.Factory.Create<EventModel>(this, OnNewEventClick));
+                builder.AddAttribute(12, "OnExistingEvent", EventCallback.Factory.Create<EventModel>(this, OnExistingEventClick));
+                builder.AddAttribute(13, "Date", _currentDate);
                 builder.CloseComponent();
             }
             else
             {
                 builder.OpenComponent<NavigatorBar>(14);
-                builder.AddAttribute(15, "InitialDate", (object)DateTime.Today);
-                builder.AddAttribute(16, "OnDateChanged", (object)EventCallback.Factory.Create<DateTime>(this, OnDateChanged));
+                builder.AddAttribute(15, "InitialDate", DateTime.Today);
+                builder.AddAttribute(16, "OnDateChanged", EventCallback.Factory.Create<DateTime>(this, OnDateChanged));
                 // Step is the day count, so the navigator moves by one day in day view and by
                 // seven days in week view.
-                builder.AddAttribute(17, "Step", (object)_dayCount);
+                builder.AddAttribute(17, "Step", _dayCount);
                 // The radio values 1 and 7 are the only day counts this page offers. Each value is
                 // passed straight to the range queries and the grid.
                 builder.AddAttribute(18, "AfterDatePicker", (RenderFragment)(pickerBuilder =>
                 {
                     pickerBuilder.OpenComponent<Blazorise.RadioGroup<int>>(19);
-                    pickerBuilder.AddAttribute(20, "Buttons", (object)true);
-                    pickerBuilder.AddAttribute(21, "CheckedValue", (object)_dayCount);
-                    pickerBuilder.AddAttribute(22, "CheckedValueChanged", (object)EventCallback.Factory.Create<int>(this, DayCountChangedAsync));
+                    pickerBuilder.AddAttribute(20, "Buttons", true);
+                    pickerBuilder.AddAttribute(21, "CheckedValue", _dayCount);
+                    pickerBuilder.AddAttribute(22, "CheckedValueChanged", EventCallback.Factory.Create<int>(this, DayCountChangedAsync));
                     pickerBuilder.AddAttribute(23, "ChildContent", (RenderFragment)(radioBuilder =>
                     {
                         radioBuilder.OpenComponent<Blazorise.Radio<int>>(24);
-                        radioBuilder.AddAttribute(25, "Value", (object)1);
+                        radioBuilder.AddAttribute(25, "Value", 1);
                         radioBuilder.AddAttribute(26, "ChildContent", (RenderFragment)(textBuilder => textBuilder.AddMarkupContent(27, "Päivä")));
                         radioBuilder.CloseComponent();
 
                         radioBuilder.OpenComponent<Blazorise.Radio<int>>(29);
-                        radioBuilder.AddAttribute(30, "Value", (object)7);
+                        radioBuilder.AddAttribute(30, "Value", 7);
                         radioBuilder.AddAttribute(31, "ChildContent", (RenderFragment)(textBuilder => textBuilder.AddContent(32, "Viikko")));
                         radioBuilder.CloseComponent();
                     }));
@@ -300,17 +300,17 @@ namespace BelriDex.Client.Pages.Event
                 // The grid shows _dayCount days starting at _currentDate. The instructor pane
                 // width is given in pixels as the value 150.
                 builder.OpenComponent<FlexGrid>(33);
-                builder.AddAttribute(34, "Events", (object)_events);
-                builder.AddAttribute(35, "InstructorPaneWidth", (object)150);
-                builder.AddAttribute(36, "Instructors", (object)_availableInstructors);
-                builder.AddAttribute(37, "Shifts", (object)_shifts);
-                builder.AddAttribute(38, "TenantSetting", (object)_tenantSettingModel);
-                builder.AddAttribute(39, "BaseTime", (object)_currentDate);
-                builder.AddAttribute(40, "Days", (object)_dayCount);
+                builder.AddAttribute(34, "Events", _events);
+                builder.AddAttribute(35, "InstructorPaneWidth", 150);
+                builder.AddAttribute(36, "Instructors", _availableInstructors);
+                builder.AddAttribute(37, "Shifts", _shifts);
+                builder.AddAttribute(38, "TenantSetting", _tenantSettingModel);
+                builder.AddAttribute(39, "BaseTime", _currentDate);
+                builder.AddAttribute(40, "Days", _dayCount);
                 // Pasting an event only reloads events, the same as saving one in a modal.
-                builder.AddAttribute(41, "OnPasteEvent", (object)EventCallback.Factory.Create<EventModel>(this, OnEventSaved));
-                builder.AddAttribute(42, "OnNewEvent", (object)EventCallback.Factory.Create<EventModel>(this, OnNewEventClick));
-                builder.AddAttribute(43, "OnExistingEvent", (object)EventCallback.Factory.Create<EventModel>(this, OnExistingEventClick));
+                builder.AddAttribute(41, "OnPasteEvent", EventCallback.Factory.Create<EventModel>(this, OnEventSaved));
+                builder.AddAttribute(42, "OnNewEvent", EventCallback.Factory.Create<EventModel>(this, OnNewEventClick));
+                builder.AddAttribute(43, "OnExistingEvent", EventCallback.Factory.Create<EventModel>(this, OnExistingEventClick));
                 builder.CloseComponent();
             }
 
@@ -318,9 +318,9 @@ namespace BelriDex.Client.Pages.Event
             if (CanAddShift)
             {
                 builder.OpenComponent<Blazorise.Button>(44);
-                builder.AddAttribute(45, "Margin", (object)Blazorise.Margin.Is2.FromTop);
-                builder.AddAttribute(46, "Color", (object)Blazorise.Color.Primary);
-                builder.AddAttribute(47, "Clicked", (object)EventCallback.Factory.Create<MouseEventArgs>(this, ShowShiftModalAsync));
+                builder.AddAttribute(45, "Margin", Blazorise.Margin.Is2.FromTop);
+                builder.AddAttribute(46, "Color", Blazorise.Color.Primary);
+                builder.AddAttribute(47, "Clicked", EventCallback.Factory.Create<MouseEventArgs>(this, ShowShiftModalAsync));
                 builder.AddAttribute(48, "ChildContent", (RenderFragment)(textBuilder => textBuilder.AddMarkupContent(49, "Lisää vuoro")));
                 builder.CloseComponent();
             }
@@ -330,30 +330,30 @@ namespace BelriDex.Client.Pages.Event
             builder.OpenComponent<ShiftModal>(50);
             // Saving a shift reloads the whole view, because shifts decide which instructors
             // appear as rows.
-            builder.AddAttribute(51, "OnShiftSaved", (object)EventCallback.Factory.Create(this, UpdateViewAsync));
+            builder.AddAttribute(51, "OnShiftSaved", EventCallback.Factory.Create(this, UpdateViewAsync));
             builder.AddComponentReferenceCapture(52, value => _shiftModal = (ShiftModal)value);
             builder.CloseComponent();
 
             builder.OpenComponent<EventModal>(54);
-            builder.AddAttribute(55, "OnEventChangedCallback", (object)EventCallback.Factory.Create<EventChangedArgs>(this, OnEventSaved));
+            builder.AddAttribute(55, "OnEventChangedCallback", EventCallback.Factory.Create<EventChangedArgs>(this, OnEventSaved));
             builder.AddComponentReferenceCapture(56, value => _editEventModal = (EventModal)value);
             builder.CloseComponent();
 
             builder.OpenComponent<PauseModal>(58);
-            builder.AddAttribute(59, "OnEventChangedCallback", (object)EventCallback.Factory.Create<EventChangedArgs>(this, OnEventSaved));
+            builder.AddAttribute(59, "OnEventChangedCallback", EventCallback.Factory.Create<EventChangedArgs>(this, OnEventSaved));
             // The pause modal gets the loaded shifts, which cover the same range as the visible
             // events.
-            builder.AddAttribute(60, "Shifts", (object)_shifts);
+            builder.AddAttribute(60, "Shifts", _shifts);
             builder.AddComponentReferenceCapture(61, value => _editPauseModal = (PauseModal)value);
             builder.CloseComponent();
 
             builder.OpenComponent<ShowCourseEventModal>(63);
-            builder.AddAttribute(64, "OnParticipantsSavedCallback", (object)EventCallback.Factory.Create(this, OnEventSaved));
+            builder.AddAttribute(64, "OnParticipantsSavedCallback", EventCallback.Factory.Create(this, OnEventSaved));
             builder.AddComponentReferenceCapture(65, value => _showCourseEventModal = (ShowCourseEventModal)value);
             builder.CloseComponent();
 
             builder.OpenComponent<OtherWorkModal>(67);
-            builder.AddAttribute(68, "OnSaveCallback", (object)EventCallback.Factory.Create<EventChangedArgs>(this, OnEventSaved));
+            builder.AddAttribute(68, "OnSaveCallback", EventCallback.Factory.Create<EventChangedArgs>(this, OnEventSaved));
             builder.AddComponentReferenceCapture(69, value => _otherWorkModal = (OtherWorkModal)value);
             builder.CloseComponent();
         }

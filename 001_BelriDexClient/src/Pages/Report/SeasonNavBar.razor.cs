@@ -140,7 +140,7 @@ public class SeasonNavBar : ComponentBase
             content.CloseComponent();
 
             content.OpenComponent<Icon>(17);
-            content.AddAttribute(18, "Name", (object)FontAwesomeIcons.ArrowRight);
+            content.AddAttribute(18, "Name", FontAwesomeIcons.ArrowRight);
             content.AddAttribute(19, "Flex", Flex.AlignSelf.Center);
             content.AddAttribute(20, "Margin", Margin.Is2.OnX);
             content.CloseComponent();

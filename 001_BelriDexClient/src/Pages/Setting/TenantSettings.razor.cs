@@ -438,9 +438,7 @@ namespace BelriDex.Client.Pages.Setting
             builder.AddAttribute(2, "ChildContent", (RenderFragment)(field =>
             {
                 field.OpenComponent<FieldLabel>(0);
-                // The cast makes the attribute value the IFluentColumn interface type that the
-                // parameter is declared with.
-                field.AddAttribute(1, "ColumnSize", (IFluentColumn)ColumnSize.Is2);
+                field.AddAttribute(1, "ColumnSize", ColumnSize.Is2);
                 field.AddAttribute(2, "ChildContent", (RenderFragment)(content => content.AddContent(0, label)));
                 field.CloseComponent();
                 field.AddContent(3, bodies);
@@ -459,7 +457,7 @@ namespace BelriDex.Client.Pages.Setting
             builder.OpenComponent<FieldBody>(0);
             builder.AddAttribute(1, "ColumnSize", size);
             if (autoMargin)
-                builder.AddAttribute(2, "Margin", (IFluentSpacing)Margin.IsAuto);
+                builder.AddAttribute(2, "Margin", Margin.IsAuto);
             builder.AddAttribute(3, "ChildContent", body);
             builder.CloseComponent();
             builder.CloseRegion();
@@ -514,8 +512,7 @@ namespace BelriDex.Client.Pages.Setting
             builder.OpenRegion(sequence);
             builder.OpenComponent<MemoEdit>(0);
             builder.AddAttribute(1, "Disabled", disabled);
-            // Cast to int? to match the component's nullable Rows parameter.
-            builder.AddAttribute(2, "Rows", (int?)rows);
+            builder.AddAttribute(2, "Rows", rows);
             if (width != null)
                 builder.AddAttribute(3, "Width", width);
             builder.AddAttribute(4, "Text", text);

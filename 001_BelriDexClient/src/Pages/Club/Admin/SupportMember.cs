@@ -165,13 +165,13 @@ public class SupportMember : ComponentBase
                 content.OpenComponent<MemberItem>(4);
                 content.AddAttribute(5, "ExtraEditingEnabled", true);
                 content.AddAttribute(6, "OnEnrollClicked",
-                    EventCallback.Factory.Create(this, new Func<Task>(() => ShowWizardModal(member))));
+                    EventCallback.Factory.Create(this, () => ShowWizardModal(member)));
                 content.AddAttribute(7, "OnEditClicked",
-                    EventCallback.Factory.Create(this, new Func<Task>(() => ShowMemberModal(member))));
+                    EventCallback.Factory.Create(this, () => ShowMemberModal(member)));
                 content.AddAttribute(8, "OnCancelClicked",
-                    EventCallback.Factory.Create<CourseParticipantModel>(this, new Func<CourseParticipantModel, Task>(ShowConfirmCancelModalAsync)));
+                    EventCallback.Factory.Create<CourseParticipantModel>(this, ShowConfirmCancelModalAsync));
                 content.AddAttribute(9, "OnEditExtrasClicked",
-                    EventCallback.Factory.Create<MemberCourseModel>(this, new Func<MemberCourseModel, Task>(ShowExtrasModalAsync)));
+                    EventCallback.Factory.Create<MemberCourseModel>(this, ShowExtrasModalAsync));
                 content.AddAttribute(10, "Member", member);
                 // The filter stays lazy and is evaluated against the current _courses on every
                 // render.
@@ -182,7 +182,7 @@ public class SupportMember : ComponentBase
             content.OpenComponent<Button>(12);
             content.AddAttribute(13, "Color", Color.Primary);
             content.AddAttribute(14, "Clicked",
-                EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => ShowMemberModal(null))));
+                EventCallback.Factory.Create<MouseEventArgs>(this, () => ShowMemberModal(null)));
             content.AddAttribute(15, "ChildContent", (RenderFragment)(text => text.AddContent(16, "Lisää jäsen")));
             content.CloseComponent();
         }));
@@ -192,26 +192,26 @@ public class SupportMember : ComponentBase
         // content.
         builder.OpenComponent<MemberModal>(17);
         builder.AddAttribute(18, "OnMemberChangedCallback",
-            EventCallback.Factory.Create<MemberModel>(this, new Func<MemberModel, Task>(OnMemberChanged)));
+            EventCallback.Factory.Create<MemberModel>(this, OnMemberChanged));
         builder.AddComponentReferenceCapture(19, value => _memberModal = (MemberModal)value);
         builder.CloseComponent();
 
         builder.OpenComponent<CourseWizardModal>(20);
         builder.AddAttribute(21, "OnEnrollmentCompleted",
-            EventCallback.Factory.Create(this, new Func<Task>(ReloadCoursesAsync)));
+            EventCallback.Factory.Create(this, ReloadCoursesAsync));
         builder.AddAttribute(22, "ShowNotificationControl", true);
         builder.AddComponentReferenceCapture(23, value => _courseWizardModal = (CourseWizardModal)value);
         builder.CloseComponent();
 
         builder.OpenComponent<ConfirmationModal>(24);
         builder.AddAttribute(25, "OnConfirmCallback",
-            EventCallback.Factory.Create(this, new Func<Task>(ConfirmDeleteAsync)));
+            EventCallback.Factory.Create(this, ConfirmDeleteAsync));
         builder.AddComponentReferenceCapture(26, value => _confirmModalRef = (ConfirmationModal)value);
         builder.CloseComponent();
 
         builder.OpenComponent<ExtrasEditModal>(27);
         builder.AddAttribute(28, "OnExtrasSaved",
-            EventCallback.Factory.Create(this, new Func<Task>(ReloadCoursesAsync)));
+            EventCallback.Factory.Create(this, ReloadCoursesAsync));
         builder.AddComponentReferenceCapture(29, value => _editExtrasModal = (ExtrasEditModal)value);
         builder.CloseComponent();
     }

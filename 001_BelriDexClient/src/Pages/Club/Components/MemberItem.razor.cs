@@ -78,7 +78,7 @@ public class MemberItem : ComponentBase
     {
         builder.OpenComponent<Jumbotron>(0);
         builder.AddAttribute(1, "Background", Background.Light);
-        builder.AddAttribute(2, "Padding", (IFluentSpacing)Padding.Is3);
+        builder.AddAttribute(2, "Padding", Padding.Is3);
         builder.AddAttribute(3, "style", "border: 1px solid #d0d0d0");
         // Child content lambdas run when Blazorise renders the child, so they read Member and
         // Courses at that time.
@@ -91,7 +91,7 @@ public class MemberItem : ComponentBase
             jumbotron.AddAttribute(8, "ChildContent", (RenderFragment)(row =>
             {
                 row.OpenComponent<Column>(9);
-                row.AddAttribute(10, "ColumnSize", (IFluentColumn)ColumnSize.Is2.OnWidescreen.Is6.OnDesktop.Is12.OnTablet);
+                row.AddAttribute(10, "ColumnSize", ColumnSize.Is2.OnWidescreen.Is6.OnDesktop.Is12.OnTablet);
                 row.AddAttribute(11, "ChildContent", (RenderFragment)(column =>
                 {
                     column.AddMarkupContent(12, "<h5>Jäsennumero</h5>\n        ");
@@ -110,7 +110,7 @@ public class MemberItem : ComponentBase
                 row.AddMarkupContent(19, "\n    ");
 
                 row.OpenComponent<Column>(20);
-                row.AddAttribute(21, "ColumnSize", (IFluentColumn)ColumnSize.Is2.OnWidescreen.Is6.OnDesktop.Is12.OnTablet);
+                row.AddAttribute(21, "ColumnSize", ColumnSize.Is2.OnWidescreen.Is6.OnDesktop.Is12.OnTablet);
                 row.AddAttribute(22, "ChildContent", (RenderFragment)(column =>
                 {
                     column.AddMarkupContent(23, "<h5>Nimi</h5>\n        ");
@@ -120,7 +120,7 @@ public class MemberItem : ComponentBase
                 row.AddMarkupContent(25, "\n    ");
 
                 row.OpenComponent<Column>(26);
-                row.AddAttribute(27, "ColumnSize", (IFluentColumn)ColumnSize.Is2.OnWidescreen.Is6.OnDesktop.Is12.OnTablet);
+                row.AddAttribute(27, "ColumnSize", ColumnSize.Is2.OnWidescreen.Is6.OnDesktop.Is12.OnTablet);
                 row.AddAttribute(28, "ChildContent", (RenderFragment)(column =>
                 {
                     column.AddMarkupContent(29, "<h5>Syntymävuosi</h5>\n        ");
@@ -130,7 +130,7 @@ public class MemberItem : ComponentBase
                 row.AddMarkupContent(31, "\n    ");
 
                 row.OpenComponent<Column>(32);
-                row.AddAttribute(33, "ColumnSize", (IFluentColumn)ColumnSize.Is4.OnWidescreen.Is6.OnDesktop.Is12.OnTablet);
+                row.AddAttribute(33, "ColumnSize", ColumnSize.Is4.OnWidescreen.Is6.OnDesktop.Is12.OnTablet);
                 row.AddAttribute(34, "ChildContent", (RenderFragment)(column =>
                 {
                     column.AddMarkupContent(35, "<h5>Osoite</h5>\n        ");
@@ -146,7 +146,7 @@ public class MemberItem : ComponentBase
                 row.AddMarkupContent(41, "\n    ");
 
                 row.OpenComponent<Column>(42);
-                row.AddAttribute(43, "ColumnSize", (IFluentColumn)ColumnSize.Is2.OnWidescreen.Is6.OnDesktop.Is12.OnTablet);
+                row.AddAttribute(43, "ColumnSize", ColumnSize.Is2.OnWidescreen.Is6.OnDesktop.Is12.OnTablet);
                 row.AddAttribute(44, "ChildContent", (RenderFragment)(column =>
                 {
                     column.OpenComponent<Button>(45);
@@ -176,7 +176,7 @@ public class MemberItem : ComponentBase
                 jumbotron.AddAttribute(54, "ChildContent", (RenderFragment)(row =>
                 {
                     row.OpenComponent<Column>(55);
-                    row.AddAttribute(56, "ColumnSize", (IFluentColumn)ColumnSize.Is2.OnWidescreen.Is6.OnDesktop.IsFull.OnTablet);
+                    row.AddAttribute(56, "ColumnSize", ColumnSize.Is2.OnWidescreen.Is6.OnDesktop.IsFull.OnTablet);
                     row.AddAttribute(57, "ChildContent", (RenderFragment)(column =>
                     {
                         column.AddMarkupContent(58, "<h5>Kurssi</h5>\n            ");
@@ -188,7 +188,7 @@ public class MemberItem : ComponentBase
                     row.AddMarkupContent(62, "\n        ");
 
                     row.OpenComponent<Column>(63);
-                    row.AddAttribute(64, "ColumnSize", (IFluentColumn)ColumnSize.Is2.OnWidescreen.Is6.OnDesktop.IsFull.OnTablet);
+                    row.AddAttribute(64, "ColumnSize", ColumnSize.Is2.OnWidescreen.Is6.OnDesktop.IsFull.OnTablet);
                     row.AddAttribute(65, "ChildContent", (RenderFragment)(column =>
                     {
                         column.AddMarkupContent(66, "<h5>Kurssi alkaa</h5>\n            ");
@@ -200,7 +200,7 @@ public class MemberItem : ComponentBase
                     row.AddMarkupContent(68, "\n        ");
 
                     row.OpenComponent<Column>(69);
-                    row.AddAttribute(70, "ColumnSize", (IFluentColumn)ColumnSize.Is2.OnWidescreen.Is6.OnDesktop.IsFull.OnTablet);
+                    row.AddAttribute(70, "ColumnSize", ColumnSize.Is2.OnWidescreen.Is6.OnDesktop.IsFull.OnTablet);
                     row.AddAttribute(71, "ChildContent", (RenderFragment)(column =>
                     {
                         column.AddMarkupContent(72, "<h5>Seuraava kurssikerta</h5>");
@@ -214,7 +214,7 @@ public class MemberItem : ComponentBase
                     row.AddMarkupContent(74, "\n        ");
 
                     row.OpenComponent<Column>(75);
-                    row.AddAttribute(76, "ColumnSize", (IFluentColumn)ColumnSize.Is1.OnWidescreen.Is6.OnDesktop.IsFull.OnTablet);
+                    row.AddAttribute(76, "ColumnSize", ColumnSize.Is1.OnWidescreen.Is6.OnDesktop.IsFull.OnTablet);
                     row.AddAttribute(77, "ChildContent", (RenderFragment)(column =>
                     {
                         column.AddMarkupContent(78, "<h5># / #</h5>\n            ");
@@ -229,7 +229,7 @@ public class MemberItem : ComponentBase
                     if (ExtraEditingEnabled)
                     {
                         row.OpenComponent<Column>(82);
-                        row.AddAttribute(83, "ColumnSize", (IFluentColumn)ColumnSize.Is4.OnWidescreen.Is6.OnDesktop.IsFull.OnTablet);
+                        row.AddAttribute(83, "ColumnSize", ColumnSize.Is4.OnWidescreen.Is6.OnDesktop.IsFull.OnTablet);
                         row.AddAttribute(84, "ChildContent", (RenderFragment)(column =>
                         {
                             column.AddMarkupContent(85, "<h5>Lisäpalvelut</h5>\n                ");
@@ -276,7 +276,7 @@ public class MemberItem : ComponentBase
                     if (course.Course.LastCancelDate.HasValue && course.Course.LastCancelDate.Value > DateTime.Now)
                     {
                         row.OpenComponent<Column>(98);
-                        row.AddAttribute(99, "ColumnSize", (IFluentColumn)ColumnSize.Is1.OnWidescreen.Is12.OnDesktop);
+                        row.AddAttribute(99, "ColumnSize", ColumnSize.Is1.OnWidescreen.Is12.OnDesktop);
                         row.AddAttribute(100, "ChildContent", (RenderFragment)(column =>
                         {
                             column.OpenComponent<Button>(101);

@@ -217,7 +217,7 @@ namespace BelriDex.Client.Pages.Course.Components
                 builder.OpenComponent<DatePicker<DateTime>>(17);
                 builder.AddAttribute(18, "class", "width-100");
                 builder.AddAttribute(19, "DisplayFormat", "dd.MM.yyyy");
-                builder.AddAttribute(20, "Size", (Size?)Size.Small);
+                builder.AddAttribute(20, "Size", Size.Small);
                 builder.AddAttribute(21, "Date", EventModel.Date);
                 // OnDateChangedAsync sets the date and notifies the parent.
                 builder.AddAttribute(22, "DateChanged", EventCallback.Factory.Create<DateTime>(this, OnDateChangedAsync));
@@ -260,7 +260,7 @@ namespace BelriDex.Client.Pages.Course.Components
                         iconBuilder.AddAttribute(46, "Name", FontAwesomeIcons.ExclamationCircle);
                         iconBuilder.AddAttribute(47, "TextColor", TextColor.Danger);
                         iconBuilder.AddAttribute(48, "Margin", Margin.Is1.FromStart);
-                        iconBuilder.AddAttribute(49, "IconSize", (IconSize?)IconSize.Large);
+                        iconBuilder.AddAttribute(49, "IconSize", IconSize.Large);
                         iconBuilder.CloseComponent();
                     }));
                     builder.CloseComponent();

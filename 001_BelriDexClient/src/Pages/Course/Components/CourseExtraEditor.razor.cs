@@ -79,7 +79,7 @@ namespace BelriDex.Client.Pages.Course.Components
                 card.CloseComponent();
 
                 card.OpenComponent<CardHeader>(6);
-                card.AddAttribute(7, "Flex", (IFluentFlex)Flex.JustifyContent.Between.AlignItems.Center);
+                card.AddAttribute(7, "Flex", Flex.JustifyContent.Between.AlignItems.Center);
                 card.AddAttribute(8, "ChildContent", (RenderFragment)(header =>
                 {
                     header.OpenComponent<CardTitle>(9);
@@ -90,11 +90,11 @@ namespace BelriDex.Client.Pages.Course.Components
                     header.AddAttribute(14, "Color", Color.Primary);
                     header.AddAttribute(15, "Outline", !_editing);
                     header.AddAttribute(16, "Active", _editing);
-                    header.AddAttribute(17, "Clicked", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(ToggleEditing)));
+                    header.AddAttribute(17, "Clicked", EventCallback.Factory.Create<MouseEventArgs>(this, ToggleEditing));
                     header.AddAttribute(18, "ChildContent", (RenderFragment)(button =>
                     {
                         button.OpenComponent<Icon>(19);
-                        button.AddAttribute(20, "Name", (object)FontAwesomeIcons.Edit);
+                        button.AddAttribute(20, "Name", FontAwesomeIcons.Edit);
                         button.CloseComponent();
                     }));
                     header.CloseComponent();
@@ -112,17 +112,17 @@ namespace BelriDex.Client.Pages.Course.Components
                         {
                             body.OpenComponent<Field>(24);
                             body.AddAttribute(25, "Horizontal", true);
-                            body.AddAttribute(26, "Flex", (IFluentFlex)Flex.AlignItems.Center);
+                            body.AddAttribute(26, "Flex", Flex.AlignItems.Center);
                             body.AddAttribute(27, "ChildContent", (RenderFragment)(field =>
                             {
                                 field.OpenComponent<FieldBody>(28);
-                                field.AddAttribute(29, "ColumnSize", (IFluentColumn)ColumnSize.Is1);
+                                field.AddAttribute(29, "ColumnSize", ColumnSize.Is1);
                                 field.AddAttribute(30, "ChildContent", (RenderFragment)(fieldBody =>
                                 {
                                     if (_editing)
                                     {
                                         fieldBody.OpenComponent<Switch<bool>>(31);
-                                        fieldBody.AddAttribute(32, "Size", (Size?)Size.Small);
+                                        fieldBody.AddAttribute(32, "Size", Size.Small);
                                         fieldBody.AddAttribute(33, "Checked", _enabledExtras[e.Id]);
                                         // Writes straight into the dictionary, so the choice is
                                         // kept locally until Tallenna is pressed.
@@ -135,7 +135,7 @@ namespace BelriDex.Client.Pages.Course.Components
                                     }
 
                                     fieldBody.OpenComponent<Icon>(36);
-                                    fieldBody.AddAttribute(37, "Name", (object)(_enabledExtras[e.Id] ? FontAwesomeIcons.Check : FontAwesomeIcons.Times));
+                                    fieldBody.AddAttribute(37, "Name", (_enabledExtras[e.Id] ? FontAwesomeIcons.Check : FontAwesomeIcons.Times));
                                     // Disabled extras are shown muted both in the icon and in the
                                     // label.
                                     fieldBody.AddAttribute(38, "TextColor", _enabledExtras[e.Id] ? TextColor.Body : TextColor.Muted);
@@ -144,13 +144,13 @@ namespace BelriDex.Client.Pages.Course.Components
                                 field.CloseComponent();
 
                                 field.OpenComponent<FieldLabel>(40);
-                                field.AddAttribute(41, "ColumnSize", (IFluentColumn)ColumnSize.Is11);
+                                field.AddAttribute(41, "ColumnSize", ColumnSize.Is11);
                                 field.AddAttribute(42, "TextColor", _enabledExtras[e.Id] ? TextColor.Body : TextColor.Muted);
                                 field.AddAttribute(43, "ChildContent", (RenderFragment)(label =>
                                 {
                                     label.AddContent(44, e.Name);
                                     label.AddContent(45, ", ");
-                                    label.AddContent(46, (object)e.Price);
+                                    label.AddContent(46, e.Price);
                                 }));
                                 field.CloseComponent();
                             }));
@@ -164,7 +164,7 @@ namespace BelriDex.Client.Pages.Course.Components
                         body.AddAttribute(48, "ChildContent", (RenderFragment)(actions =>
                         {
                             actions.OpenComponent<Button>(49);
-                            actions.AddAttribute(50, "Clicked", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(UpsertCoursesExtrasAsync)));
+                            actions.AddAttribute(50, "Clicked", EventCallback.Factory.Create<MouseEventArgs>(this, UpsertCoursesExtrasAsync));
                             actions.AddAttribute(51, "Color", Color.Primary);
                             actions.AddAttribute(52, "ChildContent", (RenderFragment)(button => button.AddContent(53, "Tallenna")));
                             actions.CloseComponent();

@@ -176,12 +176,12 @@ namespace BelriDex.Client.Pages.Course.Components
                         body.AddAttribute(16, "ChildContent", (RenderFragment)(field =>
                         {
                             field.OpenComponent<FieldLabel>(17);
-                            field.AddAttribute(18, "ColumnSize", (IFluentColumn)ColumnSize.Is3);
+                            field.AddAttribute(18, "ColumnSize", ColumnSize.Is3);
                             field.AddAttribute(19, "ChildContent", (RenderFragment)(label => label.AddContent(20, "Aineiston tyyppi")));
                             field.CloseComponent();
 
                             field.OpenComponent<FieldBody>(21);
-                            field.AddAttribute(22, "ColumnSize", (IFluentColumn)ColumnSize.Is9);
+                            field.AddAttribute(22, "ColumnSize", ColumnSize.Is9);
                             field.AddAttribute(23, "ChildContent", (RenderFragment)(fieldBody =>
                             {
                                 fieldBody.OpenComponent<Select<PaymentFileTypes>>(24);
@@ -213,12 +213,12 @@ namespace BelriDex.Client.Pages.Course.Components
                         body.AddAttribute(39, "ChildContent", (RenderFragment)(field =>
                         {
                             field.OpenComponent<FieldLabel>(40);
-                            field.AddAttribute(41, "ColumnSize", (IFluentColumn)ColumnSize.Is3);
+                            field.AddAttribute(41, "ColumnSize", ColumnSize.Is3);
                             field.AddAttribute(42, "ChildContent", (RenderFragment)(label => label.AddContent(43, "Valitse tiedosto")));
                             field.CloseComponent();
 
                             field.OpenComponent<FieldBody>(44);
-                            field.AddAttribute(45, "ColumnSize", (IFluentColumn)ColumnSize.Is9);
+                            field.AddAttribute(45, "ColumnSize", ColumnSize.Is9);
                             field.AddAttribute(46, "ChildContent", (RenderFragment)(fieldBody =>
                             {
                                 fieldBody.OpenComponent<FileEdit>(47);
@@ -240,12 +240,12 @@ namespace BelriDex.Client.Pages.Course.Components
                         body.AddAttribute(53, "ChildContent", (RenderFragment)(field =>
                         {
                             field.OpenComponent<FieldLabel>(54);
-                            field.AddAttribute(55, "ColumnSize", (IFluentColumn)ColumnSize.Is3);
+                            field.AddAttribute(55, "ColumnSize", ColumnSize.Is3);
                             field.AddAttribute(56, "ChildContent", (RenderFragment)(label => label.AddContent(57, "Tulokset")));
                             field.CloseComponent();
 
                             field.OpenComponent<FieldBody>(58);
-                            field.AddAttribute(59, "ColumnSize", (IFluentColumn)ColumnSize.Is9);
+                            field.AddAttribute(59, "ColumnSize", ColumnSize.Is9);
                             field.AddAttribute(60, "ChildContent", (RenderFragment)(fieldBody => fieldBody.AddContent(61, _results)));
                             field.CloseComponent();
                         }));

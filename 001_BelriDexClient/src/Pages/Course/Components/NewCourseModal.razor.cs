@@ -214,7 +214,7 @@ public class NewCourseModal : ComponentBase
         builder.OpenComponent<DatePicker<DateTime>>(28);
         builder.AddAttribute(29, "class", "width-100");
         builder.AddAttribute(30, "DisplayFormat", "dd.MM.yyyy");
-        builder.AddAttribute(31, "Size", (Size?)Size.Small);
+        builder.AddAttribute(31, "Size", Size.Small);
         // The date part and the time part are bound to separate properties, Date and StartTime;
         // this component does not combine them into Start.
         builder.AddAttribute(32, "Date", _editCourseForm.Date);
@@ -264,7 +264,7 @@ public class NewCourseModal : ComponentBase
         builder.AddAttribute(59, "class", "col-sm-8");
         builder.OpenComponent<DatePicker<DateTime>>(60);
         builder.AddAttribute(61, "class", "width-100");
-        builder.AddAttribute(62, "Size", (Size?)Size.Small);
+        builder.AddAttribute(62, "Size", Size.Small);
         builder.AddAttribute(63, "DisplayFormat", "dd.MM.yyyy");
         builder.AddAttribute(64, "Date", _editCourseForm.RegistrationStart);
         builder.AddAttribute(65, "DateChanged", EventCallback.Factory.Create<DateTime>(this, value => _editCourseForm.RegistrationStart = value));
@@ -281,7 +281,7 @@ public class NewCourseModal : ComponentBase
         builder.AddAttribute(71, "class", "col-sm-8");
         builder.OpenComponent<DatePicker<DateTime>>(72);
         builder.AddAttribute(73, "class", "width-100");
-        builder.AddAttribute(74, "Size", (Size?)Size.Small);
+        builder.AddAttribute(74, "Size", Size.Small);
         builder.AddAttribute(75, "DisplayFormat", "dd.MM.yyyy");
         builder.AddAttribute(76, "Date", _editCourseForm.RegistrationEnd);
         builder.AddAttribute(77, "DateChanged", EventCallback.Factory.Create<DateTime>(this, value => _editCourseForm.RegistrationEnd = value));

@@ -32,10 +32,9 @@ public class EventIcon : ComponentBase
         builder.OpenComponent<Icon>(0);
         builder.AddAttribute(1, "Name", iconName);
         builder.AddAttribute(2, "TextColor", TextColor.Black50);
-        builder.AddAttribute(3, "Margin", (IFluentSpacing)Margin.Is1);
-        // Cast to the nullable type the Icon parameter expects; with no Size given, the enum
-        // default is passed.
-        builder.AddAttribute(4, "IconSize", (IconSize?)Size);
+        builder.AddAttribute(3, "Margin", Margin.Is1);
+        // With no Size given, the enum default is passed.
+        builder.AddAttribute(4, "IconSize", Size);
         builder.CloseComponent();
     }
 

@@ -296,7 +296,7 @@ namespace BelriDex.Client.Pages.Event.Components
                 content.AddAttribute(17, "ChildContent", (RenderFragment)(hidden =>
                 {
                     hidden.OpenComponent<EventReceipt>(18);
-                    hidden.AddAttribute(19, "EventModel", (EventModel)_editEventForm);
+                    hidden.AddAttribute(19, "EventModel", _editEventForm);
                     hidden.AddAttribute(20, "EventReceiptId", EventReceiptId);
                     hidden.AddAttribute(21, "TenantSettingModel", _tenantSettingModel);
                     hidden.CloseComponent();
@@ -312,7 +312,7 @@ namespace BelriDex.Client.Pages.Event.Components
             builder.AddAttribute(1, "ChildContent", (RenderFragment)(title =>
             {
                 title.OpenComponent<EventIcon>(2);
-                title.AddAttribute(3, "EventModel", (EventModel)_editEventForm);
+                title.AddAttribute(3, "EventModel", _editEventForm);
                 title.AddAttribute(4, "Size", IconSize.Large);
                 title.CloseComponent();
                 title.OpenElement(5, "span");
@@ -830,7 +830,7 @@ namespace BelriDex.Client.Pages.Event.Components
             builder.AddAttribute(3, "ChildContent", (RenderFragment)(content =>
             {
                 content.OpenComponent<Icon>(4);
-                content.AddAttribute(5, "Name", (object)iconName);
+                content.AddAttribute(5, "Name", iconName);
                 content.AddAttribute(6, "Margin", Margin.Is1.FromEnd);
                 content.CloseComponent();
                 content.AddContent(7, text);

@@ -209,7 +209,7 @@ namespace BelriDex.Client.Pages.Event.Components
                     content.AddAttribute(15, "ChildContent", (RenderFragment)(body =>
                     {
                         body.OpenComponent<EditForm>(16);
-                        body.AddAttribute(17, "Model", (object)_editPauseForm);
+                        body.AddAttribute(17, "Model", _editPauseForm);
                         // Submitting the form, for example by pressing Enter in a field, saves
                         // through the same handler as the Save button.
                         body.AddAttribute(18, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, HandleValidSubmit));
@@ -220,7 +220,7 @@ namespace BelriDex.Client.Pages.Event.Components
                             form.AddAttribute(22, "ChildContent", (RenderFragment)(field =>
                             {
                                 field.OpenComponent<Blazorise.FieldLabel>(23);
-                                field.AddAttribute(24, "ColumnSize", (object)Blazorise.ColumnSize.Is3.OnTablet);
+                                field.AddAttribute(24, "ColumnSize", Blazorise.ColumnSize.Is3.OnTablet);
                                 field.AddAttribute(25, "TextWeight", Blazorise.TextWeight.SemiBold);
                                 field.AddAttribute(26, "ChildContent", (RenderFragment)(label =>
                                 {
@@ -228,7 +228,7 @@ namespace BelriDex.Client.Pages.Event.Components
                                 }));
                                 field.CloseComponent();
                                 field.OpenComponent<Blazorise.FieldBody>(29);
-                                field.AddAttribute(30, "ColumnSize", (object)Blazorise.ColumnSize.Is9.OnTablet);
+                                field.AddAttribute(30, "ColumnSize", Blazorise.ColumnSize.Is9.OnTablet);
                                 field.AddAttribute(31, "ChildContent", (RenderFragment)(fieldBody =>
                                 {
                                     fieldBody.OpenComponent<Blazorise.RadioGroup<EventType>>(32);
@@ -247,7 +247,7 @@ namespace BelriDex.Client.Pages.Event.Components
                                         group.AddAttribute(40, "ChildContent", (RenderFragment)(radio =>
                                         {
                                             radio.OpenComponent<Blazorise.Icon>(41);
-                                            radio.AddAttribute(42, "Name", (object)Blazorise.Icons.FontAwesome.FontAwesomeIcons.Coffee);
+                                            radio.AddAttribute(42, "Name", Blazorise.Icons.FontAwesome.FontAwesomeIcons.Coffee);
                                             radio.CloseComponent();
                                             radio.AddContent(43, " Tauko");
                                         }));
@@ -258,7 +258,7 @@ namespace BelriDex.Client.Pages.Event.Components
                                         group.AddAttribute(47, "ChildContent", (RenderFragment)(radio =>
                                         {
                                             radio.OpenComponent<Blazorise.Icon>(48);
-                                            radio.AddAttribute(49, "Name", (object)Blazorise.Icons.FontAwesome.FontAwesomeIcons.Utensils);
+                                            radio.AddAttribute(49, "Name", Blazorise.Icons.FontAwesome.FontAwesomeIcons.Utensils);
                                             radio.CloseComponent();
                                             radio.AddContent(50, " Lounas");
                                         }));
@@ -269,7 +269,7 @@ namespace BelriDex.Client.Pages.Event.Components
                                         group.AddAttribute(54, "ChildContent", (RenderFragment)(radio =>
                                         {
                                             radio.OpenComponent<Blazorise.Icon>(55);
-                                            radio.AddAttribute(56, "Name", (object)Blazorise.Icons.FontAwesome.FontAwesomeIcons.Ban);
+                                            radio.AddAttribute(56, "Name", Blazorise.Icons.FontAwesome.FontAwesomeIcons.Ban);
                                             radio.CloseComponent();
                                             radio.AddContent(57, " Poissa");
                                         }));
@@ -286,7 +286,7 @@ namespace BelriDex.Client.Pages.Event.Components
                             form.AddAttribute(61, "ChildContent", (RenderFragment)(field =>
                             {
                                 field.OpenComponent<Blazorise.FieldLabel>(62);
-                                field.AddAttribute(63, "ColumnSize", (object)Blazorise.ColumnSize.Is3.OnTablet);
+                                field.AddAttribute(63, "ColumnSize", Blazorise.ColumnSize.Is3.OnTablet);
                                 field.AddAttribute(64, "TextWeight", Blazorise.TextWeight.SemiBold);
                                 field.AddAttribute(65, "ChildContent", (RenderFragment)(label =>
                                 {
@@ -294,7 +294,7 @@ namespace BelriDex.Client.Pages.Event.Components
                                 }));
                                 field.CloseComponent();
                                 field.OpenComponent<Blazorise.FieldBody>(68);
-                                field.AddAttribute(69, "ColumnSize", (object)Blazorise.ColumnSize.Is9.OnTablet);
+                                field.AddAttribute(69, "ColumnSize", Blazorise.ColumnSize.Is9.OnTablet);
                                 field.AddAttribute(70, "ChildContent", (RenderFragment)(fieldBody =>
                                 {
                                     fieldBody.OpenElement(71, "div");
@@ -312,12 +312,12 @@ namespace BelriDex.Client.Pages.Event.Components
                                     fieldBody.CloseElement();
 
                                     fieldBody.OpenComponent<TimePicker2>(80);
-                                    fieldBody.AddAttribute(81, "class", (object)"form-control form-control-sm");
+                                    fieldBody.AddAttribute(81, "class", "form-control form-control-sm");
                                     fieldBody.AddAttribute(82, "IsStart", true);
                                     fieldBody.AddAttribute(83, "IsEnd", true);
                                     // Both pickers bind through string properties. Each typed
                                     // value is parsed against the day of the start time.
-                                    fieldBody.AddAttribute(84, "Value", (object)_editPauseForm.StartTime);
+                                    fieldBody.AddAttribute(84, "Value", _editPauseForm.StartTime);
                                     fieldBody.AddAttribute(85, "ValueChanged",
                                         EventCallback.Factory.Create<string>(this, (string value) => _editPauseForm.StartTime = value));
                                     fieldBody.AddAttribute(86, "ValueExpression",
@@ -327,10 +327,10 @@ namespace BelriDex.Client.Pages.Event.Components
                                     fieldBody.AddMarkupContent(88, "<div class=\"input-group-prepend input-group-append\"><div class=\"input-group-text\"><i class=\"fas fa-arrow-right\"></i></div></div>");
 
                                     fieldBody.OpenComponent<TimePicker2>(89);
-                                    fieldBody.AddAttribute(90, "class", (object)"form-control form-control-sm");
+                                    fieldBody.AddAttribute(90, "class", "form-control form-control-sm");
                                     fieldBody.AddAttribute(91, "IsStart", true);
                                     fieldBody.AddAttribute(92, "IsEnd", true);
-                                    fieldBody.AddAttribute(93, "Value", (object)_editPauseForm.EndTime);
+                                    fieldBody.AddAttribute(93, "Value", _editPauseForm.EndTime);
                                     fieldBody.AddAttribute(94, "ValueChanged",
                                         EventCallback.Factory.Create<string>(this, (string value) => _editPauseForm.EndTime = value));
                                     fieldBody.AddAttribute(95, "ValueExpression",
@@ -356,7 +356,7 @@ namespace BelriDex.Client.Pages.Event.Components
                             form.AddAttribute(106, "ChildContent", (RenderFragment)(field =>
                             {
                                 field.OpenComponent<Blazorise.FieldLabel>(107);
-                                field.AddAttribute(108, "ColumnSize", (object)Blazorise.ColumnSize.Is3.OnTablet);
+                                field.AddAttribute(108, "ColumnSize", Blazorise.ColumnSize.Is3.OnTablet);
                                 field.AddAttribute(109, "TextWeight", Blazorise.TextWeight.SemiBold);
                                 field.AddAttribute(110, "ChildContent", (RenderFragment)(label =>
                                 {
@@ -364,15 +364,15 @@ namespace BelriDex.Client.Pages.Event.Components
                                 }));
                                 field.CloseComponent();
                                 field.OpenComponent<Blazorise.FieldBody>(113);
-                                field.AddAttribute(114, "ColumnSize", (object)Blazorise.ColumnSize.Is9.OnTablet);
+                                field.AddAttribute(114, "ColumnSize", Blazorise.ColumnSize.Is9.OnTablet);
                                 field.AddAttribute(115, "ChildContent", (RenderFragment)(fieldBody =>
                                 {
                                     fieldBody.OpenComponent<Blazorise.TextEdit>(116);
                                     fieldBody.AddAttribute(117, "ReadOnly", true);
                                     // Read-only, because the instructor comes from the event
                                     // passed to OpenAsync and cannot be changed here.
-                                    fieldBody.AddAttribute(118, "Text", (object)_editPauseForm.Instructor.ShortName);
-                                    fieldBody.AddAttribute(119, "Class", (object)"width-200");
+                                    fieldBody.AddAttribute(118, "Text", _editPauseForm.Instructor.ShortName);
+                                    fieldBody.AddAttribute(119, "Class", "width-200");
                                     fieldBody.CloseComponent();
                                 }));
                                 field.CloseComponent();
@@ -384,7 +384,7 @@ namespace BelriDex.Client.Pages.Event.Components
                             form.AddAttribute(123, "ChildContent", (RenderFragment)(field =>
                             {
                                 field.OpenComponent<Blazorise.FieldLabel>(124);
-                                field.AddAttribute(125, "ColumnSize", (object)Blazorise.ColumnSize.Is3.OnTablet);
+                                field.AddAttribute(125, "ColumnSize", Blazorise.ColumnSize.Is3.OnTablet);
                                 field.AddAttribute(126, "TextWeight", Blazorise.TextWeight.SemiBold);
                                 field.AddAttribute(127, "ChildContent", (RenderFragment)(label =>
                                 {
@@ -392,12 +392,12 @@ namespace BelriDex.Client.Pages.Event.Components
                                 }));
                                 field.CloseComponent();
                                 field.OpenComponent<Blazorise.FieldBody>(130);
-                                field.AddAttribute(131, "ColumnSize", (object)Blazorise.ColumnSize.Is9.OnTablet);
+                                field.AddAttribute(131, "ColumnSize", Blazorise.ColumnSize.Is9.OnTablet);
                                 field.AddAttribute(132, "ChildContent", (RenderFragment)(fieldBody =>
                                 {
                                     fieldBody.OpenComponent<Blazorise.MemoEdit>(133);
-                                    fieldBody.AddAttribute(134, "Rows", (int?)3);
-                                    fieldBody.AddAttribute(135, "Text", (object)_editPauseForm.EventModel.Description);
+                                    fieldBody.AddAttribute(134, "Rows", 3);
+                                    fieldBody.AddAttribute(135, "Text", _editPauseForm.EventModel.Description);
                                     fieldBody.AddAttribute(136, "TextChanged",
                                         EventCallback.Factory.Create<string>(this, (string value) => _editPauseForm.EventModel.Description = value));
                                     fieldBody.AddAttribute(137, "TextExpression",
@@ -419,7 +419,7 @@ namespace BelriDex.Client.Pages.Event.Components
                     content.AddAttribute(141, "ChildContent", (RenderFragment)(footer =>
                     {
                         footer.OpenComponent<Blazorise.Button>(142);
-                        footer.AddAttribute(143, "Color", (object)Blazorise.Color.Secondary);
+                        footer.AddAttribute(143, "Color", Blazorise.Color.Secondary);
                         footer.AddAttribute(144, "Loading", _loading);
                         footer.AddAttribute(145, "Disabled", _loading);
                         footer.AddAttribute(146, "Clicked", EventCallback.Factory.Create<MouseEventArgs>(this, CloseAsync));
@@ -435,10 +435,10 @@ namespace BelriDex.Client.Pages.Event.Components
                         {
                             footer.OpenComponent<Blazorise.Button>(149);
                             footer.AddAttribute(150, "Clicked", EventCallback.Factory.Create<MouseEventArgs>(this, ShowConfirming));
-                            footer.AddAttribute(151, "Color", (object)Blazorise.Color.Danger);
+                            footer.AddAttribute(151, "Color", Blazorise.Color.Danger);
                             footer.AddAttribute(152, "Loading", _loading);
                             footer.AddAttribute(153, "Disabled", _loading);
-                            footer.AddAttribute(154, "Margin", (object)Blazorise.Margin.Is1.FromStart);
+                            footer.AddAttribute(154, "Margin", Blazorise.Margin.Is1.FromStart);
                             footer.AddAttribute(155, "ChildContent", (RenderFragment)(button =>
                             {
                                 button.AddContent(156, "Poista");
@@ -447,10 +447,10 @@ namespace BelriDex.Client.Pages.Event.Components
                         }
 
                         footer.OpenComponent<Blazorise.Button>(157);
-                        footer.AddAttribute(158, "Margin", (object)Blazorise.Margin.Is1.FromStart);
+                        footer.AddAttribute(158, "Margin", Blazorise.Margin.Is1.FromStart);
                         // Calls the save handler directly on click.
                         footer.AddAttribute(159, "Clicked", EventCallback.Factory.Create<MouseEventArgs>(this, HandleValidSubmit));
-                        footer.AddAttribute(160, "Color", (object)Blazorise.Color.Primary);
+                        footer.AddAttribute(160, "Color", Blazorise.Color.Primary);
                         footer.AddAttribute(161, "Loading", _loading);
                         footer.AddAttribute(162, "Disabled", _loading);
                         footer.AddAttribute(163, "ChildContent", (RenderFragment)(button =>

@@ -245,7 +245,7 @@ public class ShowCourseEventModal : ComponentBase
         {
             badge.OpenComponent<Icon>(sequence + 4);
             badge.AddAttribute(sequence + 5, "Name", iconName);
-            badge.AddAttribute(sequence + 6, "Margin", (IFluentSpacing)Margin.Is1.FromEnd);
+            badge.AddAttribute(sequence + 6, "Margin", Margin.Is1.FromEnd);
             badge.CloseComponent();
             badge.AddContent(sequence + 7, text);
         }));

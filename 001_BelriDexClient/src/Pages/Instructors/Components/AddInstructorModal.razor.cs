@@ -105,7 +105,7 @@ if (await _validations.ValidateAll() == false)
                 {
                     body.OpenComponent<Validations>(0);
                     body.AddAttribute(1, "Mode", ValidationMode.Auto);
-                    body.AddAttribute(2, "Model", (object)_newInstructorForm);
+                    body.AddAttribute(2, "Model", _newInstructorForm);
                     body.AddAttribute(3, "ValidateOnLoad", false);
                     body.AddAttribute(4, "ChildContent", (RenderFragment)(validations =>
                     {
@@ -180,11 +180,11 @@ if (await _validations.ValidateAll() == false)
         validation.AddAttribute(2, "ChildContent", (RenderFragment)(field =>
         {
             field.OpenComponent<FieldLabel>(0);
-            field.AddAttribute(1, "ColumnSize", (IFluentColumn)ColumnSize.Is2);
+            field.AddAttribute(1, "ColumnSize", ColumnSize.Is2);
             field.AddAttribute(2, "ChildContent", (RenderFragment)(fieldLabel => fieldLabel.AddContent(0, label)));
             field.CloseComponent();
             field.OpenComponent<FieldBody>(3);
-            field.AddAttribute(4, "ColumnSize", (IFluentColumn)ColumnSize.Is10);
+            field.AddAttribute(4, "ColumnSize", ColumnSize.Is10);
             field.AddAttribute(5, "ChildContent", (RenderFragment)(fieldBody =>
             {
                 fieldBody.OpenComponent<TextEdit>(0);

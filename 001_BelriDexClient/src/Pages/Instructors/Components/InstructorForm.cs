@@ -348,7 +348,7 @@ public class InstructorForm : ComponentBase
         {
             builder.OpenComponent<Blazorise.Button>(9);
             builder.AddAttribute(10, "Color", Blazorise.Color.Primary);
-            builder.AddAttribute(11, "Size", (Blazorise.Size?)Blazorise.Size.Small);
+            builder.AddAttribute(11, "Size", Blazorise.Size.Small);
             builder.AddAttribute(12, "Clicked", EventCallback.Factory.Create<MouseEventArgs>(this, ShowPayGradeModal));
             builder.AddAttribute(13, "Margin", Blazorise.Margin.Is2.FromStart);
             builder.AddAttribute(14, "ChildContent", (RenderFragment)(content =>

@@ -168,8 +168,7 @@ public class PayGradeModal : ComponentBase
                 content.AddAttribute(17, "ChildContent", (RenderFragment)(body =>
                 {
                     body.OpenComponent<EditForm>(18);
-                    // Cast to object because EditForm's Model parameter is typed object.
-                    body.AddAttribute(19, "Model", (object)_instructorPayGradeModel);
+                    body.AddAttribute(19, "Model", _instructorPayGradeModel);
                     body.AddAttribute(20, "ChildContent", (RenderFragment<EditContext>)(context => form =>
                     {
                         form.OpenComponent<Fields>(21);
@@ -213,7 +212,7 @@ public class PayGradeModal : ComponentBase
                                         addon.AddAttribute(46, "ChildContent", (RenderFragment)(button =>
                                         {
                                             button.OpenComponent<Icon>(47);
-                                            button.AddAttribute(48, "Name", (object)IconName.CalendarDay);
+                                            button.AddAttribute(48, "Name", IconName.CalendarDay);
                                             button.CloseComponent();
                                         }));
                                         addon.CloseComponent();

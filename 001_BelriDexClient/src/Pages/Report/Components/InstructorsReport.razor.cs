@@ -302,7 +302,7 @@ public class InstructorsReport : ComponentBase
     {
         builder.OpenComponent<Blazorise.Column>(0);
         // Is6 makes each of the two pie charts take half of the row.
-        builder.AddAttribute(1, "ColumnSize", (Blazorise.IFluentColumn)Blazorise.ColumnSize.Is6);
+        builder.AddAttribute(1, "ColumnSize", Blazorise.ColumnSize.Is6);
         builder.AddAttribute(2, "ChildContent", (RenderFragment)(column =>
         {
             column.OpenElement(3, "h5");

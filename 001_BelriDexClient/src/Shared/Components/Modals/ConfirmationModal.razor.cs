@@ -97,7 +97,7 @@ namespace BelriDex.Client.Shared.Components.Modals
                     {
                         span.AddContent(11, "Vahvistus ");
                         span.OpenComponent<Icon>(12);
-                        span.AddAttribute(13, "Name", (object)IconName.QuestionCircle);
+                        span.AddAttribute(13, "Name", IconName.QuestionCircle);
                         span.CloseComponent();
                     }));
                     title.CloseComponent();
@@ -117,14 +117,14 @@ namespace BelriDex.Client.Shared.Components.Modals
         private void RenderFooter(RenderTreeBuilder footer)
         {
             footer.OpenComponent<Blazorise.Button>(24);
-            footer.AddAttribute(25, "Padding", (object)Padding.Is3.OnX);
-            footer.AddAttribute(26, "Color", (object)Color.Secondary);
+            footer.AddAttribute(25, "Padding", Padding.Is3.OnX);
+            footer.AddAttribute(26, "Color", Color.Secondary);
             footer.AddAttribute(27, "Clicked", EventCallback.Factory.Create<MouseEventArgs>(this, CancelAsync));
             footer.AddAttribute(28, "ChildContent", (RenderFragment)(text => text.AddContent(29, "Ei")));
             footer.CloseComponent();
 
             footer.OpenComponent<Blazorise.Button>(31);
-            footer.AddAttribute(32, "Color", (object)Color.Primary);
+            footer.AddAttribute(32, "Color", Color.Primary);
             footer.AddAttribute(33, "Clicked", EventCallback.Factory.Create<MouseEventArgs>(this, ConfirmAsync));
             footer.AddAttribute(34, "ChildContent", (RenderFragment)(text => text.AddMarkupContent(35, "Kyllä")));
             footer.CloseComponent();

@@ -136,7 +136,7 @@ namespace BelriDex.Client.Shared.Components.Modals
                     {
                         span.AddContent(12, "Vahvistus ");
                         span.OpenComponent<Icon>(13);
-                        span.AddAttribute(14, "Name", (object)IconName.QuestionCircle);
+                        span.AddAttribute(14, "Name", IconName.QuestionCircle);
                         span.CloseComponent();
                     }));
                     title.CloseComponent();
@@ -161,23 +161,21 @@ namespace BelriDex.Client.Shared.Components.Modals
             body.OpenComponent<Div>(25);
             // Invisible hides the block but keeps its space, so the layout does not jump when the
             // text appears.
-            body.AddAttribute(26, "Visibility", (object)(_inProgress ? Visibility.Visible : Visibility.Invisible));
+            body.AddAttribute(26, "Visibility", (_inProgress ? Visibility.Visible : Visibility.Invisible));
             body.AddAttribute(27, "ChildContent", (RenderFragment)(div => div.AddContent(28, InProgressContent)));
             body.CloseComponent();
 
             body.OpenComponent<Progress>(30);
-            body.AddAttribute(31, "Min", (object)Min);
-            body.AddAttribute(32, "Max", (object)Max);
+            body.AddAttribute(31, "Min", Min);
+            body.AddAttribute(32, "Max", Max);
             body.AddAttribute(33, "Animated", true);
-            // Cast to int? because the Progress Value parameter is nullable. Passing a plain int
-            // would not match the parameter type.
-            body.AddAttribute(34, "Value", (object)(int?)Value);
+            body.AddAttribute(34, "Value", Value);
             body.AddAttribute(35, "Striped", true);
             body.CloseComponent();
 
             body.OpenComponent<Div>(37);
             // The ready text appears only after the awaited callback has returned.
-            body.AddAttribute(38, "Visibility", (object)(_progressCompleted ? Visibility.Visible : Visibility.Invisible));
+            body.AddAttribute(38, "Visibility", (_progressCompleted ? Visibility.Visible : Visibility.Invisible));
             body.AddAttribute(39, "ChildContent", (RenderFragment)(div => div.AddContent(40, ReadyContent)));
             body.CloseComponent();
         }
@@ -187,15 +185,15 @@ namespace BelriDex.Client.Shared.Components.Modals
             footer.OpenComponent<Blazorise.Button>(44);
             // Disabled from the start of the task until the next ShowAsync.
             footer.AddAttribute(45, "Disabled", _progressStarted || _inProgress);
-            footer.AddAttribute(46, "Padding", (object)Padding.Is3.OnX);
-            footer.AddAttribute(47, "Color", (object)Color.Warning);
+            footer.AddAttribute(46, "Padding", Padding.Is3.OnX);
+            footer.AddAttribute(47, "Color", Color.Warning);
             footer.AddAttribute(48, "Clicked", EventCallback.Factory.Create<MouseEventArgs>(this, CancelAsync));
             footer.AddAttribute(49, "ChildContent", (RenderFragment)(text => text.AddContent(50, "Ei")));
             footer.CloseComponent();
 
             footer.OpenComponent<Blazorise.Button>(52);
             footer.AddAttribute(53, "Disabled", _progressStarted || _inProgress);
-            footer.AddAttribute(54, "Color", (object)Color.Primary);
+            footer.AddAttribute(54, "Color", Color.Primary);
             footer.AddAttribute(55, "Clicked", EventCallback.Factory.Create<MouseEventArgs>(this, ConfirmAsync));
             footer.AddAttribute(56, "ChildContent", (RenderFragment)(text => text.AddMarkupContent(57, "Kyllä")));
             footer.CloseComponent();
@@ -205,7 +203,7 @@ namespace BelriDex.Client.Shared.Components.Modals
             // completion. It shares CancelAsync, so OnCancelCallback also fires after a successful
             // run.
             footer.AddAttribute(60, "Disabled", _inProgress);
-            footer.AddAttribute(61, "Color", (object)Color.Secondary);
+            footer.AddAttribute(61, "Color", Color.Secondary);
             footer.AddAttribute(62, "Clicked", EventCallback.Factory.Create<MouseEventArgs>(this, CancelAsync));
             footer.AddAttribute(63, "ChildContent", (RenderFragment)(text => text.AddContent(64, "Sulje")));
             footer.CloseComponent();
