@@ -106,8 +106,8 @@ public class ShowCourseEventModal : ComponentBase
             title.CloseElement();
             title.AddMarkupContent(10, " ");
             title.OpenElement(11, "span");
-            // "g" gives the start date and time, "t" only the end time, so sessions crossing midnight show
-            // no end date.
+            // "g" gives the start date and time, "t" only the end time, so sessions crossing
+            // midnight show no end date.
             title.AddContent(12, _eventModel.Start.ToString("g"));
             title.AddContent(13, " - ");
             title.AddContent(14, _eventModel.End.ToString("t"));
